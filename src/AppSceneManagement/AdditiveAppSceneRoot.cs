@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace AppSceneManagement
+{
+    public class AdditiveAppSceneRoot : MonoBehaviour
+    {
+    
+    }
+}

@@ -1,0 +1,21 @@
+using System.Collections.Generic;
+
+namespace GuildQuestAnalytics
+{
+    public struct AnalyticEvent
+    {
+        public string label;
+        public Dictionary<string, object> additionalInformation;
+
+        public AnalyticEvent(string l)
+        {
+            label = l;
+            additionalInformation = new Dictionary<string, object>();
+        }
+
+        public void AddInformation(string label, object value)
+        {
+            additionalInformation.Add(label, value);
+        }
+    }
+}

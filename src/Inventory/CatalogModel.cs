@@ -1,0 +1,7 @@
+namespace Inventory
+{
+    public class CatalogModel : ItemCollection
+    {
+        public long LastUpdatedTime;
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace Inventory.Chests
+{
+    [RequireComponent(typeof(MeshRenderer))]
+    public class ChestView : MonoBehaviour
+    {
+    }
+}

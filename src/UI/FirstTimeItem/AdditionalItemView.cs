@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace UI.FirstTimeItem
+{
+	public class AdditionalItemView : MonoBehaviour
+	{
+		public Transform AdditionalItemContainer;
+	}
+}

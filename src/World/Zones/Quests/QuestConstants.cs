@@ -1,0 +1,7 @@
+namespace World.Zones.Quests
+{
+	public class QuestConstants
+	{
+
+	}
+}
