@@ -42,7 +42,7 @@ namespace Boot
         /// <summary>
         /// The name of the next scene.
         /// </summary>
-        public string NextSceneName = "Login";
+        public string NextSceneName = "LoginCreate";
 
         /// <summary>
         /// The seconds before transition.

@@ -1,8 +1,6 @@
-using Net.Services.Notifications;
 using Player;
 using System;
 using System.Collections.Generic;
-using UI.Framework;
 using DIFramework;
 
 namespace Inventory

@@ -23,7 +23,7 @@ namespace Inventory
         public int StackedCount;
         public uint PurchaseExpirySec;
         public Inventory.Buffs.BuffModel BuffModel;
-        public Inventory.Unlocks.UnlockCondition UnlockCondition;
+        public Unlocks.UnlockCondition UnlockCondition;
         public string[] FirstTimeRewardIDs;
 
         public bool IsCatalogItem;

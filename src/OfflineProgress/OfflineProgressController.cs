@@ -28,7 +28,7 @@ namespace OfflineProgress
 		public void Calculate(int turns)
 		{
 			if (this.IsActive) { throw new System.Exception("OfflineProgressController is already running."); }
-			if (turns <= 0) { return; }
+			if (turns <= 0) { if (this.OfflineProgressCompleted != null) { this.OfflineProgressCompleted(); } return; }
 
 			this.turnsRemaining = turns;
 			this.turnsElapsed = 0;

@@ -49,7 +49,7 @@ namespace Player {
 			for (int i = 0; i < buffModelsByEffectType.Count; i++) {
 				BuffModel currBuffModel = buffModelsByEffectType[i];
 				if (isBuffValid (buffSpecificParameters, targetZoneID, currBuffModel)) {
-					if (currBuffModel.BuffApplicationType == BuffApplicationType.Multiplier) { // BuffApplicationType is additive or multiplier
+					if (currBuffModel.BuffApplicationType == BuffApplicationType.Multiplicative) { // BuffApplicationType is additive or multiplier
 						buffsTotalMultiplier += currBuffModel.BuffAmount;
 					} else if (currBuffModel.BuffApplicationType == BuffApplicationType.Additive) {
 						buffsTotalAdditive += currBuffModel.BuffAmount;

@@ -1,5 +1,4 @@
 namespace Player {
-	using Events;
 	using System;
 
 	/**

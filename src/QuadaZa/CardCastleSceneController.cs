@@ -1,7 +1,4 @@
 using AppSceneManagement;
-using Collectables.CardCastle.BuffCardCollection;
-using Collectables.CardCastle.CardCastleSlots;
-using CommModule;
 using DIFramework;
 using Inventory.BuffCards;
 using Inventory.BuffCards.Commands;
@@ -13,7 +10,6 @@ using UpdateDispatch;
 using Utils;
 using QuadaZa.Collection;
 using DG.Tweening;
-using Server;
 using Services.Equipment;
 using Sounds;
 using UI;

@@ -131,12 +131,11 @@ namespace SaveGame
 
         private void onGameDataSaved()
         {
+            playerModel.LastSaveGameData = saveGameData;
             if(onSaveCompleted != null)
             {
                 onSaveCompleted.Invoke();
             }
-
-            playerModel.LastSaveGameData = saveGameData;
 
             StartAutoSaving();
         }

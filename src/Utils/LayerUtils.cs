@@ -8,7 +8,7 @@ namespace Utils
 {
     public static class LayerUtils
     {
-        public static void SetLayerRecursively(GameObject gameObject, int layer)
+        public static void SetLayerRecursively(this GameObject gameObject, int layer)
         {
             gameObject.layer = layer;
             for (int i = 0; i < gameObject.transform.childCount; ++i)

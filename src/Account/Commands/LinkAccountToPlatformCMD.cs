@@ -114,7 +114,7 @@ namespace Account.Commands
             accountLinkService.LoginWithCustomIDFailed -= onLoginWithCustomIDFailed;
 
             AppContext.Container.GetRegisteredInstance<UpdateDispatcher>().Active = false;
-            AppContext.Container.GetRegisteredInstance<TurnDispatcher>().Pause();
+            AppContext.Container.GetRegisteredInstance<World.WorldController>().ActiveZoneControllers.ForEach(zoneController => zoneController.TurnDispatcher.Pause());
             
             accountLinkService.LinkSucceeded += onLinkSucceeded;
             accountLinkService.LinkFailed += onLinkFailed;

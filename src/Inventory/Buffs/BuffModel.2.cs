@@ -2,13 +2,12 @@ using UnityEngine;
 
 namespace Inventory.Buffs
 {
-    public class BuffModel
+    public partial class BuffModel
     {
         public string InstanceID;
         public string ItemID;
         public float Amount;
         public float Scaling;
-        public BuffEffectType BuffEffectType;
         public BuffCondition BuffCondition;
         public string GroupID;
 

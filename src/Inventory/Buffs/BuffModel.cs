@@ -13,7 +13,7 @@ namespace Inventory.Buffs
         public string BuffApplicationType;
     }
 
-    public class BuffModel
+    public partial class BuffModel
     {
         public uint BuffDurationSec;
         public BuffTargetType BuffTargetType;

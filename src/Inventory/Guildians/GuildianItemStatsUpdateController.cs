@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using DIFramework;
 using Inventory.Buffs;
 using Inventory.BuffCards;
-using Log;
 using Player;
 
 namespace Inventory.Guildians

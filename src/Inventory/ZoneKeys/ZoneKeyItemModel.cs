@@ -4,7 +4,7 @@
  * duplicated.
  */
 using UnityEngine;
-using Inventory.Unlocks;
+using Unlocks;
 
 namespace Inventory.ZoneKeys
 {
@@ -28,7 +28,7 @@ namespace Inventory.ZoneKeys
             Rarity.RarityType rarityType,
             int stackedCount,
             string[] firstTimeRewardIDs,
-            string customData = null) : base(id, name, description, ItemType.Card, rarityType, stackedCount, firstTimeRewardIDs)
+            string customData = null) : base(id, name, description, ItemType.ZoneKey, rarityType, stackedCount, firstTimeRewardIDs)
         {
             // Without custom data the unlock condition stays unset and ZoneIndex stays 0. With
             // custom data, ZoneIndex must be an integer string such as "3", or int.Parse throws.

@@ -1,10 +1,10 @@
 namespace Player.Commands {
 	using System;
 	using DIFramework;
+	using AppContext = DIFramework.AppContext;
 	using Inventory;
 	using Inventory.Buffs;
 	using Inventory.BuffCards.Commands;
-	using Inventory.BuffCards.Models;
 	using Inventory.Commands;
 	using Net.Services;
 	using Net.Services.Player;

@@ -1,4 +1,3 @@
-using Collectables.CardCastle.BuffCardCollection;
 using DG.Tweening;
 using Inventory.BuffCards;
 using System;

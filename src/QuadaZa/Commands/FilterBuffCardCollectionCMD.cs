@@ -1,4 +1,3 @@
-using Collectables.CardCastle.BuffCardCollection;
 using QuadaZa.Collection;
 using QuadaZa.Filtering;
 using DIFramework;

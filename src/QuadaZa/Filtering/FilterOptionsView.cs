@@ -101,7 +101,7 @@ namespace QuadaZa.Filtering
 
         public void ToggleBuffTargetSubTypeDropDown(bool active)
         {
-            BuffTargetSubTypeDropDown.gameObject.SetActive(false);
+            BuffTargetSubTypeDropDown.gameObject.SetActive(active);
         }
 
         private void onBuffTargetSubTypeChanged(int selectedIndex)

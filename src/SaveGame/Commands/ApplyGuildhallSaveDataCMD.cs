@@ -1,7 +1,6 @@
 namespace SaveGame.Commands {
 	using System.Collections.Generic;
 	using DIFramework;
-	using Guildians;
 	using Inventory;
 	using Inventory.Guildians;
 	using Player;
@@ -10,7 +9,6 @@ namespace SaveGame.Commands {
 	using World.Zones;
 	using World.Zones.Cities;
 	using World.Zones.Guildhalls;
-	using World.Zones.Worlds;
 
 	/**
 	 *	Applies the equipped Guildians in the Guildhalls from the last save.

@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using UnityEngine.UI;
 using World.Zones.Cities;
-using World.Zones.Facilities;
 using World.Zones.Guildhalls;
 
 namespace UI.City

@@ -4,6 +4,7 @@ namespace UI.Commands
 {
 	using System;
 	using DIFramework;
+	using AppContext = DIFramework.AppContext;
 	using UnityEngine;
 
 	public class ShowHudUICMD

@@ -6,6 +6,7 @@ namespace UI.Commands
 	using DG.Tweening;
 	using System;
 	using DIFramework;
+	using AppContext = DIFramework.AppContext;
 	using TouchToMoveCam;
 	using UnityEngine;
 	using global::World.Commands;

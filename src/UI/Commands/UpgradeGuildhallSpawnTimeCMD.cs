@@ -2,6 +2,7 @@ namespace UI.Commands
 {
 	using System;
 	using DIFramework;
+	using AppContext = DIFramework.AppContext;
 	using Player;
 	using global::World.Zones.Guildhalls;
 

@@ -1,5 +1,4 @@
 using System;
-using UI.Upgrades;
 using UnityEngine;
 using UnityEngine.UI;
 using World.Zones.Quests;

@@ -1,7 +1,5 @@
 using Inventory;
-using SimpleJSON;
 using TMPro;
-using UI.Inventory.Views;
 using UnityEngine;
 using UnityEngine.UI;
 

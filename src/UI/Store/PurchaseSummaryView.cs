@@ -2,7 +2,6 @@ using Inventory;
 using System;
 using System.Collections;
 using TMPro;
-using UI.Inventory.Views;
 using UnityEngine;
 using UnityEngine.UI;
 using Utils;

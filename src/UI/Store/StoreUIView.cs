@@ -1,6 +1,5 @@
 using DG.Tweening;
 using Inventory;
-using SimpleJSON;
 using UI.Store;
 using UnityEngine;
 using UnityEngine.UI;

@@ -2,7 +2,6 @@ using DIFramework;
 using System;
 using UI.Commands;
 using UnityEngine.Events;
-using Utils.Runnables;
 using World.Zones;
 using World.Zones.Quests;
 using World;

@@ -2,13 +2,10 @@ using DIFramework;
 using Player;
 using TMPro;
 using UI.Commands;
-using UI.Common;
 using UnityEngine;
 using UnityEngine.UI;
-using Utils.Runnables;
 using World.Commands;
 using World.Zones;
-using World.Zones.Quests.QuestGrids.Slots;
 using World.Zones.Quests;
 
 namespace UI.World

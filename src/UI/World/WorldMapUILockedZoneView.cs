@@ -2,7 +2,6 @@ using DIFramework;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
-using Utils.Tween;
 
 namespace UI.World
 {

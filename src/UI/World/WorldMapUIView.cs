@@ -3,7 +3,6 @@ using System;
 using UI.Commands;
 using UnityEngine;
 using UnityEngine.UI;
-using Utils.Runnables;
 
 namespace UI.World
 {

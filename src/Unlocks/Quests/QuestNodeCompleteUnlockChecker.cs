@@ -6,7 +6,6 @@ using DIFramework;
 using World;
 using static World.WorldController;
 using System;
-using Utils.Runnables;
 
 namespace Unlocks.Quests
 {

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using Utils.Runnables;
 using Unlocks;
 using DIFramework;
 using World.Zones.Quests;

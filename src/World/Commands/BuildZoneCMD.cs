@@ -4,9 +4,6 @@ using World.Zones;
 using World.Zones.Guildhalls;
 using System;
 using UnityEngine;
-using World.Zones.Quests.QuestGrids;
-using World.Zones.Guildhalls.GuildOperations.Guildians.Abilities.Core;
-using Guildians.Loot.Sigils;
 using World.Zones.Guildians;
 
 namespace World.Commands

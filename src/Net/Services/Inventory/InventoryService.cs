@@ -4,7 +4,6 @@ using Inventory;
 using UnityEngine;
 using PlayFab;
 using UniRx;
-using UnityExtensions;
 using PlayFab.ClientModels;
 using PlayFab.Json;
 using PlayFab.SharedModels;
@@ -160,7 +159,7 @@ namespace Net.Services.Inventory
             switch (itemType)
             {
                 case ItemType.AccountBuff:
-					itemModel = new global::Inventory.AccountBuffs.AccountBuffItemModel(ID, displayName, description, rarityType, remainingUses, firstTimeRewardIDs);
+					itemModel = new global::Inventory.AccountBuffs.AccountBuffItemModel(ID, displayName, description, rarityType, remainingUses, firstTimeRewardIDs, customData);
                     break;
                 case ItemType.Card:
 					itemModel = new global::Inventory.BuffCards.BuffCardItemModel(ID, displayName, description, rarityType, remainingUses, firstTimeRewardIDs, customData);

@@ -1,3 +1,4 @@
+using Currency;
 using Currency.Commands;
 using Inventory;
 using Inventory.Bundle;
@@ -71,7 +72,7 @@ namespace UI.Store.Commands
                         itemModel.StackedCount = purchaseItemResult.Items[i].RemainingUses ?? 1;
                     }
 
-                    this.playerInventoryModel.AddItem(itemModel, sendUpdateInventoryEvent: true);
+                    this.playerInventoryModel.AddItem(itemModel, addStackedCount: true);
 					if (purchasedItemIDToStackedModel.ContainsKey(catalogItem.ID))
 					{
 						purchasedItemIDToStackedModel[catalogItem.ID].StackedCount += itemModel.StackedCount;

@@ -1,7 +1,6 @@
 using System;
 using DIFramework;
 using Inventory.Guildians;
-using Progression;
 using UnityEngine;
 using UnityEngine.Assertions;
 using UnityEngine.Events;

@@ -360,6 +360,7 @@ namespace World.Zones.Quests
 
 	public enum QuestType
 	{
+		All,
 		Battle,
 		Boss,
 		Explore,

@@ -8,7 +8,6 @@ namespace World.Zones.Quests
 	using UnityEngine;
 	using Utils;
 	using World.Commands;
-	using World.Guildians;
 	using World.Zones.Guildians;
 
     public class QuestNodeController : ITurnListener, IGuildianDestinationProvider

@@ -2,7 +2,6 @@ namespace World.Zones.Quests.QuestTypeData
 {
 	using System;
 	using UnityEngine;
-	using World.Guildians;
 	using World.Zones.Guildians;
 	using Inventory.Cards.Guildians.Abilities;
 	using Inventory.Guildians;

@@ -1,0 +1,8 @@
+namespace Inventory.Buffs
+{
+    public enum BuffApplicationType
+    {
+        Additive,
+        Multiplicative
+    }
+}

@@ -1,0 +1,13 @@
+using System;
+
+namespace Inventory.Buffs
+{
+    [Serializable]
+    public class BuffCondition
+    {
+        public BuffCondition Clone()
+        {
+            return (BuffCondition)MemberwiseClone();
+        }
+    }
+}

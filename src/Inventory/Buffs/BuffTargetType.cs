@@ -1,0 +1,11 @@
+namespace Inventory.Buffs
+{
+    public enum BuffTargetType
+    {
+        Default,
+        GuildianType,
+        World,
+        Node,
+        QuestType
+    }
+}

@@ -1,0 +1,8 @@
+namespace Inventory.Guildians
+{
+    public enum GuildianAbilityApplicationType
+    {
+        Additive,
+        Multiplicative
+    }
+}

@@ -1,0 +1,12 @@
+namespace Inventory.Guildians
+{
+    public enum GuildianAbilityType
+    {
+        BossAttack,
+        NonBossAttack,
+        DefendAll,
+        HealAll,
+        NodeGoldReward,
+        XpBoost
+    }
+}

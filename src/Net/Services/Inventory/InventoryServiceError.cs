@@ -1,0 +1,10 @@
+namespace Net.Services.Inventory
+{
+	public enum InventoryServiceError
+	{
+		GetCatalogInvalidParams,
+		GetInventoryInvalidParams,
+		InternalServerError,
+		ContainerNotOwned
+	}
+}

@@ -1,0 +1,8 @@
+namespace Sounds
+{
+    public enum MusicTracks
+    {
+        Forest,
+        Vault
+    }
+}

@@ -1,0 +1,10 @@
+namespace Sounds
+{
+    public enum SoundGroup
+    {
+        DEFAULT,
+        Vault,
+        CardCastle,
+        Zone
+    }
+}

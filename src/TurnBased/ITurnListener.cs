@@ -1,0 +1,7 @@
+namespace TurnBased
+{
+    public interface ITurnListener
+    {
+        void onNextTurnStarted();
+    }
+}

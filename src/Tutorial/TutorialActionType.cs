@@ -1,0 +1,12 @@
+namespace Tutorial
+{
+	public enum TutorialActionType
+	{
+		UIControllerOpened,
+		UIControllerClosed,
+		ItemEarned,
+		QuestLevelChanged,
+		QuestCompleted,
+		QuestUnlocked
+	}
+}

@@ -1,0 +1,11 @@
+using System;
+
+namespace Tutorial
+{
+	[Serializable]
+	public class UIArrowIndicator
+	{
+		public string GameObjectName;
+		public UIArrowOrientation UIArrowOrientation;
+	}
+}

@@ -1,0 +1,10 @@
+namespace Tutorial
+{
+	public enum UIArrowOrientation
+	{
+		Right,
+		Left,
+		Up,
+		Down
+	}
+}

@@ -1,0 +1,14 @@
+namespace UI
+{
+    public enum UIViewType
+    {
+        Hud,
+        Quest,
+        City,
+        Store,
+        Settings,
+        WorldMap,
+        FirstTimeItem,
+        QuestNoticeBoard
+    }
+}

@@ -1,0 +1,10 @@
+namespace Unlocks
+{
+    public enum UnlockType
+    {
+        None,
+        Level,
+        QuestCompleted,
+        QuestNodeLevel
+    }
+}

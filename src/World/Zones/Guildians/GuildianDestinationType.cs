@@ -1,0 +1,10 @@
+namespace World.Zones.Guildians
+{
+    public enum GuildianDestinationType
+    {
+        None,
+        GuildHall,
+        City,
+        QuestNode
+    }
+}

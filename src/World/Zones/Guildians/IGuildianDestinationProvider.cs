@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace World.Zones.Guildians
+{
+    public interface IGuildianDestinationProvider
+    {
+        Vector3 GetGuildianDestination();
+    }
+}

@@ -1,0 +1,12 @@
+using System;
+
+namespace World.Zones.Quests
+{
+	[Serializable]
+	public class QuestTypeCurveParams
+	{
+		public int BaseValue;
+		public double GrowthRate;
+		public float LimitToInfinity;
+	}
+}

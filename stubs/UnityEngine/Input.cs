@@ -1,0 +1,136 @@
+// Stand-in for UnityEngine.Input (Unity engine): mouse, touches, axes and scroll, set by the host through the stand-in members SetMouse, SetTouches, SetAxis and SetScroll.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public enum TouchPhase
+	{
+		Began = 0,
+		Moved = 1,
+		Stationary = 2,
+		Ended = 3,
+		Canceled = 4
+	}
+
+	public struct Touch
+	{
+		public int fingerId { get; set; }
+		public Vector2 position { get; set; }
+		public Vector2 deltaPosition { get; set; }
+		public TouchPhase phase { get; set; }
+	}
+
+	public static class Input
+	{
+		private const int MOUSE_BUTTONS = 3;
+
+		private static Vector3 mouse;
+		private static readonly bool[] buttonHeld = new bool[MOUSE_BUTTONS];
+		private static readonly bool[] buttonDown = new bool[MOUSE_BUTTONS];
+		private static readonly bool[] buttonUp = new bool[MOUSE_BUTTONS];
+		private static Vector2 scroll;
+		private static Touch[] currentTouches = new Touch[0];
+		private static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
+
+		static Input()
+		{
+			Engine.Resetting += clear;
+		}
+
+		private static void clear()
+		{
+			mouse = Vector3.zero;
+			Array.Clear(buttonHeld, 0, MOUSE_BUTTONS);
+			Array.Clear(buttonDown, 0, MOUSE_BUTTONS);
+			Array.Clear(buttonUp, 0, MOUSE_BUTTONS);
+			scroll = Vector2.zero;
+			currentTouches = new Touch[0];
+			axes.Clear();
+		}
+
+		// The host is a desktop player: no touch screen.
+		public static bool touchSupported { get { return false; } }
+
+		public static Vector3 mousePosition { get { return mouse; } }
+		public static Vector2 mouseScrollDelta { get { return scroll; } }
+
+		public static bool GetMouseButton(int button) { return checkButton(button) && buttonHeld[button]; }
+		public static bool GetMouseButtonDown(int button) { return checkButton(button) && buttonDown[button]; }
+		public static bool GetMouseButtonUp(int button) { return checkButton(button) && buttonUp[button]; }
+
+		private static bool checkButton(int button)
+		{
+			if (button < 0) throw new ArgumentException("Invalid mouse button index.");
+			return button < MOUSE_BUTTONS;
+		}
+
+		public static int touchCount { get { return currentTouches.Length; } }
+		public static Touch[] touches { get { return (Touch[])currentTouches.Clone(); } }
+
+		public static Touch GetTouch(int index)
+		{
+			if (index < 0 || index >= currentTouches.Length) throw new ArgumentException("Index out of bounds.");
+			return currentTouches[index];
+		}
+
+		// A named axis (a key bound to it in Unity's input settings): its value while set.
+		public static float GetAxisRaw(string axisName)
+		{
+			return axes.TryGetValue(axisName, out float v) ? v : 0f;
+		}
+
+		// Stand-in: moves the mouse and holds or releases the left button; a change of the button shows
+		// in GetMouseButtonDown/Up for the next frame.
+		public static void SetMouse(Vector3 position, bool held)
+		{
+			SetMouse(position, held, 0);
+		}
+
+		public static void SetMouse(Vector3 position, bool held, int button)
+		{
+			mouse = position;
+			if (!checkButton(button)) return;
+			if (held && !buttonHeld[button]) buttonDown[button] = true;
+			if (!held && buttonHeld[button]) buttonUp[button] = true;
+			buttonHeld[button] = held;
+		}
+
+		// Stand-in: the touches on screen for the next frame. Ended and cancelled touches are gone after
+		// it; the others stay put (Stationary, no delta) until set again.
+		public static void SetTouches(params Touch[] newTouches)
+		{
+			currentTouches = newTouches != null ? (Touch[])newTouches.Clone() : new Touch[0];
+		}
+
+		// Stand-in: the value of a named axis, kept until set again (0 releases it).
+		public static void SetAxis(string axisName, float value)
+		{
+			axes[axisName] = value;
+		}
+
+		// Stand-in: the mouse wheel's movement in the next frame.
+		public static void SetScroll(float amount)
+		{
+			scroll = new Vector2(0f, amount);
+		}
+
+		// Stand-in: called by the Engine at the end of each frame; Down/Up flags and the wheel last one frame.
+		public static void EndFrame()
+		{
+			Array.Clear(buttonDown, 0, MOUSE_BUTTONS);
+			Array.Clear(buttonUp, 0, MOUSE_BUTTONS);
+			scroll = Vector2.zero;
+			List<Touch> kept = new List<Touch>();
+			foreach (Touch t in currentTouches)
+			{
+				if (t.phase == TouchPhase.Ended || t.phase == TouchPhase.Canceled) continue;
+				Touch s = t;
+				s.phase = TouchPhase.Stationary;
+				s.deltaPosition = Vector2.zero;
+				kept.Add(s);
+			}
+			currentTouches = kept.ToArray();
+		}
+	}
+}

@@ -1,0 +1,170 @@
+// Stand-in for UnityEngine.JsonUtility (Unity engine): JSON to and from serialized fields with Unity's rules (see SerializedFields).
+using System;
+using System.Collections;
+using System.Globalization;
+using System.Reflection;
+using System.Text;
+using System.Text.Json;
+using UnityEngine.Serialization;
+
+namespace UnityEngine
+{
+	public static class JsonUtility
+	{
+		internal static readonly JsonDocumentOptions Options = new JsonDocumentOptions { AllowTrailingCommas = true, CommentHandling = JsonCommentHandling.Skip };
+
+		public static T FromJson<T>(string json)
+		{
+			if (string.IsNullOrEmpty(json)) return default(T);
+			return (T)Read(Parse(json), typeof(T), null, null, typeof(T).Name, false);
+		}
+
+		public static void FromJsonOverwrite(string json, object objectToOverwrite)
+		{
+			if (string.IsNullOrEmpty(json) || objectToOverwrite == null) return;
+			Overwrite(Parse(json), objectToOverwrite, false);
+		}
+
+		// Unity's compact form: serialized fields in order, enums as numbers, null arrays as [] and null strings as "".
+		public static string ToJson(object obj)
+		{
+			if (obj == null) return "";
+			var sb = new StringBuilder();
+			Write(sb, obj, 0);
+			return sb.ToString();
+		}
+
+		private static JsonElement Parse(string json)
+		{
+			try { return JsonDocument.Parse(json, Options).RootElement; }
+			catch (JsonException e) { throw new ArgumentException("JSON parse error: " + e.Message); }
+		}
+
+		// Applies the JSON object's keys to the serialized fields of target. With fill, new objects made on the way are filled first (Resources).
+		internal static void Overwrite(JsonElement json, object target, bool fill)
+		{
+			if (json.ValueKind != JsonValueKind.Object) return;
+			if (target is GameObject go) { ReadGameObject(json, go); return; }
+			FieldInfo[] fields = SerializedFields.Fields(target.GetType());
+			foreach (JsonProperty p in json.EnumerateObject())
+			{
+				FieldInfo f = Array.Find(fields, x => x.Name == p.Name);
+				if (f != null) f.SetValue(target, Read(p.Value, f.FieldType, f.GetValue(target), target as Component ?? Owner, f.Name, fill));
+				else if (p.Name == "name" && target is Object o && p.Value.ValueKind == JsonValueKind.String) o.name = p.Value.GetString();
+			}
+		}
+
+		[ThreadStatic] private static Component Owner;
+
+		private static object Read(JsonElement e, Type t, object existing, Component owner, string name, bool fill)
+		{
+			if (e.ValueKind == JsonValueKind.Null) return t == typeof(string) ? "" : t.IsValueType ? existing : null;
+			if (t == typeof(string)) return e.ValueKind == JsonValueKind.String ? e.GetString() : e.GetRawText();
+			if (t == typeof(bool)) return e.ValueKind == JsonValueKind.True || (e.ValueKind == JsonValueKind.Number && e.GetDouble() != 0);
+			if (t.IsEnum) return e.ValueKind == JsonValueKind.Number ? Enum.ToObject(t, e.GetInt64()) : existing;
+			if (t.IsPrimitive)
+			{
+				if (e.ValueKind == JsonValueKind.String) return Convert.ChangeType(e.GetString(), t, CultureInfo.InvariantCulture);
+				if (e.ValueKind != JsonValueKind.Number) return existing;
+				if (t == typeof(ulong) && e.TryGetUInt64(out ulong u)) return u;
+				return e.TryGetInt64(out long l) ? Convert.ChangeType(l, t) : Convert.ChangeType(e.GetDouble(), t);
+			}
+			if (t.IsArray || SerializedFields.IsList(t))
+			{
+				if (e.ValueKind != JsonValueKind.Array) return existing;
+				Type elem = t.IsArray ? t.GetElementType() : t.GetGenericArguments()[0];
+				IList items = t.IsArray ? Array.CreateInstance(elem, e.GetArrayLength()) : (IList)Activator.CreateInstance(t);
+				int i = 0;
+				foreach (JsonElement item in e.EnumerateArray())
+				{
+					object v = Read(item, elem, null, owner, name, fill);
+					if (t.IsArray) items[i++] = v; else items.Add(v);
+				}
+				return items;
+			}
+			if (e.ValueKind != JsonValueKind.Object) return existing;
+			object target = existing is Object o && !o ? null : existing;
+			if (target == null)
+			{
+				if (typeof(Object).IsAssignableFrom(t)) target = SerializedFields.NewObject(t, name, owner, fill);
+				else
+				{
+					target = SerializedFields.New(t);
+					if (fill) SerializedFields.Fill(target);
+				}
+			}
+			if (target == null) return null;
+			Component outer = Owner;
+			Owner = owner;
+			try { Overwrite(e, target, fill); }
+			finally { Owner = outer; }
+			return target;
+		}
+
+		// A GameObject in the prefab format of Resources.cs: name, active, layer, components, children.
+		internal static void ReadGameObject(JsonElement json, GameObject go)
+		{
+			if (json.TryGetProperty("name", out JsonElement n)) go.name = n.GetString();
+			if (json.TryGetProperty("layer", out JsonElement layer)) go.layer = layer.GetInt32();
+			if (json.TryGetProperty("components", out JsonElement comps))
+				foreach (JsonElement c in comps.EnumerateArray())
+				{
+					string typeName = c.GetProperty("$type").GetString();
+					Type type = FindType(typeName) ?? throw new ArgumentException("Unknown component type " + typeName);
+					Overwrite(c, go.AddComponentInternal(type, Engine.FillsNew(go), true), true);
+				}
+			if (json.TryGetProperty("children", out JsonElement children))
+				foreach (JsonElement c in children.EnumerateArray())
+				{
+					var child = new GameObject("GameObject");
+					child.transform.SetParent(go.transform, false);
+					ReadGameObject(c, child);
+				}
+			if (json.TryGetProperty("active", out JsonElement active)) go.SetActive(active.GetBoolean());
+		}
+
+		private static Type FindType(string name)
+		{
+			foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies())
+			{
+				Type t = a.GetType(name, false);
+				if (t != null) return t;
+			}
+			return null;
+		}
+
+		private static void Write(StringBuilder sb, object v, int depth)
+		{
+			if (v == null || (v is Object o && !o)) { sb.Append("null"); return; }
+			Type t = v.GetType();
+			if (v is string s) sb.Append(JsonSerializer.Serialize(s));
+			else if (v is bool b) sb.Append(b ? "true" : "false");
+			else if (t.IsEnum) sb.Append(Convert.ToInt64(v).ToString(CultureInfo.InvariantCulture));
+			else if (v is float f) sb.Append(f.ToString("R", CultureInfo.InvariantCulture));
+			else if (v is double d) sb.Append(d.ToString("R", CultureInfo.InvariantCulture));
+			else if (t.IsPrimitive) sb.Append(Convert.ToString(v, CultureInfo.InvariantCulture));
+			else if (v is IList list)
+			{
+				sb.Append('[');
+				for (int i = 0; i < list.Count; i++) { if (i > 0) sb.Append(','); Write(sb, list[i], depth + 1); }
+				sb.Append(']');
+			}
+			else
+			{
+				sb.Append('{');
+				int n = 0;
+				if (depth < 10)
+					foreach (FieldInfo field in SerializedFields.Fields(t))
+					{
+						if (n++ > 0) sb.Append(',');
+						sb.Append(JsonSerializer.Serialize(field.Name)).Append(':');
+						object fv = field.GetValue(v);
+						if (fv == null && (field.FieldType.IsArray || SerializedFields.IsList(field.FieldType))) sb.Append("[]");
+						else if (fv == null && field.FieldType == typeof(string)) sb.Append("\"\"");
+						else Write(sb, fv, depth + 1);
+					}
+				sb.Append('}');
+			}
+		}
+	}
+}
