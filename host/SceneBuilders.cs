@@ -5,12 +5,13 @@ using System.Reflection;
 using AppSceneManagement;
 using Boot;
 using LoginCreate;
+using World;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
 namespace Host
 {
-	public static class SceneBuilders
+	public static partial class SceneBuilders
 	{
 		public static void Register(bool dev)
 		{
@@ -27,6 +28,14 @@ namespace Host
 				LoginCreateView view = new GameObject("LoginCreateView").AddComponent<LoginCreateView>();
 				view.LoginRequiredContainer.gameObject.SetActive(false);
 			});
+			SceneManager.Register("World", () =>
+			{
+				GameObject root = new GameObject("AppSceneRoot");
+				root.AddComponent<AppSceneRoot>();
+				new GameObject("WorldSceneStartup").AddComponent<WorldSceneStartup>().transform.SetParent(root.transform, false);
+			});
+			RegisterZones();
+			RegisterVaultAndCastle();
 		}
 
 		/// <summary>A serialized private field of a scene object, as the scene file would wire it.</summary>
