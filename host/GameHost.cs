@@ -142,6 +142,7 @@ namespace Host
 			PointerEventData data = Pointer(from);
 			data.pressPosition = data.position;
 			data.pointerDrag = from;
+			Input.SetMouse(data.position, true);
 			Send<IPointerDownHandler>(from, data, (h, d) => h.OnPointerDown(d));
 			Engine.Step();
 			data.dragging = true;
@@ -151,6 +152,7 @@ namespace Host
 				Vector2 next = Vector2.Lerp(start, end, step / 5f);
 				data.delta = next - data.position;
 				data.position = next;
+				Input.SetMouse(next, true);
 				Send<IDragHandler>(from, data, (h, d) => h.OnDrag(d));
 				if (step == 1)
 				{
@@ -160,6 +162,7 @@ namespace Host
 				Engine.Step();
 			}
 			data.dragging = false;
+			Input.SetMouse(data.position, false);
 			Send<IPointerUpHandler>(from, data, (h, d) => h.OnPointerUp(d));
 			Engine.Step();
 			return "";

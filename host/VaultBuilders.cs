@@ -1,10 +1,77 @@
-// The ChestInventory and CardCastle scenes as the host builds them.
+// The ChestInventory and CardCastle scenes as the host builds them: the additive scene root, the
+// cameras the code finds by name, an EventSystem, the scene views and the templates they clone.
+using AppSceneManagement;
+using ChestInventory;
+using QuadaZa;
+using QuadaZa.Collection;
+using QuadaZa.Equipped;
+using QuadaZa.Filtering;
+using QuadaZa.SlotCategories;
+using TMPro;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
 namespace Host
 {
 	public static partial class SceneBuilders
 	{
+		static readonly string[] SlotCategories = { "Guildians", "Quests", "Nodes" };
+
 		static void RegisterVaultAndCastle()
 		{
+			SceneManager.Register("ChestInventory", () =>
+			{
+				new GameObject("AdditiveAppSceneRoot").AddComponent<AdditiveAppSceneRoot>();
+				new GameObject("EventSystem").AddComponent<EventSystem>();
+				ChestInventorySceneView view = new GameObject("ChestInventorySceneView").AddComponent<ChestInventorySceneView>();
+				view.CameraJumpTweenDestinations = new[] { Child(view.transform, "CameraJumpTweenDestination0", new Vector3(-2f, 3f, -8f)),
+					Child(view.transform, "CameraJumpTweenDestination1", new Vector3(2f, 3f, -8f)) };
+				Field<Transform>(view, "CameraJumpTweenStart").position = new Vector3(0f, 5f, -15f);
+				Field<Transform>(view, "CameraJumpTweenStartMultiRow").position = new Vector3(0f, 8f, -20f);
+				view.RewardsRevealedDestination.position = new Vector3(0f, 0f, -10f);
+				new GameObject("ChestInventoryView").AddComponent<ChestInventoryView>().transform.SetParent(view.transform, false);
+				new GameObject("RewardView").AddComponent<RewardView>().transform.SetParent(view.RewardsGridView.transform, false);
+			});
+			SceneManager.Register("CardCastle", () =>
+			{
+				new GameObject("AdditiveAppSceneRoot").AddComponent<AdditiveAppSceneRoot>();
+				new GameObject("CardEquipmentCamera").AddComponent<Camera>();
+				new GameObject("CardEquipmentCamera3D").AddComponent<Camera>();
+				new GameObject("EventSystem").AddComponent<EventSystem>();
+				new GameObject("CardCastleSceneView").AddComponent<CardCastleSceneView>();
+
+				Transform categories = new GameObject("BuffSlotCategoriesView").AddComponent<BuffSlotCategoriesView>().transform;
+				foreach (string category in SlotCategories)
+				{
+					BuffSlotCategoryView categoryView = new GameObject(category + "Category").AddComponent<BuffSlotCategoryView>();
+					categoryView.transform.SetParent(categories, false);
+					categoryView.SlotCategoryModel = Resources.Load<SlotCategoryModel>("SlotCategories/" + category);
+				}
+				categories.GetChild(0).GetComponent<Toggle>().isOn = true;
+
+				FilterOptionsView filter = new GameObject("FilterOptionsView").AddComponent<FilterOptionsView>();
+				Field<TMP_Dropdown>(filter, "BuffTargetSubTypeDropDown").gameObject.SetActive(false);
+
+				// Cards are dragged rightwards out of the collection onto the slots of the equipped page.
+				BuffCardCollectionView collection = new GameObject("BuffCardCollectionView").AddComponent<BuffCardCollectionView>();
+				collection.transform.position = new Vector3(200f, 500f, 0f);
+				Field<Component>(Field<BuffCardListEntryView>(collection, "FirstCardListEntryViewInstance"), "BuffCardCollectionSpawnArea").gameObject.AddComponent<RectTransform>();
+
+				EquippedBuffCardsView equipped = new GameObject("EquippedBuffCardsView").AddComponent<EquippedBuffCardsView>();
+				equipped.transform.position = new Vector3(1200f, 500f, 0f);
+				BuffCardSlotView slot = Field<BuffCardSlotView>(Field<BuffCardSlotGroupView>(equipped, "FirstCardGroupViewInstance"), "FirstCardSlotViewInstance");
+				Field<Component>(slot, "CardSlotEquipArea").gameObject.AddComponent<RectTransform>();
+			});
+		}
+
+		static Transform Child(Transform parent, string name, Vector3 position)
+		{
+			Transform child = new GameObject(name).transform;
+			child.SetParent(parent, false);
+			child.position = position;
+			return child;
 		}
 	}
 }

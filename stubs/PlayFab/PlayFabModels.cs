@@ -38,7 +38,7 @@ namespace PlayFab
     {
         Success, Unknown, InvalidParams, NotAuthenticated, AccountNotFound, InvalidSteamTicket, AccountAlreadyLinked,
         LinkedAccountAlreadyClaimed, AccountNotLinked, InsufficientFunds, ItemNotFound, StoreNotFound, CatalogNotFound,
-        WrongVirtualCurrency, WrongPrice, ContainerNotOwned, NotImplemented, PurchaseDoesNotExist, PaymentNotAuthorized
+        WrongVirtualCurrency, WrongPrice, ContainerNotOwned, NotImplemented, PurchaseDoesNotExist, PaymentNotAuthorized, InvalidTitleId
     }
 
     public class PlayFabError

@@ -46,6 +46,7 @@ namespace PlayFab
 
     public class PlayFabTitle
     {
+        public string TitleId;
         public string PrimaryCatalogVersion;
         public Dictionary<string, List<CatalogItem>> Catalogs = new Dictionary<string, List<CatalogItem>>();
         // catalog version -> store id -> store items
@@ -148,6 +149,7 @@ namespace PlayFab
 
         internal static LoginResult Login(Func<PlayFabAccount, bool> match, Action<PlayFabAccount> link, bool create)
         {
+            if (PlayFabSettings.TitleId != Title.TitleId) throw Error(PlayFabErrorCode.InvalidTitleId, "Invalid title id: " + PlayFabSettings.TitleId);
             var account = Accounts.FirstOrDefault(match);
             bool created = false;
             if (account == null)
@@ -353,13 +355,6 @@ namespace PlayFab
             if (request.ProviderName != "Steam") throw Error(PlayFabErrorCode.NotImplemented, "Payment provider not supported: " + request.ProviderName);
             Steamworks.SteamClientStandIn.InitTxn(ulong.Parse(order.OrderId));
             return new PayForPurchaseResult { OrderId = order.OrderId, Status = "Init", PurchaseCurrency = order.Currency, PurchasePrice = price };
-        }
-
-        /// <summary>Marks an order paid (what the payment provider reports after the user authorizes).</summary>
-        public static void MarkOrderPaid(string orderId)
-        {
-            Order order;
-            if (orders.TryGetValue(orderId, out order)) order.Paid = true;
         }
 
         internal static ConfirmPurchaseResult ConfirmPurchase(string orderId)
