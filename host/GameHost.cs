@@ -161,6 +161,7 @@ namespace Host
 				}
 				Engine.Step();
 			}
+			Engine.Run(0.5f); // the pointer rests on the target a moment before it is released
 			data.dragging = false;
 			Input.SetMouse(data.position, false);
 			Send<IPointerUpHandler>(from, data, (h, d) => h.OnPointerUp(d));

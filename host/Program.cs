@@ -1,5 +1,5 @@
 // The console host: plays the Unity player's part. It loads the Boot scene, runs frames and reads
-// one command a line from standard input (see GameHost.Execute); at the end of input it quits.
+// one command a line from standard input (see GameHost.Execute); at the end of input, or when the game calls Application.Quit, it quits.
 using System;
 using System.Linq;
 
@@ -11,7 +11,7 @@ namespace Host
 		{
 			var game = new GameHost(args.Contains("--dev"));
 			string line;
-			while (!game.Quit && (line = Console.ReadLine()) != null)
+			while (!game.Quit && !UnityEngine.Application.QuitRequested && (line = Console.ReadLine()) != null)
 			{
 				string output = game.Execute(line);
 				if (output.Length > 0)

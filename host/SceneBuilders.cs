@@ -5,9 +5,11 @@ using System.Reflection;
 using AppSceneManagement;
 using Boot;
 using LoginCreate;
+using Tutorial;
 using World;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 
 namespace Host
 {
@@ -36,6 +38,13 @@ namespace Host
 			});
 			RegisterZones();
 			RegisterVaultAndCastle();
+		}
+
+		/// <summary>The tutorial step that a press of this button completes, as the scene wires it.</summary>
+		static void TutorialButton(Button button, TutorialStep step)
+		{
+			ButtonTutorialView view = button.gameObject.AddComponent<ButtonTutorialView>();
+			typeof(ButtonTutorialView).GetField("tutorialStepID", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(view, (int)step);
 		}
 
 		/// <summary>A serialized private field of a scene object, as the scene file would wire it.</summary>

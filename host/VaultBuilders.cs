@@ -8,6 +8,7 @@ using QuadaZa.Equipped;
 using QuadaZa.Filtering;
 using QuadaZa.SlotCategories;
 using TMPro;
+using Tutorial;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
@@ -31,8 +32,12 @@ namespace Host
 				Field<Transform>(view, "CameraJumpTweenStart").position = new Vector3(0f, 5f, -15f);
 				Field<Transform>(view, "CameraJumpTweenStartMultiRow").position = new Vector3(0f, 8f, -20f);
 				view.RewardsRevealedDestination.position = new Vector3(0f, 0f, -10f);
-				new GameObject("ChestInventoryView").AddComponent<ChestInventoryView>().transform.SetParent(view.transform, false);
-				new GameObject("RewardView").AddComponent<RewardView>().transform.SetParent(view.RewardsGridView.transform, false);
+				ChestInventoryView chest = new GameObject("ChestInventoryView").AddComponent<ChestInventoryView>();
+				chest.transform.SetParent(view.transform, false);
+				TutorialButton(chest.Button, TutorialStep.OPEN_CHEST_5);
+				RewardView reward = new GameObject("RewardView").AddComponent<RewardView>();
+				reward.transform.SetParent(view.RewardsGridView.transform, false);
+				Field<Component>(reward, "DuplicateGoldText").transform.SetParent(Field<Transform>(reward, "DuplicateTextContainer"), false);
 			});
 			SceneManager.Register("CardCastle", () =>
 			{
@@ -40,7 +45,8 @@ namespace Host
 				new GameObject("CardEquipmentCamera").AddComponent<Camera>();
 				new GameObject("CardEquipmentCamera3D").AddComponent<Camera>();
 				new GameObject("EventSystem").AddComponent<EventSystem>();
-				new GameObject("CardCastleSceneView").AddComponent<CardCastleSceneView>();
+				CardCastleSceneView castle = new GameObject("CardCastleSceneView").AddComponent<CardCastleSceneView>();
+				TutorialButton(Field<Button>(castle, "CloseButton"), TutorialStep.CLOSE_CARD_CASTLE_8);
 
 				Transform categories = new GameObject("BuffSlotCategoriesView").AddComponent<BuffSlotCategoriesView>().transform;
 				foreach (string category in SlotCategories)
@@ -51,6 +57,7 @@ namespace Host
 				}
 				categories.GetChild(0).GetComponent<Toggle>().isOn = true;
 
+				// The first category uses no sub-types, so the scene starts with their dropdown hidden.
 				FilterOptionsView filter = new GameObject("FilterOptionsView").AddComponent<FilterOptionsView>();
 				Field<TMP_Dropdown>(filter, "BuffTargetSubTypeDropDown").gameObject.SetActive(false);
 

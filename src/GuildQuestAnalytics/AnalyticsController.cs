@@ -109,7 +109,7 @@ namespace GuildQuestAnalytics
         {
             foreach (BaseAnalytics ba in analyticSystems)
             {
-                ba.SendAnalytics(message, playerModel.playFabID, clientVersionController.currentTitleVersion);
+                ba.SendAnalytics(message, DIFramework.AppContext.Container.GetRegisteredInstance<PlayerModel>().playFabID, clientVersionController.currentTitleVersion);
             }
         }
     }

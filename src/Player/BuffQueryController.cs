@@ -71,9 +71,9 @@ namespace Player {
 			if (btt == BuffTargetType.GuildianType) { // guildian data checking
 				GuildianType gt = buffSpecificParameters.BuffGuildianType;
 				return (buffModel.BuffTargetType == BuffTargetType.GuildianType && buffModel.BuffTargetSubType.GetSubTypeValue<GuildianType>() == gt && buffModel.BuffEffectType == bet); // BuffTargetType.GuildianType matches what's in BuffModel
-			} else if (btt == BuffTargetType.World) {
+			} else if (btt == BuffTargetType.QuestType) {
 				QuestType qt = buffSpecificParameters.BuffQuestType;
-				return (buffModel.BuffTargetType == BuffTargetType.World && buffModel.BuffTargetSubType.GetSubTypeValue<QuestType>() == qt);
+				return (buffModel.BuffTargetType == BuffTargetType.QuestType && buffModel.BuffTargetSubType.GetSubTypeValue<QuestType>() == qt);
 			} else if (btt == BuffTargetType.Node) {
 				ConditionSubType conditionSubType = buffSpecificParameters.ConditionSubType;
 				return (buffModel.BuffTargetType == BuffTargetType.Node && int.Parse(buffModel.BuffTargetSubType.RawVal) == int.Parse(conditionSubType.RawVal)); // BuffTargetType.Node matches what's in BuffModel

@@ -23,7 +23,7 @@ namespace Tutorial
 
 		private void OnUIViewHidden (UIViewType uiViewType)
 		{
-			if (uiViewType == UIViewType.QuestNoticeBoard)
+			if (uiViewType == UIViewType.City)
 			{
 				if (hasListeners())
 				{
@@ -43,7 +43,7 @@ namespace Tutorial
 		private void OnUIViewShown (UIViewType uiViewType)
 		{
 	
-			if (uiViewType == UIViewType.QuestNoticeBoard)
+			if (uiViewType == UIViewType.City)
 			{
 				if (hasListeners())
 				{

@@ -82,6 +82,17 @@ namespace UnityEngine
 				}
 				return items;
 			}
+			if (e.ValueKind == JsonValueKind.String && PrefabRoot != null && (t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t)))
+			{
+				Transform found = PrefabRoot.transform;
+				foreach (string part in e.GetString().Split('/', StringSplitOptions.RemoveEmptyEntries))
+				{
+					Transform next = null;
+					for (int c = 0; found != null && c < found.childCount && next == null; c++) if (found.GetChild(c).name == part) next = found.GetChild(c);
+					found = next;
+				}
+				return found == null ? null : t == typeof(GameObject) ? (object)found.gameObject : found.gameObject.GetComponent(t);
+			}
 			if (e.ValueKind != JsonValueKind.Object) return existing;
 			object target = existing is Object o && !o ? null : existing;
 			if (target == null)
@@ -102,26 +113,49 @@ namespace UnityEngine
 		}
 
 		// A GameObject in the prefab format of Resources.cs: name, active, layer, components, children.
+		// A component field given as a string is the path (names joined by '/') of an object under the prefab's root; children
+		// are built before component fields are applied, so such paths resolve. A child named like one the components'
+		// placeholders already made (a field's name) is that placeholder.
 		internal static void ReadGameObject(JsonElement json, GameObject go)
 		{
-			if (json.TryGetProperty("name", out JsonElement n)) go.name = n.GetString();
-			if (json.TryGetProperty("layer", out JsonElement layer)) go.layer = layer.GetInt32();
-			if (json.TryGetProperty("components", out JsonElement comps))
-				foreach (JsonElement c in comps.EnumerateArray())
+			bool root = PrefabRoot == null;
+			if (root) PrefabRoot = go;
+			try
+			{
+				if (json.TryGetProperty("name", out JsonElement n)) go.name = n.GetString();
+				if (json.TryGetProperty("layer", out JsonElement layer)) go.layer = layer.GetInt32();
+				var added = new System.Collections.Generic.List<Component>();
+				if (json.TryGetProperty("components", out JsonElement comps))
+					foreach (JsonElement c in comps.EnumerateArray())
+					{
+						string typeName = c.GetProperty("$type").GetString();
+						Type type = FindType(typeName) ?? throw new ArgumentException("Unknown component type " + typeName);
+						added.Add(go.AddComponentInternal(type, Engine.FillsNew(go), true));
+					}
+				if (json.TryGetProperty("children", out JsonElement children))
+					foreach (JsonElement c in children.EnumerateArray())
+					{
+						GameObject child = null;
+						for (int i = 0; c.TryGetProperty("name", out JsonElement cn) && i < go.transform.childCount && child == null; i++)
+							if (go.transform.GetChild(i).name == cn.GetString()) child = go.transform.GetChild(i).gameObject;
+						if (child == null)
+						{
+							child = new GameObject("GameObject");
+							child.transform.SetParent(go.transform, false);
+						}
+						ReadGameObject(c, child);
+					}
+				if (added.Count > 0)
 				{
-					string typeName = c.GetProperty("$type").GetString();
-					Type type = FindType(typeName) ?? throw new ArgumentException("Unknown component type " + typeName);
-					Overwrite(c, go.AddComponentInternal(type, Engine.FillsNew(go), true), true);
+					int i = 0;
+					foreach (JsonElement c in comps.EnumerateArray()) Overwrite(c, added[i++], true);
 				}
-			if (json.TryGetProperty("children", out JsonElement children))
-				foreach (JsonElement c in children.EnumerateArray())
-				{
-					var child = new GameObject("GameObject");
-					child.transform.SetParent(go.transform, false);
-					ReadGameObject(c, child);
-				}
-			if (json.TryGetProperty("active", out JsonElement active)) go.SetActive(active.GetBoolean());
+				if (json.TryGetProperty("active", out JsonElement active)) go.SetActive(active.GetBoolean());
+			}
+			finally { if (root) PrefabRoot = null; }
 		}
+
+		[ThreadStatic] private static GameObject PrefabRoot;
 
 		private static Type FindType(string name)
 		{

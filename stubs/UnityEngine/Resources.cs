@@ -5,12 +5,15 @@
 // - ScriptableObject type: path.json read with JsonUtility into a new, filled instance; no file gives null.
 // - Component type (a prefab): a new asset GameObject named after the path, holding that component with its
 //   serialized fields filled (placeholders), then path.json (if any) applied with JsonUtility.FromJsonOverwrite.
+//   A path.json in the GameObject format below is that prefab GameObject, and Load gives its component of that type.
 //   A field of a component/GameObject type given as {...} is applied to the placeholder child it already holds.
 // - GameObject: path.json in this format, nested the same way for children:
 //     {"name": "Root", "active": true, "layer": 0,
 //      "components": [{"$type": "Full.Type.Name", "someField": 1, ...}],
 //      "children": [{"name": "Child", "components": [...]}]}
 //   Components are added (filled) in order, their other keys applied as fields. No file gives a blank GameObject.
+//   There a component or GameObject field may be given as a path string ("Child/GrandChild") naming an object of the
+//   prefab, and a child whose name is a field's placeholder child (the field's name) describes that placeholder.
 // - Other asset types (Texture2D, Sprite, Material, Mesh...): a blank placeholder named after the path, with path.json applied if present.
 // In any JSON read here, the key "name" on a UnityEngine.Object without a field of that name sets its name.
 // A loaded asset is cached per path and type (the same instance each Load); it is in no scene and runs no messages.
@@ -97,6 +100,12 @@ namespace UnityEngine
 					var go = new GameObject(name);
 					if (json != null) JsonUtility.ReadGameObject(Parse(json, path), go);
 					return go;
+				}
+				if (json != null && typeof(Component).IsAssignableFrom(type) && Parse(json, path).TryGetProperty("components", out _))
+				{
+					var prefab = new GameObject(name);
+					JsonUtility.ReadGameObject(Parse(json, path), prefab);
+					return prefab.GetComponent(type);
 				}
 				Object asset = SerializedFields.NewObject(type, name, null, true);
 				if (json != null) JsonUtility.Overwrite(Parse(json, path), asset, true);

@@ -31,7 +31,7 @@ namespace ChestInventory.Commands
             
 			SoundController.StopMusic();
 			SoundController.DeactivateSoundGroup (SoundGroup.Vault);
-			if (AppContext.Container.HasRegisteredInstance<WorldMapUIController>() && !AppContext.Container.GetRegisteredInstance<WorldMapUIController>().IsViewVisible)
+			if (!AppContext.Container.HasRegisteredInstance<WorldMapUIController>() || !AppContext.Container.GetRegisteredInstance<WorldMapUIController>().IsViewVisible)
 			{
 				SoundController.ActivateSoundGroup (SoundGroup.Zone);
 			}

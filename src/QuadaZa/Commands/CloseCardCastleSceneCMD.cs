@@ -38,8 +38,8 @@ namespace QuadaZa.Commands
             appSceneController.UnloadAdditiveScene(AppScene.CARD_CASTLE);
 
             SoundController.DeactivateSoundGroup(SoundGroup.CardCastle);
-            if (AppContext.Container.HasRegisteredInstance<WorldMapUIController>() 
-                && !AppContext.Container.GetRegisteredInstance<WorldMapUIController>().IsViewVisible)
+            if (!AppContext.Container.HasRegisteredInstance<WorldMapUIController>() 
+                || !AppContext.Container.GetRegisteredInstance<WorldMapUIController>().IsViewVisible)
             { 
                 SoundController.ActivateSoundGroup(SoundGroup.Zone);
             }

@@ -24,7 +24,7 @@ namespace UI.City
       {
         if (canvasScaler == null)
         {
-          canvasScaler = GetComponentInChildren<CanvasScaler>();
+          canvasScaler = GetComponentInChildren<CanvasScaler>(true);
         }
         return canvasScaler;
       }

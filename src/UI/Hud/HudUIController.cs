@@ -208,7 +208,7 @@ namespace UI.Hud
         private void UpdateChestCount(System.Collections.Generic.List<ItemModel> allChestTypes)
         {
             int allChestsCount = 0;
-            for (int i = 0; i < allChestTypes.Count; i++)
+            for (int i = 0; allChestTypes != null && i < allChestTypes.Count; i++)
             {
                 allChestsCount += allChestTypes[i].StackedCount;
             }

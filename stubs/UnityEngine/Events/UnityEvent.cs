@@ -1,4 +1,6 @@
-// Stand-in for UnityEngine.Events (Unity engine): UnityAction delegates and UnityEvent with runtime listeners called in the order added.
+// Stand-in for UnityEngine.Events (Unity engine): UnityAction delegates and UnityEvent with runtime listeners called in the order added,
+// after the persistent (inspector-wired) calls of serialized data: {"m_PersistentCalls": [{"m_Target": "path", "m_MethodName": "Name"}]},
+// the method without parameters of the first component of the target GameObject that has it.
 using System;
 using System.Collections.Generic;
 
@@ -11,6 +13,19 @@ namespace UnityEngine.Events
 	public abstract class UnityEventBase
 	{
 		private readonly List<Delegate> m_Calls = new List<Delegate>();
+		[SerializeField] private List<PersistentCall> m_PersistentCalls = new List<PersistentCall>();
+
+		protected void InvokePersistent()
+		{
+			foreach (PersistentCall call in m_PersistentCalls.ToArray())
+				if (call.m_Target != null)
+					foreach (Component c in call.m_Target.GetComponents<Component>())
+						if (c.GetType().GetMethod(call.m_MethodName, Type.EmptyTypes) is System.Reflection.MethodInfo m)
+						{
+							m.Invoke(c, null);
+							break;
+						}
+		}
 
 		protected void AddCall(Delegate call)
 		{
@@ -43,6 +58,13 @@ namespace UnityEngine.Events
 	}
 
 	[Serializable]
+	public class PersistentCall
+	{
+		public GameObject m_Target;
+		public string m_MethodName;
+	}
+
+	[Serializable]
 	public class UnityEvent : UnityEventBase
 	{
 		public void AddListener(UnityAction call) { AddCall(call); }
@@ -51,6 +73,7 @@ namespace UnityEngine.Events
 
 		public void Invoke()
 		{
+			InvokePersistent();
 			foreach (UnityAction call in CallsToInvoke<UnityAction>())
 				call();
 		}

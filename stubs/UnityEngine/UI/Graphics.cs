@@ -12,7 +12,9 @@ namespace UnityEngine.UI
 
 		public virtual Color color { get { return m_Color; } set { m_Color = value; } }
 
-		public virtual Material material { get { return m_Material; } set { m_Material = value; } }
+		static Material defaultMaterial;
+		// Unity's Graphic answers its default UI material while none is set.
+		public virtual Material material { get { if (m_Material) return m_Material; if (!defaultMaterial) defaultMaterial = new Material(Shader.Find("UI/Default")); return defaultMaterial; } set { m_Material = value; } }
 
 		public virtual bool raycastTarget { get { return m_RaycastTarget; } set { m_RaycastTarget = value; } }
 

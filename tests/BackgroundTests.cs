@@ -1,0 +1,343 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using AppContext = DIFramework.AppContext;
+using Host;
+using Inventory.Guildians;
+using Player;
+using PlayFab;
+using SaveGame;
+using Steamworks;
+using Tutorial;
+using UI.Commands;
+using UnityEngine;
+using UnityEngine.UI;
+using World;
+using World.Zones;
+using World.Zones.Guildhalls;
+using World.Zones.Quests;
+using Xunit;
+
+namespace Tests
+{
+	public class BackgroundTests
+	{
+		static T Get<T>() { return AppContext.Container.GetRegisteredInstance<T>(); }
+
+		static ZoneModel Zone0 { get { return Get<WorldModel>().ActiveZoneModels.First(z => z.ID == "zone0"); } }
+
+		static SaveGameData ServerSave()
+		{
+			return SaveGameData.FromBytes(Convert.FromBase64String(PlayFabServer.UserData["SaveGameData"].Value));
+		}
+
+		static void PauseZones()
+		{
+			Get<WorldController>().ActiveZoneControllers.ForEach(z => z.TurnDispatcher.Pause());
+		}
+
+		static bool WaitFor(Func<bool> condition, float seconds)
+		{
+			for (int frame = 0; frame < seconds * 30; frame++)
+			{
+				if (condition())
+					return true;
+				Engine.Step();
+			}
+			return condition();
+		}
+
+		static bool Shown(string name)
+		{
+			return GameObject.Find(name) != null;
+		}
+
+		[Fact]
+		public void SaveButtonWritesTheSaveAndASecondStartRestoresIt()
+		{
+			GameHost game = TestGame.Start(dev: false);
+			game.Execute("wait 10");
+			PauseZones();
+			PlayerModel player = Get<PlayerModel>();
+			QuestNodeModel node = Zone0.AllQuestNodeModelsInZone[0];
+			new PurchaseQuestCMD(node, node.AvailableQuestModels[0]).Execute();
+			new PurchaseQuestUpgradeCMD(node.CurrentQuestModel, 3).Execute();
+			player.InventoryModel.GoldCurrencyAmount = 1234;
+			player.PlayerLevelModel.AddExperience(150);
+			player.TutorialProgressData.ProgressMask = 0x1f;
+			GuildhallModel hall = Zone0.CityModels[0].GuildhallModels[0];
+			hall.CurrentCapacity = 2;
+			hall.SpawnTurns = 3;
+
+			game.Execute("click HudUIView(Clone)/SaveButton");
+			game.Execute("wait 4");
+			SaveGameData saved = ServerSave();
+			Assert.Equal(1234, saved.PlayerModelSaveData.GoldCurrencyAmount);
+			game.Execute("click SettingsButton");
+			DateTime time = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc).AddSeconds(saved.Timestamp);
+			Assert.Contains("Last Save Time: \\n" + time.ToString("yyyy/MM/dd - hh:mm:ss"), GameHost.Show());
+
+			game = new GameHost(false);
+			game.Execute("wait 10");
+			player = Get<PlayerModel>();
+			Assert.Equal(1234, player.InventoryModel.GoldCurrencyAmount);
+			Assert.Equal(2, player.PlayerLevelModel.Level);
+			Assert.Equal(40, player.PlayerLevelModel.ExperienceAmount);
+			Assert.Equal(0x1f, player.TutorialProgressData.ProgressMask);
+			node = Zone0.AllQuestNodeModelsInZone[0];
+			Assert.Same(node.AvailableQuestModels[0], node.CurrentQuestModel);
+			Assert.Equal(3, node.CurrentQuestModel.Level);
+			hall = Zone0.CityModels[0].GuildhallModels[0];
+			Assert.Equal(2, hall.CurrentCapacity);
+			Assert.Equal(3, hall.SpawnTurns);
+			Assert.Equal(GuildianType.Explorer, hall.GuildianItemModel.GuildianType);
+		}
+
+		[Fact]
+		public void SaveFormatKeepsHighQuestLevelsRechargeAndEmptyNodesAndGuildhalls()
+		{
+			int read;
+			QuestNodeSaveData quest = QuestNodeSaveData.FromBytes(new QuestNodeSaveData(false, true, 2, true, 1500, 0.6f).GetBytes(), 0, out read);
+			Assert.Equal(3, read);
+			Assert.Equal((false, true, 2, true, 1500, 0.6f), (quest.IsQuestEmpty, quest.Unlocked, quest.AvailableQuestsIndex, quest.IsRecharging, quest.Level, quest.NormalizedProgress));
+			QuestNodeSaveData empty = QuestNodeSaveData.FromBytes(new QuestNodeSaveData(true, true, 0, false, 0, 0).GetBytes(), 0, out read);
+			Assert.Equal((1, true, true), (read, empty.IsQuestEmpty, empty.Unlocked));
+			GuildhallSaveData hall = GuildhallSaveData.FromBytes(new GuildhallSaveData(4, (GuildianType)(-1), 3, 200).GetBytes(), 0, out read);
+			Assert.Equal((4, GuildianType.All, 3, 200), (hall.CityIndex, hall.GuildianType, hall.Capacity, hall.SpawnTurns));
+		}
+
+		[Fact]
+		public void OfflineTimeIsPlayedOnLoadAndTheWorldStartGoesOn()
+		{
+			GameHost game = TestGame.Start(dev: false);
+			game.Execute("wait 10");
+			QuestNodeModel node = Zone0.AllQuestNodeModelsInZone[0];
+			new PurchaseQuestCMD(node, node.AvailableQuestModels[0]).Execute();
+			game.Execute("click HudUIView(Clone)/SaveButton");
+			game.Execute("wait 4");
+			SaveGameData saved = ServerSave();
+
+			game = new GameHost(false);
+			PlayFabServer.ClockOffset = TimeSpan.FromHours(2);
+			Assert.True(WaitFor(() => Shown("OfflineProgressUIView(Clone)"), 10));
+			Assert.Contains("(You were away for 2", GameHost.Show());
+			Assert.False(Shown("HudUIView(Clone)"));
+			Assert.True(WaitFor(() => !Shown("OfflineProgressUIView(Clone)"), 30));
+			Assert.True(Shown("HudUIView(Clone)"));
+			PlayerModel player = Get<PlayerModel>();
+			Assert.True(player.InventoryModel.GoldCurrencyAmount > saved.PlayerModelSaveData.GoldCurrencyAmount);
+			Assert.True(player.PlayerLevelModel.Level > saved.PlayerModelSaveData.Level || player.PlayerLevelModel.ExperienceAmount > saved.PlayerModelSaveData.Experience);
+		}
+
+		[Fact]
+		public void MigrationLinksThisSteamUserToTheAccountOfTheGivenId()
+		{
+			GameHost game = TestGame.Start(dev: false);
+			game.Execute("wait 10");
+			PlayFabAccount steamAccount = PlayFabServer.CurrentAccount;
+			var old = new PlayFabAccount { PlayFabId = "OLDACCOUNT1", CustomId = "olduser42", Created = PlayFabServer.Now };
+			PlayFabServer.Accounts.Add(old);
+			PlayFabServer.Save();
+			game.Execute("click SettingsButton");
+
+			game.Execute("click ShowMigrationButton");
+			game.Execute("type idInputField olduser42");
+			game.Execute("click migrateButton");
+			game.Execute("click confirmButton");
+			game.Execute("wait 2");
+			Assert.True(Shown("MigrationView/successLayout"));
+			Assert.False(Shown("MigrationView/errorLayout"));
+			Assert.Equal(SteamClientStandIn.SteamId.ToString(), old.SteamId);
+			Assert.Null(steamAccount.SteamId);
+			Assert.Same(old, PlayFabServer.CurrentAccount);
+
+			game = new GameHost(false);
+			game.Execute("wait 5");
+			Assert.Equal("OLDACCOUNT1", PlayFabServer.CurrentAccount.PlayFabId);
+		}
+
+		[Fact]
+		public void MigrationWithAnUnknownIdShowsTheErrorAndSavingGoesOn()
+		{
+			GameHost game = TestGame.Start(dev: false);
+			game.Execute("wait 10");
+			game.Execute("click SettingsButton");
+			game.Execute("click ShowMigrationButton");
+			game.Execute("type idInputField nosuchuser");
+			game.Execute("click migrateButton");
+			game.Execute("click confirmButton");
+			game.Execute("wait 2");
+			Assert.True(Shown("MigrationView/errorLayout"));
+			Assert.True(Shown("MigrationView/closeErrorButton"));
+			Assert.False(Shown("MigrationView/criticalError"));
+			game.Execute("wait 620");
+			Assert.True(PlayFabServer.UserData.ContainsKey("SaveGameData"));
+		}
+
+		[Fact]
+		public void LoggedInElsewhereStopsSavingPausesZonesAndWarns()
+		{
+			GameHost game = TestGame.Start(dev: false);
+			game.Execute("wait 10");
+			SteamClientStandIn.RaiseServersDisconnected(EResult.k_EResultLoggedInElsewhere);
+			game.Execute("wait 1");
+			Assert.Contains("Logged in on another machine", GameHost.Show());
+			Assert.All(Get<WorldController>().ActiveZoneControllers, z => Assert.False(z.TurnDispatcher.IsActive));
+			game.Execute("wait 600");
+			Assert.False(PlayFabServer.UserData.ContainsKey("SaveGameData"));
+		}
+
+		[Fact]
+		public void TitleVersionIsCheckedAgainEvery300Seconds()
+		{
+			GameHost game = TestGame.Start(dev: false);
+			game.Execute("wait 10");
+			PlayFabServer.Title.TitleData["TITLE_DATA_VERSION"] = "02";
+			game.Execute("wait 280");
+			Assert.True(Get<ClientVersion.ClientVersionController>().IsUpToDate);
+			game.Execute("wait 20");
+			Assert.False(Get<ClientVersion.ClientVersionController>().IsUpToDate);
+			Assert.Contains("A new version has been made ready", GameHost.Show());
+		}
+
+		static Button TutorialButton(int step)
+		{
+			var view = new GameObject("TutorialButton" + step).AddComponent<ButtonTutorialView>();
+			typeof(ButtonTutorialView).GetField("tutorialStepID", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(view, step);
+			return view.GetComponent<Button>();
+		}
+
+		static void Press(GameHost game, Button button)
+		{
+			button.onClick.Invoke();
+			game.Execute("wait 0.2");
+		}
+
+		[Fact]
+		public void TutorialStepsCompleteFromTheirTriggersAfterTheirPreviousStep()
+		{
+			GameHost game = TestGame.Start(dev: false);
+			game.Execute("wait 10");
+			PauseZones();
+			TutorialProgressData progress = Get<PlayerModel>().TutorialProgressData;
+			QuestNodeModel node = Zone0.AllQuestNodeModelsInZone[0];
+			new PurchaseQuestCMD(node, node.AvailableQuestModels[0]).Execute();
+			game.Execute("wait 0.1");
+			Assert.Equal(1, progress.ProgressMask);
+			Assert.True(Shown("TutorialWorldArrow(Clone)") && Shown("TutorialWorldRing(Clone)"));
+			new PurchaseQuestUpgradeCMD(node.CurrentQuestModel, 1).Execute();
+			game.Execute("wait 0.1");
+			Assert.Equal(3, progress.ProgressMask);
+			Assert.False(Shown("TutorialWorldArrow(Clone)"));
+
+			Press(game, TutorialButton(5));
+			Assert.False(progress.IsStepComplete(TutorialStep.OPEN_CHEST_5));
+			progress.CompleteStep(TutorialStep.DEFEAT_BOSS_4);
+			Press(game, TutorialButton(5));
+			Assert.True(progress.IsStepComplete(TutorialStep.OPEN_CHEST_5));
+			Assert.True(GameHost.Find("CardCastleButton").GetComponent<Button>().interactable);
+			game.Execute("wait 4");
+			Assert.Equal(progress.ProgressMask, ServerSave().PlayerModelSaveData.TutorialProgressMask);
+			PlayerEventRecord stepEvent = PlayFabServer.PlayerEvents.Single(e => e.EventName == "TutorialStepComplete" && e.Body["Step"].ToString() == "5");
+			Assert.Equal(PlayFabServer.CurrentAccount.PlayFabId, stepEvent.Body["PlayerUniquePlayfabID"]);
+			Assert.Equal("01", stepEvent.Body["Version"]);
+		}
+
+		[Fact]
+		public void TutorialRewindsToTheLastCriticalStepAndGoesOnFromIt()
+		{
+			GameHost game = TestGame.Start(dev: false);
+			game.Execute("wait 10");
+			int upToCastle = 0x3f | 1 << 7, closedCastle = upToCastle | 1 << 8;
+			Get<PlayerModel>().TutorialProgressData.ProgressMask = closedCastle;
+			game.Execute("click HudUIView(Clone)/SaveButton");
+			game.Execute("wait 4");
+
+			game = new GameHost(false);
+			game.Execute("wait 10");
+			TutorialProgressData progress = Get<PlayerModel>().TutorialProgressData;
+			Assert.Equal(upToCastle, progress.ProgressMask);
+			Assert.True(GameHost.Find("GoToWorldButton").GetComponent<Button>().interactable);
+			Press(game, TutorialButton(9));
+			Assert.False(progress.IsStepComplete(TutorialStep.OPEN_WORLD_MAP_9));
+			Press(game, TutorialButton(8));
+			Press(game, TutorialButton(9));
+			Assert.Equal(closedCastle | 1 << 9, progress.ProgressMask);
+			game.Execute("click CityUIButton");
+			game.Execute("wait 1");
+			Assert.Equal("", game.Execute("click CityUIView(Clone)/closeButton"));
+			game.Execute("wait 1");
+			Assert.True(progress.IsStepComplete(TutorialStep.CLOSE_CITY_16));
+			Assert.True(GameHost.Find("NewsButton").GetComponent<Button>().interactable);
+		}
+
+		[Fact]
+		public void TutorialFlowchartBlockGrantsGoldAndItemRewardsThroughTheView()
+		{
+			GameHost game = TestGame.Start(dev: false);
+			game.Execute("wait 10");
+			PlayerModel player = Get<PlayerModel>();
+			TutorialView view = GameObject.Find("TutorialView(Clone)").GetComponent<TutorialView>();
+			double gold = player.InventoryModel.GoldCurrencyAmount;
+			view.flowchart.ExecuteBlock("BossReward");
+			game.Execute("wait 5");
+			Assert.Equal(gold + 100, player.InventoryModel.GoldCurrencyAmount);
+			Assert.Equal(1, player.InventoryModel.GetItemByID("chest_0_1").StackedCount);
+			Assert.Contains(PlayFabServer.Inventory, i => i.ItemId == "chest_0_1");
+			Assert.Equal(player.InventoryModel.GoldCurrencyAmount, ServerSave().PlayerModelSaveData.GoldCurrencyAmount);
+		}
+
+		[Fact]
+		public void AchievementsReachSteamAndAreSyncedFromIt()
+		{
+			GameHost game = TestGame.Start(dev: false);
+			game.Execute("wait 2");
+			SteamUserStats.RequestCurrentStats();
+			SteamUserStats.SetAchievement("GOT_RARE_ITEM");
+			SteamUserStats.StoreStats();
+			game.Execute("wait 8");
+			PauseZones();
+			var models = Get<GuildQuestAchievements.Dispatchers.PlayerInventoryAchievementDispatcher>().AchievementModels;
+			Assert.True(models.Single(m => m.achievement == GuildQuestAchievements.GuildQuestAchievements.GOT_RARE_ITEM).completed);
+
+			PlayerModel player = Get<PlayerModel>();
+			player.PlayerLevelModel.AddExperience(23610);
+			foreach (QuestNodeModel node in Zone0.AllQuestNodeModelsInZone.Take(2))
+				new PurchaseQuestCMD(node, node.AvailableQuestModels[0]).Execute();
+			game.Execute("wait 6");
+			Assert.DoesNotContain(SteamClientStandIn.Achievements, a => a.Key != "GOT_RARE_ITEM" && a.Value);
+
+			player.PlayerLevelModel.AddExperience(16000);
+			QuestNodeModel boss = Zone0.AllQuestNodeModelsInZone[2];
+			new PurchaseQuestCMD(boss, boss.AvailableQuestModels[0]).Execute();
+			player.InventoryModel.GoldCurrencyAmount = 5000;
+			game.Execute("wait 6");
+			Assert.Equal(10, player.PlayerLevelModel.Level + 1);
+			foreach (string name in new[] { "LEVEL_REACHED_10", "ZONE_0_ALL_QUESTS_BUILT", "HAVE_GOLD" })
+				Assert.True(SteamClientStandIn.Achievements[name], name);
+		}
+
+		[Fact]
+		public void GameEventsArriveAsPlayerEventsWithTheirBody()
+		{
+			GameHost game = TestGame.Start(dev: false);
+			game.Execute("wait 10");
+			PauseZones();
+			QuestNodeModel node = Zone0.AllQuestNodeModelsInZone[0];
+			new PurchaseQuestCMD(node, node.AvailableQuestModels[0]).Execute();
+			new PurchaseQuestUpgradeCMD(node.CurrentQuestModel, 1).Execute();
+			Get<PlayerModel>().PlayerLevelModel.AddExperience(39610);
+			game.Execute("click HudUIView(Clone)/SaveButton");
+			game.Execute("wait 4");
+			PlayerEventRecord level = PlayFabServer.PlayerEvents.Single(e => e.EventName == "LevelEarned");
+			Assert.Equal("10", level.Body["Level"].ToString());
+			Assert.Equal("WebGL", level.Body["GameOriginSource"]);
+
+			game = new GameHost(false);
+			game.Execute("wait 10");
+			PlayerEventRecord unlocked = PlayFabServer.PlayerEvents.Single(e => e.EventName == "QuestUnlocked");
+			Assert.Equal("0", unlocked.Body["ZoneIndex"].ToString());
+			Assert.Equal("1", unlocked.Body["NodeIndex"].ToString());
+		}
+	}
+}

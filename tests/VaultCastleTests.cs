@@ -1,0 +1,285 @@
+// Chest vault, card castle, slot unlocks and card buffs (jobs 22-25), driven through the host.
+using System.Collections.Generic;
+using System.Linq;
+using ChestInventory;
+using DarkTonic.MasterAudio;
+using Host;
+using Inventory;
+using Inventory.BuffCards;
+using Inventory.Buffs;
+using Inventory.Guildians;
+using PlayFab;
+using PlayFab.ClientModels;
+using Player;
+using Tutorial;
+using UI.Commands;
+using World;
+using World.Zones.Quests;
+using UnityEngine;
+using Xunit;
+using AppContext = DIFramework.AppContext;
+
+namespace Tests
+{
+	public class VaultCastleTests
+	{
+		const string DragCardToSlot = "drag FirstCardListEntryViewInstance(Clone)/BuffCardCollectionSpawnArea FirstCardSlotViewInstance(Clone)/CardSlotEquipArea";
+
+		static PlayerModel Player { get { return AppContext.Container.GetRegisteredInstance<PlayerModel>(); } }
+
+		// Signs in on a new account to which the server has given the items ("id", "id*uses" or
+		// "slot=card" for a slot holding a card) before the game reads the inventory, then waits in the World.
+		static GameHost Play(params string[] items)
+		{
+			GameHost game = TestGame.Start(dev: true);
+			while (PlayFabServer.CurrentAccount == null)
+				game.Execute("wait 0.05");
+			foreach (string item in items)
+			{
+				string[] parts = item.Split('*', '=');
+				CatalogItem entry = PlayFabServer.Title.Catalogs["main"].First(c => c.ItemId == parts[0]);
+				var instance = new ItemInstance { ItemId = entry.ItemId, ItemInstanceId = "test" + PlayFabServer.Inventory.Count, ItemClass = entry.ItemClass, CatalogVersion = "main" };
+				if (item.Contains('*'))
+					instance.RemainingUses = int.Parse(parts[1]);
+				if (item.Contains('='))
+					instance.CustomData = new Dictionary<string, string> { { BuffCardSlotItemModel.ACTIVE_CARD_ID_KEY, parts[1] } };
+				PlayFabServer.Inventory.Add(instance);
+			}
+			game.Execute("wait 10");
+			return game;
+		}
+
+		static GameHost Reopen()
+		{
+			GameHost game = new GameHost(true);
+			game.Execute("wait 10");
+			return game;
+		}
+
+		static void OpenCastle(GameHost game)
+		{
+			Player.TutorialProgressData.CompleteStep(TutorialStep.OPEN_CHEST_5);
+			Assert.Equal("", game.Execute("click CardCastleButton"));
+			game.Execute("wait 2");
+		}
+
+		static string[] Collection()
+		{
+			return GameHost.Show().Split('\n').Where(l => l.Contains("CardNameText \"")).Select(l => l.Split('"')[1]).ToArray();
+		}
+
+		static T Owned<T>(string id) where T : ItemModel
+		{
+			return (T)Player.InventoryModel.GetItemByID(id);
+		}
+
+		static ItemInstance Server(string id)
+		{
+			return PlayFabServer.Inventory.FirstOrDefault(i => i.ItemId == id);
+		}
+
+		static string ActiveCard(string slotId)
+		{
+			return Server(slotId).CustomData[BuffCardSlotItemModel.ACTIVE_CARD_ID_KEY];
+		}
+
+		// Opens the chest and hovers each reward (the views renamed so the host can name them).
+		static void OpenChest(GameHost game)
+		{
+			Assert.Equal("", game.Execute("click ChestInventoryView(Clone)/Button"));
+			game.Execute("wait 3");
+			RewardView[] rewards = Object.FindObjectsOfType<RewardView>();
+			for (int i = 0; i < rewards.Length; i++)
+				rewards[i].name = "Reward" + i;
+			for (int i = 0; i < rewards.Length; i++)
+				game.Execute("hover Reward" + i);
+			game.Execute("wait 2");
+		}
+
+		[Fact]
+		public void VaultOpensOwnedChestsRevealsRewardsAndRemovesAChestTheServerNoLongerHas()
+		{
+			GameHost game = Play("chest_0_1*3", "card_attack_common");
+			Player.TutorialProgressData.CompleteStep(TutorialStep.DEFEAT_BOSS_4);
+			Assert.Equal("", game.Execute("click GoToVaultButton"));
+			game.Execute("wait 2");
+			string screen = GameHost.Show();
+			Assert.Contains("NameText \"Common Chest\"", screen);
+			Assert.Contains("CountText \"3\"", screen);
+
+			InventoryModel inventory = Player.InventoryModel;
+			double gold = inventory.GoldCurrencyAmount;
+			int level = Player.PlayerLevelModel.Level;
+			OpenChest(game);
+			Assert.Equal(2, Server("chest_0_1").RemainingUses);
+			Assert.Equal(2, PlayFabServer.Inventory.Count(i => i.ItemId == "card_attack_common"));
+			screen = GameHost.Show();
+			Assert.Contains("Sharp Blades", screen);
+			Assert.Contains("DuplicateGoldText \"100 Thousand", screen);
+			Assert.Equal("", game.Execute("click DismissButton"));
+			game.Execute("wait 1");
+			Assert.Equal(gold + System.Math.Ceiling(System.Math.Pow(100, 1 + level)) + 100000, inventory.GoldCurrencyAmount);
+			Assert.Equal(2, inventory.GetItemByID("chest_0_1").StackedCount);
+			Assert.Equal(2, inventory.GetItemByID("card_attack_common").StackedCount);
+
+			PlayFabServer.Inventory.Remove(Server("chest_0_1"));
+			Assert.Equal("", game.Execute("click ChestInventoryView(Clone)/Button"));
+			game.Execute("wait 2");
+			Assert.Equal(1, inventory.GetItemByID("chest_0_1").StackedCount);
+			Assert.Equal("", game.Execute("click CloseSceneButton"));
+			game.Execute("wait 1");
+			Assert.DoesNotContain("ChestInventorySceneView", GameHost.Show());
+			Assert.False(AppContext.Container.HasRegisteredInstance<ChestInventorySceneController>());
+			Assert.DoesNotContain("Zone", MasterAudio.MutedBuses);
+		}
+
+		[Fact]
+		public void ChestGoldAndExperienceScaleWithThePlayerLevel()
+		{
+			GameHost game = Play("chest_1_1");
+			Player.TutorialProgressData.CompleteStep(TutorialStep.DEFEAT_BOSS_4);
+			Player.PlayerLevelModel.SetLevel(1);
+			game.Execute("click GoToVaultButton");
+			game.Execute("wait 2");
+			double gold = Player.InventoryModel.GoldCurrencyAmount, experience = Player.PlayerLevelModel.ExperienceAmount;
+			OpenChest(game);
+			// 300 gold to the power 1 + 2 x level; 20 experience times 1 + 1.5 x level.
+			Assert.Equal(27000000, Player.InventoryModel.GoldCurrencyAmount - gold);
+			Assert.Equal(50, Player.PlayerLevelModel.ExperienceAmount - experience);
+		}
+
+		[Fact]
+		public void CastleFiltersTheCollectionByCategorySubTypeRarityEffectAndText()
+		{
+			GameHost game = Play("card_attack_common", "card_explore_uncommon", "card_node1_gold");
+			OpenCastle(game);
+			Assert.Equal(new[] { "Keen Eyes", "Sharp Blades" }, Collection());
+			game.Execute("choose RarityTypeDropDown 2");
+			Assert.Equal(new[] { "Keen Eyes" }, Collection());
+			game.Execute("choose RarityTypeDropDown 0");
+			game.Execute("choose BuffEffectTypeDropDown 1");
+			Assert.Equal(new[] { "Sharp Blades" }, Collection());
+			game.Execute("choose BuffEffectTypeDropDown 0");
+			game.Execute("type SubStringInput FASTER");
+			Assert.Equal(new[] { "Keen Eyes" }, Collection());
+			game.Execute("type SubStringInput");
+
+			game.Execute("toggle NodesCategory");
+			game.Execute("wait 1");
+			Assert.Contains("Title \"Nodes\"", GameHost.Show());
+			Assert.Equal(new[] { "Node Bounty" }, Collection());
+			game.Execute("choose BuffTargetSubTypeDropDown 2");
+			Assert.Empty(Collection());
+			game.Execute("choose BuffTargetSubTypeDropDown 1");
+			Assert.Equal(new[] { "Node Bounty" }, Collection());
+		}
+
+		[Fact]
+		public void CastleEquipsADraggedCardOnTheServerAndTheNextSignInEquipsItAgain()
+		{
+			GameHost game = Play("card_attack_common");
+			OpenCastle(game);
+			Assert.Equal("", game.Execute(DragCardToSlot));
+			game.Execute("wait 1");
+			var slot = Owned<BuffCardSlotItemModel>("slot_guildian_0");
+			Assert.Equal("card_attack_common", slot.CardItemModel?.ID);
+			Assert.True(slot.CardItemModel.BuffModel.IsEquipped);
+			Assert.Equal("card_attack_common", ActiveCard("slot_guildian_0"));
+			game.Execute("toggle HideEquippedCardsToggle");
+			Assert.Empty(Collection());
+			Assert.Equal("", game.Execute("click CardCastleSceneView/CloseButton"));
+			game.Execute("wait 1");
+			Assert.DoesNotContain("CardCastleSceneView", GameHost.Show());
+			Assert.DoesNotContain("Zone", MasterAudio.MutedBuses);
+
+			game = Reopen();
+			slot = Owned<BuffCardSlotItemModel>("slot_guildian_0");
+			BuffCardItemModel card = slot.CardItemModel;
+			Assert.Equal("card_attack_common", card?.ID);
+			Assert.True(card.BuffModel.IsEquipped);
+			OpenCastle(game);
+			Assert.Contains("HideEquippedCardsToggle [toggle on]", GameHost.Show());
+			Assert.Equal("", game.Execute("click EjectCardButton"));
+			game.Execute("wait 1");
+			Assert.Null(slot.CardItemModel);
+			Assert.False(card.BuffModel.IsEquipped);
+			Assert.Equal("-1", ActiveCard("slot_guildian_0"));
+			Assert.Equal(new[] { "Sharp Blades" }, Collection());
+		}
+
+		[Fact]
+		public void SlotsAcceptTheirTargetTypeAndSubTypeOnlyAndLockedSlotsRefuse()
+		{
+			GameHost game = Play("card_attack_common", "card_gold_rare", "card_node1_gold");
+			OpenCastle(game);
+			game.Execute("toggle QuestsCategory");
+			game.Execute("wait 1");
+			Assert.Equal("", game.Execute(DragCardToSlot));
+			game.Execute("wait 1");
+			Assert.Null(Owned<ItemModel>("slot_quest_0"));
+			Assert.Null(Server("slot_quest_0"));
+
+			var slot = Owned<BuffCardSlotItemModel>("slot_guildian_0");
+			slot.CardItemModel = Owned<BuffCardItemModel>("card_gold_rare");
+			Assert.Null(slot.CardItemModel);
+			var nodeSlot = (BuffCardSlotItemModel)AppContext.Container.GetRegisteredInstance<CatalogModel>().GetItemByID("slot_node_1").Clone();
+			var nodeCard = Owned<BuffCardItemModel>("card_node1_gold");
+			Assert.Throws<System.Exception>(() => nodeSlot.CardItemModel = nodeCard);
+			nodeSlot.UnlockCondition = null;
+			nodeSlot.CardItemModel = nodeCard;
+			Assert.Same(nodeCard, nodeSlot.CardItemModel);
+			var otherNodeCard = (BuffCardItemModel)nodeCard.Clone();
+			otherNodeCard.BuffModel = BuffModel.FromRaw("{\"BuffTargetType\":\"3\",\"BuffTargetSubType\":\"2\"}");
+			nodeSlot.CardItemModel = otherNodeCard;
+			Assert.Same(nodeCard, nodeSlot.CardItemModel);
+		}
+
+		static QuestNodeController Node(int index)
+		{
+			return AppContext.Container.GetRegisteredInstance<WorldController>().ActiveZoneControllers.Single(z => z.ID == "zone0")
+				.AllQuestNodeControllersInZone.Single(n => n.QuestNodeModel.ZoneBasedIndex == index);
+		}
+
+		[Fact]
+		public void SlotGroupsAndSlotsUnlockByPlayerLevelAndQuestNodeLevelThroughGrantItems()
+		{
+			GameHost game = Play();
+			Assert.NotNull(Server("slotgroup_zone0"));
+			Assert.NotNull(Owned<BuffCardSlotItemModel>("slot_guildian_0"));
+			Assert.NotNull(Owned<BuffCardSlotGroupItemModel>("slotgroup_quests_zone0"));
+			Assert.Null(Server("slot_quest_0"));
+			Player.PlayerLevelModel.SetLevel(2);
+			game.Execute("wait 3");
+			Assert.NotNull(Server("slot_quest_0"));
+			Assert.NotNull(Owned<BuffCardSlotItemModel>("slot_quest_0"));
+
+			QuestNodeModel node = Node(1).QuestNodeModel;
+			new PurchaseQuestCMD(node, node.AvailableQuestModels[0]).Execute();
+			new PurchaseQuestUpgradeCMD(node.CurrentQuestModel, 1).Execute();
+			game.Execute("wait 3");
+			Assert.NotNull(Owned<BuffCardSlotGroupItemModel>("slotgroup_nodes_zone0"));
+			Assert.Null(Server("slot_node_1"));
+			new PurchaseQuestUpgradeCMD(node.CurrentQuestModel, 1).Execute();
+			game.Execute("wait 3");
+			Assert.NotNull(Server("slot_node_1"));
+			Assert.NotNull(Owned<BuffCardSlotItemModel>("slot_node_1"));
+		}
+
+		[Fact]
+		public void EquippedCardsBuffGuildianStatsAndTheRewardsOfTheirQuestTypeAndNode()
+		{
+			Play("slotgroup_zone0", "slot_guildian_0=card_attack_common", "card_attack_common", "slotgroup_quests_zone0",
+				"slot_quest_0=card_gold_rare", "card_gold_rare", "slotgroup_nodes_zone0", "slot_node_1=card_node1_gold", "card_node1_gold");
+			BuffQueryResult attack = Owned<GuildianItemModel>("guildian_explorer").AttackBuffQueryResult;
+			Assert.Equal(attack.BaseAmount + 2, attack.BaseAndBuffsTotal);
+
+			// Node 0 holds an explore quest, node 1 a battle quest: the battle card doubles only node 1's gold,
+			// to which the node 1 card adds 10.
+			QuestNodeModel explore = Node(0).QuestNodeModel, battle = Node(1).QuestNodeModel;
+			new PurchaseQuestCMD(explore, explore.AvailableQuestModels[0]).Execute();
+			new PurchaseQuestCMD(battle, battle.AvailableQuestModels[0]).Execute();
+			Assert.Equal(explore.CurrentQuestModel.CurrencyOutput, Node(0).GoldBuffsQueryResult.BaseAndBuffsTotal);
+			Assert.Equal((battle.CurrentQuestModel.CurrencyOutput + 10) * 2, Node(1).GoldBuffsQueryResult.BaseAndBuffsTotal);
+		}
+	}
+}
