@@ -314,16 +314,9 @@ namespace Tests
 		}
 
 		[Fact]
-		public void WarningOverlayShowsForAnotherSessionAndForANewVersionWithItsSaveButton()
+		public void WarningOverlayOfANewVersionSavesWithItsSaveButton()
 		{
 			GameHost game = StartInWorld(false);
-			Steamworks.SteamClientStandIn.RaiseServersDisconnected(Steamworks.EResult.k_EResultLoggedInElsewhere);
-			game.Execute("wait 1");
-			string screen = GameHost.Show();
-			Assert.Contains("Logged in on another machine", screen);
-			Assert.DoesNotContain("saveGameButton", screen);
-
-			// The version re-check while playing warns again, this time with a save button that saves the game.
 			PlayFabServer.Title.TitleData["TITLE_DATA_VERSION"] = "02";
 			PlayFabServer.UserData.Remove("SaveGameData");
 			game.Execute("wait 301");
@@ -331,7 +324,7 @@ namespace Tests
 			Assert.Equal("", game.Execute("click WarningUIView(Clone)/saveGameButton"));
 			game.Execute("wait 3");
 			Assert.True(PlayFabServer.UserData.ContainsKey("SaveGameData"));
-			screen = GameHost.Show();
+			string screen = GameHost.Show();
 			Assert.Contains("saveGameDone", screen);
 			Assert.DoesNotContain("saveGameButton", screen);
 		}

@@ -102,6 +102,7 @@ namespace Tests
 		[Fact]
 		public void GuildiansRunQuestsThatPayGoldXpAndAChestAndUnlockZone1()
 		{
+			System.IO.TextWriter stdout = System.Console.Out;
 			var log = new System.IO.StringWriter();
 			System.Console.SetOut(log);
 			GameHost game = StartInZone0(100);
@@ -110,11 +111,15 @@ namespace Tests
 			Assert.Equal("Goblin Camp", Node(1).CurrentQuestModel.Name);
 			Assert.Equal(70, Player.InventoryModel.GoldCurrencyAmount);
 
-			game.Execute("wait 40");
+			game.Execute("wait 10");
+			Assert.NotEmpty(Object.FindObjectsOfType<World.Zones.Guildians.GuildianZoneView>());
+			Assert.NotEmpty(Object.FindObjectsOfType<World.Zones.Enemies.EnemyZoneView>());
+			game.Execute("wait 30");
 			Assert.True(Player.InventoryModel.GoldCurrencyAmount > 70);
 			Assert.True(Player.PlayerLevelModel.ExperienceAmount > 0);
 			Assert.Contains(PlayFabServer.Inventory, i => i.ItemId == "chest_0_1");
 			Assert.Contains(PlayFabServer.Inventory, i => i.ItemId == "zone1");
+			Assert.Equal("chest_0_1", PlayFabServer.PlayerEvents.First(e => e.EventName == "EarnedChest").Body["ChestName"]?.ToString());
 			Assert.NotNull(World.GetZoneControllerByID("zone1"));
 
 			Player.TutorialProgressData.CompleteStep(TutorialStep.EQUIPED_CARD_IN_CASTLE_7);
@@ -122,6 +127,7 @@ namespace Tests
 			Assert.Equal("zone1", World.VisibleZoneController.ID);
 			Assert.Contains("MountainCity", GameHost.Show());
 			Assert.DoesNotContain("ForestCity", GameHost.Show());
+			System.Console.SetOut(stdout);
 			Assert.DoesNotContain("Exception:", log.ToString());
 		}
 	

@@ -180,7 +180,7 @@ namespace DG.Tweening
 			}
 		}
 
-		public void Kill(bool complete = false)
+		internal void KillTween(bool complete)
 		{
 			if (!active)
 			{
@@ -188,7 +188,7 @@ namespace DG.Tweening
 			}
 			if (complete)
 			{
-				Complete();
+				CompleteTween();
 				if (!active)
 				{
 					return;
@@ -203,7 +203,7 @@ namespace DG.Tweening
 		{
 		}
 
-		public void Complete()
+		internal void CompleteTween()
 		{
 			if (!active || loops < 0)
 			{
@@ -213,13 +213,33 @@ namespace DG.Tweening
 			Goto(position);
 			if (autoKill && parent == null)
 			{
-				Kill();
+				KillTween(false);
+			}
+		}
+	}
+
+	// DOTween's control methods are extensions, so a null tween is passed over instead of throwing.
+	public static class TweenExtensions
+	{
+		public static void Kill(this Tween t, bool complete = false)
+		{
+			if (t != null)
+			{
+				t.KillTween(complete);
 			}
 		}
 
-		public bool IsActive()
+		public static void Complete(this Tween t)
 		{
-			return active;
+			if (t != null)
+			{
+				t.CompleteTween();
+			}
+		}
+
+		public static bool IsActive(this Tween t)
+		{
+			return t != null && t.active;
 		}
 	}
 

@@ -25,6 +25,7 @@ namespace UI.Commands
                     UnityEngine.Object.Instantiate<WarningUIView>(warningUIViewPrefab);
                 warningUIView.transform.SetParent(AppContext.Instance.transform, false);
                 var warningUIController = new WarningUIController(warningUIView);
+                AppContext.Container.RegisterInstance(warningUIController);
                 warningUIController.DisplayWarningMessage(message, showSaveButton);
             }
         }

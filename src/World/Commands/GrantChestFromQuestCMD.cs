@@ -48,7 +48,7 @@ namespace World.Commands
         {
             ChestItemModel chest = catalogModel.GetItemByID(chestItemID) as ChestItemModel;
 
-            if (chest == null)
+            if (chest == null || itemID != chestItemID)
             {
                 return;
             }
