@@ -56,7 +56,7 @@ namespace Tests
 		public void SaveButtonWritesTheSaveAndASecondStartRestoresIt()
 		{
 			GameHost game = TestGame.Start(dev: false);
-			game.Execute("wait 10");
+			game.Execute("wait 15");
 			PauseZones();
 			PlayerModel player = Get<PlayerModel>();
 			QuestNodeModel node = Zone0.AllQuestNodeModelsInZone[0];
@@ -110,7 +110,7 @@ namespace Tests
 		public void OfflineTimeIsPlayedOnLoadAndTheWorldStartGoesOn()
 		{
 			GameHost game = TestGame.Start(dev: false);
-			game.Execute("wait 10");
+			game.Execute("wait 15");
 			QuestNodeModel node = Zone0.AllQuestNodeModelsInZone[0];
 			new PurchaseQuestCMD(node, node.AvailableQuestModels[0]).Execute();
 			game.Execute("click HudUIView(Clone)/SaveButton");
@@ -133,7 +133,7 @@ namespace Tests
 		public void MigrationLinksThisSteamUserToTheAccountOfTheGivenId()
 		{
 			GameHost game = TestGame.Start(dev: false);
-			game.Execute("wait 10");
+			game.Execute("wait 15");
 			PlayFabAccount steamAccount = PlayFabServer.CurrentAccount;
 			var old = new PlayFabAccount { PlayFabId = "OLDACCOUNT1", CustomId = "olduser42", Created = PlayFabServer.Now };
 			PlayFabServer.Accounts.Add(old);
@@ -160,7 +160,7 @@ namespace Tests
 		public void MigrationWithAnUnknownIdShowsTheErrorAndSavingGoesOn()
 		{
 			GameHost game = TestGame.Start(dev: false);
-			game.Execute("wait 10");
+			game.Execute("wait 15");
 			game.Execute("click SettingsButton");
 			game.Execute("click ShowMigrationButton");
 			game.Execute("type idInputField nosuchuser");
@@ -178,20 +178,21 @@ namespace Tests
 		public void LoggedInElsewhereStopsSavingPausesZonesAndWarns()
 		{
 			GameHost game = TestGame.Start(dev: false);
-			game.Execute("wait 10");
+			game.Execute("wait 15");
+			string saved = PlayFabServer.UserData["SaveGameData"].Value;
 			SteamClientStandIn.RaiseServersDisconnected(EResult.k_EResultLoggedInElsewhere);
 			game.Execute("wait 1");
 			Assert.Contains("Logged in on another machine", GameHost.Show());
 			Assert.All(Get<WorldController>().ActiveZoneControllers, z => Assert.False(z.TurnDispatcher.IsActive));
 			game.Execute("wait 600");
-			Assert.False(PlayFabServer.UserData.ContainsKey("SaveGameData"));
+			Assert.Equal(saved, PlayFabServer.UserData["SaveGameData"].Value);
 		}
 
 		[Fact]
 		public void TitleVersionIsCheckedAgainEvery300Seconds()
 		{
 			GameHost game = TestGame.Start(dev: false);
-			game.Execute("wait 10");
+			game.Execute("wait 15");
 			PlayFabServer.Title.TitleData["TITLE_DATA_VERSION"] = "02";
 			game.Execute("wait 280");
 			Assert.True(Get<ClientVersion.ClientVersionController>().IsUpToDate);
@@ -217,18 +218,20 @@ namespace Tests
 		public void TutorialStepsCompleteFromTheirTriggersAfterTheirPreviousStep()
 		{
 			GameHost game = TestGame.Start(dev: false);
-			game.Execute("wait 10");
+			game.Execute("wait 15");
 			PauseZones();
 			TutorialProgressData progress = Get<PlayerModel>().TutorialProgressData;
+			Assert.Equal(1, progress.ProgressMask);
+			Assert.Equal(100, Get<PlayerModel>().InventoryModel.GoldCurrencyAmount);
+			Assert.True(Shown("TutorialWorldArrow(Clone)") && Shown("TutorialWorldRing(Clone)"));
 			QuestNodeModel node = Zone0.AllQuestNodeModelsInZone[0];
 			new PurchaseQuestCMD(node, node.AvailableQuestModels[0]).Execute();
 			game.Execute("wait 0.1");
-			Assert.Equal(1, progress.ProgressMask);
-			Assert.True(Shown("TutorialWorldArrow(Clone)") && Shown("TutorialWorldRing(Clone)"));
-			new PurchaseQuestUpgradeCMD(node.CurrentQuestModel, 1).Execute();
-			game.Execute("wait 0.1");
 			Assert.Equal(3, progress.ProgressMask);
 			Assert.False(Shown("TutorialWorldArrow(Clone)"));
+			new PurchaseQuestUpgradeCMD(node.CurrentQuestModel, 1).Execute();
+			game.Execute("wait 0.1");
+			Assert.Equal(7, progress.ProgressMask);
 
 			Press(game, TutorialButton(5));
 			Assert.False(progress.IsStepComplete(TutorialStep.OPEN_CHEST_5));
@@ -247,14 +250,14 @@ namespace Tests
 		public void TutorialRewindsToTheLastCriticalStepAndGoesOnFromIt()
 		{
 			GameHost game = TestGame.Start(dev: false);
-			game.Execute("wait 10");
+			game.Execute("wait 15");
 			int upToCastle = 0x3f | 1 << 7, closedCastle = upToCastle | 1 << 8;
 			Get<PlayerModel>().TutorialProgressData.ProgressMask = closedCastle;
 			game.Execute("click HudUIView(Clone)/SaveButton");
 			game.Execute("wait 4");
 
 			game = new GameHost(false);
-			game.Execute("wait 10");
+			game.Execute("wait 15");
 			TutorialProgressData progress = Get<PlayerModel>().TutorialProgressData;
 			Assert.Equal(upToCastle, progress.ProgressMask);
 			Assert.True(GameHost.Find("GoToWorldButton").GetComponent<Button>().interactable);
@@ -275,7 +278,7 @@ namespace Tests
 		public void TutorialFlowchartBlockGrantsGoldAndItemRewardsThroughTheView()
 		{
 			GameHost game = TestGame.Start(dev: false);
-			game.Execute("wait 10");
+			game.Execute("wait 15");
 			PlayerModel player = Get<PlayerModel>();
 			TutorialView view = GameObject.Find("TutorialView(Clone)").GetComponent<TutorialView>();
 			double gold = player.InventoryModel.GoldCurrencyAmount;
@@ -321,7 +324,7 @@ namespace Tests
 		public void GameEventsArriveAsPlayerEventsWithTheirBody()
 		{
 			GameHost game = TestGame.Start(dev: false);
-			game.Execute("wait 10");
+			game.Execute("wait 15");
 			PauseZones();
 			QuestNodeModel node = Zone0.AllQuestNodeModelsInZone[0];
 			new PurchaseQuestCMD(node, node.AvailableQuestModels[0]).Execute();
@@ -334,7 +337,7 @@ namespace Tests
 			Assert.Equal("WebGL", level.Body["GameOriginSource"]);
 
 			game = new GameHost(false);
-			game.Execute("wait 10");
+			game.Execute("wait 15");
 			PlayerEventRecord unlocked = PlayFabServer.PlayerEvents.Single(e => e.EventName == "QuestUnlocked");
 			Assert.Equal("0", unlocked.Body["ZoneIndex"].ToString());
 			Assert.Equal("1", unlocked.Body["NodeIndex"].ToString());

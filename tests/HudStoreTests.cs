@@ -22,7 +22,7 @@ namespace Tests
 		static GameHost StartInWorld(bool dev, params TutorialStep[] steps)
 		{
 			GameHost game = TestGame.Start(dev);
-			game.Execute("wait 10");
+			game.Execute("wait 15");
 			Assert.True(AppContext.Container.HasRegisteredInstance<HudUIController>());
 			foreach (TutorialStep step in steps)
 				Player.TutorialProgressData.CompleteStep(step);
@@ -35,7 +35,7 @@ namespace Tests
 		{
 			GameHost game = TestGame.Start(false);
 			changeServerData?.Invoke();
-			game.Execute("wait 10");
+			game.Execute("wait 15");
 			Player.TutorialProgressData.CompleteStep(TutorialStep.OPEN_CHEST_5);
 			Assert.Equal("", game.Execute("click HudUIView(Clone)/ShopButton"));
 			game.Execute("wait 3");
@@ -138,7 +138,7 @@ namespace Tests
 
 			// The next start (same data folder) loads the completed step: the news shows until it is closed once.
 			game = new GameHost(true);
-			game.Execute("wait 10");
+			game.Execute("wait 15");
 			Assert.Contains("NewsPanel", GameHost.Show());
 			game.Execute("click HudUIView(Clone)/CloseNewsButton");
 			Assert.DoesNotContain("NewsPanel", GameHost.Show());
@@ -150,7 +150,7 @@ namespace Tests
 			Assert.DoesNotContain("TransmuteInfo", GameHost.Show());
 
 			game = new GameHost(true);
-			game.Execute("wait 10");
+			game.Execute("wait 15");
 			Assert.DoesNotContain("NewsPanel", GameHost.Show());
 			Assert.Contains("NewsButton [button]", GameHost.Show());
 		}
@@ -227,7 +227,7 @@ namespace Tests
 			Assert.Equal(50, PlayFabServer.Currencies["GM"]);
 			Assert.Equal(0, ServerUses("bundle_starter") + ServerUses("bundle_gold"));
 			Assert.NotEqual("0", PlayFabServer.UserData["StarterBundleExpiryUTC"].Value);
-			Assert.Equal(0, Player.InventoryModel.GoldCurrencyAmount);
+			Assert.Equal(100, Player.InventoryModel.GoldCurrencyAmount);
 		}
 
 		[Fact]
@@ -241,7 +241,7 @@ namespace Tests
 			Assert.Equal(0, Player.StarterBundleTimeRemaining);
 			Assert.Equal(130, PlayFabServer.Currencies["GM"]);
 			Assert.Equal(130, Player.InventoryModel.GemsCurrencyAmount);
-			Assert.Equal(1000, Player.InventoryModel.GoldCurrencyAmount);
+			Assert.Equal(1100, Player.InventoryModel.GoldCurrencyAmount);
 			Assert.NotNull(Player.InventoryModel.GetItemByID("card_gold_rare"));
 			Assert.DoesNotContain(Object.FindObjectsOfType<PurchasableItemView>(), v => v.PlayfabCatalogItem.ItemId == "bundle_starter");
 

@@ -22,7 +22,7 @@ namespace Tests
 		public void SignInLoadsCatalogAndInventoryAndReachesTheWorld(bool dev)
 		{
 			GameHost game = TestGame.Start(dev);
-			game.Execute("wait 10");
+			game.Execute("wait 15");
 
 			DependencyContainer container = AppContext.Container;
 			Assert.True(Reached(AppScene.WORLD));
@@ -41,7 +41,7 @@ namespace Tests
 		{
 			GameHost game = TestGame.Start(dev: true);
 			PlayFabServer.Title.TitleData["TITLE_DATA_VERSION"] = "02";
-			game.Execute("wait 10");
+			game.Execute("wait 15");
 
 			Assert.Contains("Please reload the game", GameHost.Show());
 			Assert.False(AppContext.Container.HasRegisteredInstance<CatalogModel>());
@@ -53,7 +53,7 @@ namespace Tests
 		{
 			GameHost game = TestGame.Start(dev: false);
 			GameHost.Find("BootSceneView").GetComponent<BootSceneView>().ServerEnvironemnt = GameServerENV.staging;
-			game.Execute("wait 10");
+			game.Execute("wait 15");
 
 			Assert.Contains("LoginErrorText", GameHost.Show());
 			Assert.False(Reached(AppScene.WORLD));

@@ -45,14 +45,14 @@ namespace Tests
 					instance.CustomData = new Dictionary<string, string> { { BuffCardSlotItemModel.ACTIVE_CARD_ID_KEY, parts[1] } };
 				PlayFabServer.Inventory.Add(instance);
 			}
-			game.Execute("wait 10");
+			game.Execute("wait 15");
 			return game;
 		}
 
 		static GameHost Reopen()
 		{
 			GameHost game = new GameHost(true);
-			game.Execute("wait 10");
+			game.Execute("wait 15");
 			return game;
 		}
 

@@ -111,7 +111,7 @@ namespace Tests
 			Assert.Equal("Goblin Camp", Node(1).CurrentQuestModel.Name);
 			Assert.Equal(70, Player.InventoryModel.GoldCurrencyAmount);
 
-			game.Execute("wait 10");
+			game.Execute("wait 15");
 			Assert.NotEmpty(Object.FindObjectsOfType<World.Zones.Guildians.GuildianZoneView>());
 			Assert.NotEmpty(Object.FindObjectsOfType<World.Zones.Enemies.EnemyZoneView>());
 			game.Execute("wait 30");
@@ -150,6 +150,10 @@ namespace Tests
 			Assert.DoesNotContain("WorldMapUIView", GameHost.Show());
 			Assert.True(Zone0.zoneView.zoneCameras[0].enabled);
 			Assert.Same(Zone0, World.VisibleZoneController);
+
+			Run(game, "click HudUIView(Clone)/GoToWorldButton", "click WorldMapUIView(Clone)/HiddenBackButton", "wait 1");
+			Assert.DoesNotContain("WorldMapUIView", GameHost.Show());
+			Assert.True(Zone0.zoneView.zoneCameras[0].enabled);
 		}
 
 		[Fact]
@@ -226,6 +230,20 @@ namespace Tests
 			Assert.Equal(2 * battle.QuestNodeModel.CurrentQuestModel.CurrencyOutput, battle.GoldBuffsQueryResult.BaseAndBuffsTotal, 6);
 			Assert.Equal(explore.QuestNodeModel.CurrentQuestModel.CurrencyOutput, explore.GoldBuffsQueryResult.BaseAndBuffsTotal, 6);
 			Assert.Contains("goldCardMultiplier \"2\"", GameHost.Show());
+		}
+	
+		[Fact]
+		public void AStartAfterTheWorldMapStepOpensTheWorldMapInsteadOfZone0()
+		{
+			GameHost game = StartInZone0();
+			Player.TutorialProgressData.CompleteStep(TutorialStep.OPEN_WORLD_MAP_9);
+			AppContext.Container.GetRegisteredInstance<SaveGame.SaveGameController>().SaveGame();
+			game.Execute("wait 3");
+
+			new GameHost(true).Execute("wait 8");
+			Assert.Null(World.VisibleZoneController);
+			Assert.Contains("WorldMapUIView", GameHost.Show());
+			Assert.DoesNotContain("ForestCity", GameHost.Show());
 		}
 	}
 }
