@@ -8,7 +8,6 @@ namespace Fungus
 {
 	public class Flowchart : MonoBehaviour
 	{
-		readonly Dictionary<string, bool> booleans = new Dictionary<string, bool>();
 
 		public virtual Block FindBlock(string blockName)
 		{
@@ -37,17 +36,6 @@ namespace Fungus
 			}
 			block.Execute();
 			return true;
-		}
-
-		public virtual bool GetBooleanVariable(string key)
-		{
-			bool value;
-			return booleans.TryGetValue(key, out value) && value;
-		}
-
-		public virtual void SetBooleanVariable(string key, bool value)
-		{
-			booleans[key] = value;
 		}
 	}
 
@@ -171,35 +159,13 @@ namespace Fungus
 		}
 	}
 
-	// Loops down to the matching End while the flowchart boolean variableKey equals booleanData (no key: always).
+	// Loops down to the matching End until a Break (src/Fungus/Break.cs) jumps past it.
 	[CommandInfo("Flow", "While", "Continuously loop through a block of commands while the condition is true.")]
 	public class While : Command
 	{
-		public string variableKey = "";
-		public bool booleanData = true;
-
 		public override void OnEnter()
 		{
-			bool condition = true;
-			if (!string.IsNullOrEmpty(variableKey))
-			{
-				condition = GetFlowchart().GetBooleanVariable(variableKey) == booleanData;
-			}
-			if (condition)
-			{
-				Continue();
-				return;
-			}
-			for (int i = CommandIndex + 1; i < ParentBlock.CommandList.Count; i++)
-			{
-				var end = ParentBlock.CommandList[i] as End;
-				if (end != null && end.IndentLevel == IndentLevel)
-				{
-					Continue(i + 1);
-					return;
-				}
-			}
-			Continue(ParentBlock.CommandList.Count);
+			Continue();
 		}
 
 		public override bool OpenBlock()
