@@ -1,12 +1,13 @@
 // Runs the game the way the Unity player would: builds scenes, steps frames and feeds input from
 // text commands. Commands: wait SECONDS, click NAME, hover NAME, drag NAME NAME, scroll AMOUNT,
-// key AXIS, type NAME TEXT, toggle NAME, choose NAME INDEX, show, quit. NAME is a GameObject name
-// or a path suffix such as HudUIView/SaveButton.
+// hold NAME SECONDS, key AXIS, type NAME TEXT, toggle NAME, choose NAME INDEX, show, sounds, quit. NAME is a
+// GameObject name or a path suffix such as HudUIView/SaveButton.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Text;
+using DarkTonic.MasterAudio;
 using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -40,7 +41,8 @@ namespace Host
 				switch (words[0])
 				{
 					case "wait": Engine.Run(Number(words[1])); return "";
-					case "click": return Click(Find(words[1]));
+					case "click": return Click(Find(words[1]), 0);
+					case "hold": return Click(Find(words[1]), Number(words[2]));
 					case "hover": return Hover(Find(words[1]));
 					case "drag": return Drag(Find(words[1]), Find(words[2]));
 					case "scroll": Input.SetScroll(Number(words[1])); Engine.Step(); return "";
@@ -49,6 +51,7 @@ namespace Host
 					case "toggle": return Toggle(Find(words[1]));
 					case "choose": return Choose(Find(words[1]), (int)Number(words[2]));
 					case "show": return Show();
+					case "sounds": return Sounds();
 					case "quit": Quit = true; return "";
 					default: return "unknown command: " + words[0];
 				}
@@ -107,24 +110,24 @@ namespace Host
 				handle(handler, data);
 		}
 
-		string Click(GameObject target)
+		// Presses the pointer on the target, keeps it down for the given seconds of game time, and releases it there.
+		string Click(GameObject target, float seconds)
 		{
 			Button button = target.GetComponent<Button>();
-			if (button != null)
-			{
-				if (!button.interactable)
-					return target.name + " is not interactable";
-				button.onClick.Invoke();
-			}
-			else
-			{
-				PointerEventData data = Pointer(target);
-				Send<IPointerDownHandler>(target, data, (h, d) => h.OnPointerDown(d));
-				Send<IPointerUpHandler>(target, data, (h, d) => h.OnPointerUp(d));
+			PointerEventData data = Pointer(target);
+			Send<IPointerDownHandler>(target, data, (h, d) => h.OnPointerDown(d));
+			if (seconds > 0)
+				Engine.Run(seconds);
+			Send<IPointerUpHandler>(target, data, (h, d) => h.OnPointerUp(d));
+			string result = "";
+			if (button == null)
 				Send<IPointerClickHandler>(target, data, (h, d) => h.OnPointerClick(d));
-			}
+			else if (button.interactable)
+				button.onClick.Invoke();
+			else
+				result = target.name + " is not interactable";
 			Engine.Step();
-			return "";
+			return result;
 		}
 
 		string Hover(GameObject target)
@@ -206,6 +209,15 @@ namespace Host
 			dropdown.value = index;
 			Engine.Step();
 			return "";
+		}
+
+		/// <summary>What the audio device was asked for: the sounds started, the loops still playing, the muted buses and the playlist.</summary>
+		static string Sounds()
+		{
+			return "played: " + string.Join(", ", MasterAudio.PlayedSounds)
+				+ "\nlooping: " + string.Join(", ", MasterAudio.PlayingSounds.Select(s => s.SoundGroupName))
+				+ "\nmuted buses: " + string.Join(", ", MasterAudio.MutedBuses.OrderBy(b => b, StringComparer.Ordinal))
+				+ "\nplaylist: " + MasterAudio.CurrentPlaylistClip + " at volume " + MasterAudio.PlaylistVolume.ToString("0.##", CultureInfo.InvariantCulture);
 		}
 
 		/// <summary>The active objects as an indented tree, with their texts and control states.</summary>

@@ -1,5 +1,5 @@
 // The zone scenes (zone0, zone1, ...) as the host builds them: an AdditiveAppSceneRoot and one ZoneView holding the
-// zone camera, a Canvas whose worldCamera is that camera, the TouchToMoveCamera, and the city, guildhall and quest
+// zone camera, a Canvas whose worldCamera is that camera, the TouchToMoveCamera, the BlobShadowCam, and the city, guildhall and quest
 // node views laid out from the zone's data (Resources/zoneN_ZoneEditorData.json), in the order the data lists them.
 using System;
 using System.IO;
@@ -12,6 +12,7 @@ using World.Zones;
 using World.Zones.Cities;
 using World.Zones.Guildhalls;
 using World.Zones.Quests;
+using ZENDARIX.BlobShadows;
 
 namespace Host
 {
@@ -42,6 +43,7 @@ namespace Host
 			touchToMoveCamera.Camera.transform.position = new Vector3(0, 107, -60);
 			touchToMoveCamera.Camera.transform.rotation = Quaternion.Euler(60, 0, 0);
 			canvas.worldCamera = touchToMoveCamera.Camera;
+			new GameObject("BlobShadowCam").AddComponent<BlobShadowCam>().transform.SetParent(zoneView.transform, false);
 
 			Transform questNodes = new GameObject("QuestNodes").transform;
 			questNodes.SetParent(canvas.transform, false);

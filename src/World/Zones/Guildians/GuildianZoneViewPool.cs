@@ -2,6 +2,7 @@ using Inventory.Guildians;
 using UnityEngine;
 using Utils;
 using World.Zones.Guildians;
+using World.Zones.Guildians.Commands;
 using DIFramework;
 
 namespace World.Zones.Guildians
@@ -41,7 +42,7 @@ namespace World.Zones.Guildians
         {
             GameObject guildianGO = new GameObject(GuildianType.ToString() + instances.Count);
 
-            guildianZoneViewFactory.Initialize(guildianGO, GuildianType, false);
+            CreateGuildianZoneViewSCMD.Execute(GuildianType.ToString(), guildianGO);
 
             GuildianZoneView worldView = guildianGO.GetComponent<GuildianZoneView>();
             worldView.transform.SetParent(poolRootTransform, false);

@@ -1,0 +1,148 @@
+// Sound, the back key, press-and-hold repeat, blob shadows and the build record (jobs 29 and 30), driven through the host.
+using System.IO;
+using Host;
+using HHTools;
+using Player;
+using Sounds;
+using Tutorial;
+using World.Zones.Quests;
+using ZENDARIX.BlobShadows;
+using UnityEngine;
+using Xunit;
+using AppContext = DIFramework.AppContext;
+
+namespace Tests
+{
+	public class ComponentTests
+	{
+		static PlayerModel Player { get { return AppContext.Container.GetRegisteredInstance<PlayerModel>(); } }
+
+		static GameHost StartInZone0(double gold)
+		{
+			GameHost game = TestGame.Start(dev: true);
+			game.Execute("wait 15");
+			Player.InventoryModel.GoldCurrencyAmount = gold;
+			return game;
+		}
+
+		static QuestModel BuyFirstQuest(GameHost game)
+		{
+			foreach (string command in new[] { "click QuestNode0/QuestNodeUIButton", "wait 1", "click selectQuestButtonBase/selectQuestButton" })
+				Assert.Equal("", game.Execute(command));
+			return AppContext.Container.GetRegisteredInstance<World.WorldController>().VisibleZoneController.AllQuestNodeControllersInZone[0].QuestNodeModel.CurrentQuestModel;
+		}
+
+		[Fact]
+		public void VaultMusicStacksOverTheZoneAndMuteSettingsSurviveARestart()
+		{
+			GameHost game = StartInZone0(100);
+			Player.TutorialProgressData.CompleteStep(TutorialStep.DEFEAT_BOSS_4);
+			game.Execute("wait 1");
+			Assert.Equal("", game.Execute("click GoToVaultButton"));
+			game.Execute("wait 2");
+			string sounds = game.Execute("sounds");
+			Assert.Contains("muted buses: CardCastle, Zone\n", sounds);
+			Assert.Contains("playlist: Vault at volume 1", sounds);
+
+			Assert.Equal("", game.Execute("click CloseSceneButton"));
+			game.Execute("wait 1");
+			sounds = game.Execute("sounds");
+			Assert.Equal("muted buses: CardCastle, Vault", sounds.Split('\n')[2]);
+			Assert.Contains("playlist: Forest at volume 1", sounds);
+
+			game.Execute("click HudUIView(Clone)/SettingsButton");
+			game.Execute("click SettingsUIView(Clone)/MusicButton");
+			game.Execute("click SettingsUIView(Clone)/SoundEffectsButton");
+			game.Execute("wait 1");
+			Assert.Contains("muted buses: CardCastle, Static, Vault, Zone\n", game.Execute("sounds"));
+
+			// A new player process starts with the sound fields at their defaults.
+			SoundController.MusicMuted = SoundController.SoundEffectsMuted = false;
+			game = new GameHost(true);
+			game.Execute("wait 15");
+			Player.InventoryModel.GoldCurrencyAmount = 100;
+			BuyFirstQuest(game);
+			Assert.Equal("", game.Execute("click questUpgradeUIView/UpgradeQuestButton"));
+			sounds = game.Execute("sounds");
+			Assert.StartsWith("played: \n", sounds);
+			Assert.Contains("muted buses: CardCastle, Static, Vault, Zone\n", sounds);
+			Assert.Contains("at volume 0", sounds);
+		}
+
+		[Fact]
+		public void BackKeyClosesTheWorldMapThroughItsHiddenBackButton()
+		{
+			GameHost game = StartInZone0(0);
+			Player.TutorialProgressData.CompleteStep(TutorialStep.EQUIPED_CARD_IN_CASTLE_7);
+			foreach (string command in new[] { "wait 1", "click HudUIView(Clone)/GoToWorldButton", "click zoneButtonsParent/Zone0Button", "click WorldMapUIView(Clone)/travelButton", "wait 1", "click HudUIView(Clone)/GoToWorldButton" })
+				Assert.Equal("", game.Execute(command));
+			Assert.Contains("WorldMapUIView", GameHost.Show());
+
+			game.Execute("key Back");
+			game.Execute("wait 1");
+			Assert.DoesNotContain("WorldMapUIView", GameHost.Show());
+			Assert.DoesNotContain("Zone", game.Execute("sounds").Split('\n')[2]);
+		}
+
+		[Fact]
+		public void HoldingTheUpgradeButtonRepeatsUntilGoldRunsOutAndQuickTapsShowTheHint()
+		{
+			GameHost game = StartInZone0(100);
+			QuestModel quest = BuyFirstQuest(game);
+			Assert.Equal("UpgradeQuestButton is not interactable", game.Execute("hold questUpgradeUIView/UpgradeQuestButton 3"));
+			Assert.True(quest.Level > 2);
+			Assert.True(quest.NextLevelCost >= Player.InventoryModel.GoldCurrencyAmount);
+
+			game.Execute("wait 2");
+			for (int i = 0; i < 7; i++)
+				game.Execute("click questUpgradeUIView/UpgradeQuestButton");
+			Assert.DoesNotContain("ClickAndHoldMessage", GameHost.Show());
+			game.Execute("click questUpgradeUIView/UpgradeQuestButton");
+			Assert.Contains("ClickAndHoldMessage", GameHost.Show());
+			game.Execute("wait 2.5");
+			Assert.DoesNotContain("ClickAndHoldMessage", GameHost.Show());
+		}
+
+		[Fact]
+		public void GuildiansInTheZoneCastABlobShadow()
+		{
+			GameHost game = StartInZone0(100);
+			BuyFirstQuest(game);
+			game.Execute("click QuestUIView(Clone)/CloseButton");
+			game.Execute("wait 10");
+			Assert.Contains("BlobShadowCasterGeo", GameHost.Show());
+			BlobShadowCam cam = Object.FindObjectOfType<BlobShadowCam>();
+			Assert.True(cam.Redraws > 0);
+			Assert.True(cam.CasterCount > 0);
+		}
+
+		[Fact]
+		public void BuildArtifactSavesItsRecordAndLoadsItBack()
+		{
+			string cwd = Directory.GetCurrentDirectory();
+			string dir = Directory.CreateTempSubdirectory("build").FullName;
+			Directory.CreateDirectory(Path.Combine(dir, "Assets", "Resources"));
+			Directory.SetCurrentDirectory(dir);
+			try
+			{
+				new BuildArtifact { project = "game", version = "1.4", branch = "main", timestamp = "2026-12-18" }.Save();
+			}
+			finally
+			{
+				Directory.SetCurrentDirectory(cwd);
+			}
+			BuildArtifact loaded = BuildArtifact.Load(File.ReadAllText(Path.Combine(dir, "Assets", "Resources", "build.artifact.txt")));
+			Assert.Equal("BuildArtifact [project=game, version=1.4, branch=main, timestamp=2026-12-18]", loaded.ToString());
+		}
+
+		[Fact]
+		public void BuildArtifactLoadFallsBackToDefaultsAndRefusesARecordWithoutProject()
+		{
+			Assert.Null(BuildArtifact.Load("{\"version\": \"1.4\"}"));
+			Assert.Null(BuildArtifact.Load("[\"game\"]"));
+			Assert.Equal("BuildArtifact [project=game, version=<unknown>, branch=main, timestamp=]", BuildArtifact.Load("{\"project\": \"game\", \"version\": 14, \"branch\": \"main\"}").ToString());
+			Assert.Equal("<unknown>", BuildArtifact.Load("{not json").branch);
+			Assert.Equal("<unknown>", BuildArtifact.Load().version);
+		}
+	}
+}
