@@ -238,8 +238,6 @@ namespace Host
 			{
 				if (c is TMP_Text label && label.text.Length > 0)
 					text.Append(" \"").Append(label.text.Replace("\n", "\\n")).Append('"');
-				else if (c is Text uiText && uiText.text.Length > 0)
-					text.Append(" \"").Append(uiText.text.Replace("\n", "\\n")).Append('"');
 				else if (c is Button button)
 					text.Append(button.interactable ? " [button]" : " [button, not interactable]");
 				else if (c is Toggle toggle)

@@ -23,19 +23,14 @@ namespace Host
 				view.ForcePlatformDev = dev;
 				Field<Component>(view, "errorText").transform.SetParent(Field<Transform>(view, "errorContainer"), false);
 			});
-			SceneManager.Register("Transition", () => new GameObject("TransitionOverlay"));
+			SceneManager.Register("Transition", () => { });
 			SceneManager.Register("LoginCreate", () =>
 			{
 				new GameObject("AppSceneRoot").AddComponent<AppSceneRoot>().gameObject.AddComponent<LoginCreateSceneStartup>();
 				LoginCreateView view = new GameObject("LoginCreateView").AddComponent<LoginCreateView>();
 				view.LoginRequiredContainer.gameObject.SetActive(false);
 			});
-			SceneManager.Register("World", () =>
-			{
-				GameObject root = new GameObject("AppSceneRoot");
-				root.AddComponent<AppSceneRoot>();
-				new GameObject("WorldSceneStartup").AddComponent<WorldSceneStartup>().transform.SetParent(root.transform, false);
-			});
+			SceneManager.Register("World", () => new GameObject("AppSceneRoot").AddComponent<AppSceneRoot>().gameObject.AddComponent<WorldSceneStartup>());
 			RegisterZones();
 			RegisterVaultAndCastle();
 		}

@@ -1,5 +1,5 @@
 // The ChestInventory and CardCastle scenes as the host builds them: the additive scene root, the
-// cameras the code finds by name, an EventSystem, the scene views and the templates they clone.
+// cameras the code finds by name, the scene views and the templates they clone.
 using AppSceneManagement;
 using ChestInventory;
 using QuadaZa;
@@ -10,7 +10,6 @@ using QuadaZa.SlotCategories;
 using TMPro;
 using Tutorial;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
@@ -25,10 +24,8 @@ namespace Host
 			SceneManager.Register("ChestInventory", () =>
 			{
 				new GameObject("AdditiveAppSceneRoot").AddComponent<AdditiveAppSceneRoot>();
-				new GameObject("EventSystem").AddComponent<EventSystem>();
 				ChestInventorySceneView view = new GameObject("ChestInventorySceneView").AddComponent<ChestInventorySceneView>();
-				view.CameraJumpTweenDestinations = new[] { Child(view.transform, "CameraJumpTweenDestination0", new Vector3(-2f, 3f, -8f)),
-					Child(view.transform, "CameraJumpTweenDestination1", new Vector3(2f, 3f, -8f)) };
+				view.CameraJumpTweenDestinations = new[] { view.RewardsRevealedDestination };
 				Field<Transform>(view, "CameraJumpTweenStart").position = new Vector3(0f, 5f, -15f);
 				Field<Transform>(view, "CameraJumpTweenStartMultiRow").position = new Vector3(0f, 8f, -20f);
 				view.RewardsRevealedDestination.position = new Vector3(0f, 0f, -10f);
@@ -44,7 +41,6 @@ namespace Host
 				new GameObject("AdditiveAppSceneRoot").AddComponent<AdditiveAppSceneRoot>();
 				new GameObject("CardEquipmentCamera").AddComponent<Camera>();
 				new GameObject("CardEquipmentCamera3D").AddComponent<Camera>();
-				new GameObject("EventSystem").AddComponent<EventSystem>();
 				CardCastleSceneView castle = new GameObject("CardCastleSceneView").AddComponent<CardCastleSceneView>();
 				TutorialButton(Field<Button>(castle, "CloseButton"), TutorialStep.CLOSE_CARD_CASTLE_8);
 
@@ -71,14 +67,6 @@ namespace Host
 				BuffCardSlotView slot = Field<BuffCardSlotView>(Field<BuffCardSlotGroupView>(equipped, "FirstCardGroupViewInstance"), "FirstCardSlotViewInstance");
 				Field<Component>(slot, "CardSlotEquipArea").gameObject.AddComponent<RectTransform>();
 			});
-		}
-
-		static Transform Child(Transform parent, string name, Vector3 position)
-		{
-			Transform child = new GameObject(name).transform;
-			child.SetParent(parent, false);
-			child.position = position;
-			return child;
 		}
 	}
 }

@@ -33,8 +33,6 @@ namespace Host
 			new GameObject("AdditiveAppSceneRoot").AddComponent<AdditiveAppSceneRoot>();
 
 			ZoneView zoneView = new GameObject("ZoneView").AddComponent<ZoneView>();
-			zoneView.ID = zone.GetProperty("ID").GetString();
-			zoneView.zoneTitle = zone.GetProperty("zoneTitle").GetString();
 
 			Canvas canvas = new GameObject("Canvas").AddComponent<Canvas>();
 			canvas.transform.SetParent(zoneView.transform, false);
@@ -58,39 +56,26 @@ namespace Host
 				mesh.AddComponent<MeshRenderer>();
 				mesh.transform.SetParent(cityView.transform, false);
 
-				JsonElement halls = city.GetProperty("GuildhallModels");
-				cityView.GuildhallZoneViews = new GuildhallZoneView[halls.GetArrayLength()];
-				int i = 0;
-				foreach (JsonElement hall in halls.EnumerateArray())
+				cityView.GuildhallZoneViews = new GuildhallZoneView[city.GetProperty("GuildhallModels").GetArrayLength()];
+				for (int i = 0; i < cityView.GuildhallZoneViews.Length; i++)
 				{
 					GuildhallZoneView hallView = new GameObject("Guildhall" + i).AddComponent<GuildhallZoneView>();
 					hallView.transform.SetParent(cityView.GuildHallsContainer, false);
 					hallView.transform.localPosition = new Vector3(-10 - 10 * i, 0, 0);
-					hallView.StartingCapacity = hall.GetProperty("InitialCapacity").GetInt32();
-					hallView.MaxCapacity = hall.GetProperty("MaxCapacity").GetInt32();
-					hallView.CapacityInitialCost = hall.GetProperty("CapacityInitialCost").GetDouble();
-					hallView.CapacityIncreaseCostPerLevel = hall.GetProperty("CapacityIncreaseCostPerLevel").GetDouble();
-					hallView.MinSpawnTurns = hall.GetProperty("MinSpawnTurns").GetInt32();
-					hallView.InitialSpawnTurns = hall.GetProperty("InitialSpawnTurns").GetInt32();
-					hallView.SpawnTimeInitialCost = hall.GetProperty("SpawnTimeInitialCost").GetDouble();
-					hallView.SpawnTimeIncreaseCostPerLevel = hall.GetProperty("SpawnTimeIncreaseCostPerLevel").GetDouble();
-					cityView.GuildhallZoneViews[i++] = hallView;
+					cityView.GuildhallZoneViews[i] = hallView;
 				}
 
-				JsonElement nodes = city.GetProperty("QuestNodeModels");
-				cityView.QuestNodeZoneViews = new QuestNodeZoneView[nodes.GetArrayLength()];
-				i = 0;
-				foreach (JsonElement node in nodes.EnumerateArray())
+				cityView.QuestNodeZoneViews = new QuestNodeZoneView[city.GetProperty("QuestNodeModels").GetArrayLength()];
+				for (int i = 0; i < cityView.QuestNodeZoneViews.Length; i++)
 				{
 					QuestNodeZoneView nodeView = new GameObject("QuestNode" + nodeIndex).AddComponent<QuestNodeZoneView>();
 					nodeView.transform.SetParent(questNodes, false);
 					nodeView.transform.localPosition = new Vector3(cityView.transform.localPosition.x + 30 * (i + 1), 0, 10 * (nodeIndex++ % 2));
-					nodeView.Difficulty = node.GetProperty("Difficulty").GetInt32();
 					GameObject nodeMesh = new GameObject("Mesh");
 					nodeMesh.transform.SetParent(nodeView.transform, false);
 					nodeView.MeshFilter = nodeMesh.AddComponent<MeshFilter>();
 					nodeView.MeshRenderer = nodeMesh.AddComponent<MeshRenderer>();
-					cityView.QuestNodeZoneViews[i++] = nodeView;
+					cityView.QuestNodeZoneViews[i] = nodeView;
 				}
 			}
 		}

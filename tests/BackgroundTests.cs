@@ -20,6 +20,8 @@ using Xunit;
 
 namespace Tests
 {
+	using static TestGame;
+
 	public class BackgroundTests
 	{
 		static T Get<T>() { return AppContext.Container.GetRegisteredInstance<T>(); }
@@ -50,6 +52,11 @@ namespace Tests
 		static bool Shown(string name)
 		{
 			return GameObject.Find(name) != null;
+		}
+
+		static void Migrate(GameHost game, string id)
+		{
+			Run(game, "click SettingsButton", "click ShowMigrationButton", "type idInputField " + id, "click migrateButton", "click confirmButton", "wait 2");
 		}
 
 		[Fact]
@@ -138,13 +145,7 @@ namespace Tests
 			var old = new PlayFabAccount { PlayFabId = "OLDACCOUNT1", CustomId = "olduser42", Created = PlayFabServer.Now };
 			PlayFabServer.Accounts.Add(old);
 			PlayFabServer.Save();
-			game.Execute("click SettingsButton");
-
-			game.Execute("click ShowMigrationButton");
-			game.Execute("type idInputField olduser42");
-			game.Execute("click migrateButton");
-			game.Execute("click confirmButton");
-			game.Execute("wait 2");
+			Migrate(game, "olduser42");
 			Assert.True(Shown("MigrationView/successLayout"));
 			Assert.False(Shown("MigrationView/errorLayout"));
 			Assert.Equal(SteamClientStandIn.SteamId.ToString(), old.SteamId);
@@ -161,12 +162,7 @@ namespace Tests
 		{
 			GameHost game = TestGame.Start(dev: false);
 			game.Execute("wait 15");
-			game.Execute("click SettingsButton");
-			game.Execute("click ShowMigrationButton");
-			game.Execute("type idInputField nosuchuser");
-			game.Execute("click migrateButton");
-			game.Execute("click confirmButton");
-			game.Execute("wait 2");
+			Migrate(game, "nosuchuser");
 			Assert.True(Shown("MigrationView/errorLayout"));
 			Assert.True(Shown("MigrationView/closeErrorButton"));
 			Assert.False(Shown("MigrationView/criticalError"));
@@ -199,19 +195,22 @@ namespace Tests
 			game.Execute("wait 20");
 			Assert.False(Get<ClientVersion.ClientVersionController>().IsUpToDate);
 			Assert.Contains("A new version has been made ready", GameHost.Show());
+			Assert.Contains("Please reload the game", GameHost.Show());
+
+			// The warning's save button saves the game.
+			PlayFabServer.UserData.Remove("SaveGameData");
+			Run(game, "click WarningUIView(Clone)/saveGameButton", "wait 3");
+			Assert.True(PlayFabServer.UserData.ContainsKey("SaveGameData"));
+			string screen = GameHost.Show();
+			Assert.Contains("saveGameDone", screen);
+			Assert.DoesNotContain("saveGameButton", screen);
 		}
 
-		static Button TutorialButton(int step)
+		// A button whose press completes the tutorial step, named "TutorialButton" + step so the host can click it.
+		static void TutorialButton(int step)
 		{
 			var view = new GameObject("TutorialButton" + step).AddComponent<ButtonTutorialView>();
 			typeof(ButtonTutorialView).GetField("tutorialStepID", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(view, step);
-			return view.GetComponent<Button>();
-		}
-
-		static void Press(GameHost game, Button button)
-		{
-			button.onClick.Invoke();
-			game.Execute("wait 0.2");
 		}
 
 		[Fact]
@@ -233,10 +232,11 @@ namespace Tests
 			game.Execute("wait 0.1");
 			Assert.Equal(7, progress.ProgressMask);
 
-			Press(game, TutorialButton(5));
+			TutorialButton(5);
+			Run(game, "click TutorialButton5");
 			Assert.False(progress.IsStepComplete(TutorialStep.OPEN_CHEST_5));
 			progress.CompleteStep(TutorialStep.DEFEAT_BOSS_4);
-			Press(game, TutorialButton(5));
+			Run(game, "click TutorialButton5");
 			Assert.True(progress.IsStepComplete(TutorialStep.OPEN_CHEST_5));
 			Assert.True(GameHost.Find("CardCastleButton").GetComponent<Button>().interactable);
 			game.Execute("wait 4");
@@ -256,8 +256,7 @@ namespace Tests
 			game.Execute("click HudUIView(Clone)/SaveButton");
 			game.Execute("wait 4");
 
-			game = new GameHost(false);
-			game.Execute("wait 15");
+			game = Restart(false);
 			TutorialProgressData progress = Get<PlayerModel>().TutorialProgressData;
 			Assert.Equal(upToCastle, progress.ProgressMask);
 			Assert.True(GameHost.Find("GoToWorldButton").GetComponent<Button>().interactable);
@@ -343,8 +342,7 @@ namespace Tests
 			Assert.Equal("10", level.Body["Level"].ToString());
 			Assert.Equal("WebGL", level.Body["GameOriginSource"]);
 
-			game = new GameHost(false);
-			game.Execute("wait 15");
+			game = Restart(false);
 			PlayerEventRecord unlocked = PlayFabServer.PlayerEvents.Single(e => e.EventName == "QuestUnlocked");
 			Assert.Equal("0", unlocked.Body["ZoneIndex"].ToString());
 			Assert.Equal("1", unlocked.Body["NodeIndex"].ToString());

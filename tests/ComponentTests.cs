@@ -1,37 +1,20 @@
-// Sound, the back key, press-and-hold repeat, blob shadows and the build record (jobs 29 and 30), driven through the host.
+// Sound, press-and-hold repeat, blob shadows and the build record (jobs 29 and 30), driven through the host.
 using System.IO;
 using Host;
 using HHTools;
-using Player;
 using Sounds;
 using Tutorial;
 using World.Zones.Quests;
 using ZENDARIX.BlobShadows;
 using UnityEngine;
 using Xunit;
-using AppContext = DIFramework.AppContext;
 
 namespace Tests
 {
+	using static TestGame;
+
 	public class ComponentTests
 	{
-		static PlayerModel Player { get { return AppContext.Container.GetRegisteredInstance<PlayerModel>(); } }
-
-		static GameHost StartInZone0(double gold)
-		{
-			GameHost game = TestGame.Start(dev: true);
-			game.Execute("wait 15");
-			Player.InventoryModel.GoldCurrencyAmount = gold;
-			return game;
-		}
-
-		static QuestModel BuyFirstQuest(GameHost game)
-		{
-			foreach (string command in new[] { "click QuestNode0/QuestNodeUIButton", "wait 1", "click selectQuestButtonBase/selectQuestButton" })
-				Assert.Equal("", game.Execute(command));
-			return AppContext.Container.GetRegisteredInstance<World.WorldController>().VisibleZoneController.AllQuestNodeControllersInZone[0].QuestNodeModel.CurrentQuestModel;
-		}
-
 		[Fact]
 		public void VaultMusicStacksOverTheZoneAndMuteSettingsSurviveARestart()
 		{
@@ -58,8 +41,7 @@ namespace Tests
 
 			// A new player process starts with the sound fields at their defaults.
 			SoundController.MusicMuted = SoundController.SoundEffectsMuted = false;
-			game = new GameHost(true);
-			game.Execute("wait 15");
+			game = Restart(true);
 			Player.InventoryModel.GoldCurrencyAmount = 100;
 			BuyFirstQuest(game);
 			Assert.Equal("", game.Execute("click questUpgradeUIView/UpgradeQuestButton"));
@@ -67,21 +49,6 @@ namespace Tests
 			Assert.StartsWith("played: \n", sounds);
 			Assert.Contains("muted buses: CardCastle, Static, Vault, Zone\n", sounds);
 			Assert.Contains("at volume 0", sounds);
-		}
-
-		[Fact]
-		public void BackKeyClosesTheWorldMapThroughItsHiddenBackButton()
-		{
-			GameHost game = StartInZone0(0);
-			Player.TutorialProgressData.CompleteStep(TutorialStep.EQUIPED_CARD_IN_CASTLE_7);
-			foreach (string command in new[] { "wait 1", "click HudUIView(Clone)/GoToWorldButton", "click zoneButtonsParent/Zone0Button", "click WorldMapUIView(Clone)/travelButton", "wait 1", "click HudUIView(Clone)/GoToWorldButton" })
-				Assert.Equal("", game.Execute(command));
-			Assert.Contains("WorldMapUIView", GameHost.Show());
-
-			game.Execute("key Back");
-			game.Execute("wait 1");
-			Assert.DoesNotContain("WorldMapUIView", GameHost.Show());
-			Assert.DoesNotContain("Zone", game.Execute("sounds").Split('\n')[2]);
 		}
 
 		[Fact]

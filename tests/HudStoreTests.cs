@@ -1,11 +1,10 @@
-// HUD, store, settings, first-time item reveal and warning overlay (jobs 17-21), driven through the host.
+// HUD, store, settings and first-time item reveal (jobs 17-21), driven through the host.
 using System.Linq;
 using DarkTonic.MasterAudio;
 using DIFramework;
 using Host;
 using Inventory;
 using PlayFab;
-using Player;
 using Tutorial;
 using UI.FirstTimeItem;
 using UI.Hud;
@@ -15,13 +14,13 @@ using Xunit;
 
 namespace Tests
 {
+	using static TestGame;
+
 	public class HudStoreTests
 	{
-		static PlayerModel Player { get { return AppContext.Container.GetRegisteredInstance<PlayerModel>(); } }
-
-		static GameHost StartInWorld(bool dev, params TutorialStep[] steps)
+		static GameHost StartInWorld(params TutorialStep[] steps)
 		{
-			GameHost game = TestGame.Start(dev);
+			GameHost game = TestGame.Start(dev: true);
 			game.Execute("wait 15");
 			Assert.True(AppContext.Container.HasRegisteredInstance<HudUIController>());
 			foreach (TutorialStep step in steps)
@@ -64,7 +63,7 @@ namespace Tests
 		[Fact]
 		public void HudFollowsTheModelsAndShowsLevelUpAndChestsEarned()
 		{
-			GameHost game = StartInWorld(true);
+			GameHost game = StartInWorld();
 			InventoryModel inventory = Player.InventoryModel;
 			Assert.Contains("gemAmountText \"" + PlayFabServer.Currencies["GM"] + "\"", GameHost.Show());
 
@@ -102,7 +101,7 @@ namespace Tests
 		[Fact]
 		public void HudButtonsOpenTheirScreensOnceTheirTutorialStepIsDone()
 		{
-			GameHost game = StartInWorld(true);
+			GameHost game = StartInWorld();
 			Assert.Equal("ShopButton is not interactable", game.Execute("click HudUIView(Clone)/ShopButton"));
 			Assert.Equal("GemAreaButton is not interactable", game.Execute("click HudUIView(Clone)/GemAreaButton"));
 			Assert.Equal("GoToVaultButton is not interactable", game.Execute("click HudUIView(Clone)/GoToVaultButton"));
@@ -131,14 +130,13 @@ namespace Tests
 		[Fact]
 		public void NewsShowsOncePerTitleAndTransmuteInfoToggles()
 		{
-			GameHost game = StartInWorld(true, TutorialStep.CLOSE_CITY_16);
+			GameHost game = StartInWorld(TutorialStep.CLOSE_CITY_16);
 			Assert.DoesNotContain("NewsPanel", GameHost.Show());
 			game.Execute("click HudUIView(Clone)/SaveButton");
 			game.Execute("wait 3");
 
 			// The next start (same data folder) loads the completed step: the news shows until it is closed once.
-			game = new GameHost(true);
-			game.Execute("wait 15");
+			game = Restart(true);
 			Assert.Contains("NewsPanel", GameHost.Show());
 			game.Execute("click HudUIView(Clone)/CloseNewsButton");
 			Assert.DoesNotContain("NewsPanel", GameHost.Show());
@@ -149,8 +147,7 @@ namespace Tests
 			game.Execute("click HudUIView(Clone)/CloseTransmuteButton");
 			Assert.DoesNotContain("TransmuteInfo", GameHost.Show());
 
-			game = new GameHost(true);
-			game.Execute("wait 15");
+			game = Restart(true);
 			Assert.DoesNotContain("NewsPanel", GameHost.Show());
 			Assert.Contains("NewsButton [button]", GameHost.Show());
 		}
@@ -277,7 +274,7 @@ namespace Tests
 		[Fact]
 		public void SettingsToggleSoundAndDisplayShowIdAndSaveTimeAndQuit()
 		{
-			GameHost game = StartInWorld(true);
+			GameHost game = StartInWorld();
 			game.Execute("click HudUIView(Clone)/SettingsButton");
 			string screen = GameHost.Show();
 			Assert.Contains("\"PlayFab ID: " + PlayFabServer.CurrentAccount.PlayFabId + "\"", screen);
@@ -311,22 +308,6 @@ namespace Tests
 			game.Execute("click SettingsUIView(Clone)/closeGameButton");
 			game.Execute("click settingUIConfirmQuitGameView/confirmButton");
 			Assert.True(Application.QuitRequested);
-		}
-
-		[Fact]
-		public void WarningOverlayOfANewVersionSavesWithItsSaveButton()
-		{
-			GameHost game = StartInWorld(false);
-			PlayFabServer.Title.TitleData["TITLE_DATA_VERSION"] = "02";
-			PlayFabServer.UserData.Remove("SaveGameData");
-			game.Execute("wait 301");
-			Assert.Contains("Please reload the game", GameHost.Show());
-			Assert.Equal("", game.Execute("click WarningUIView(Clone)/saveGameButton"));
-			game.Execute("wait 3");
-			Assert.True(PlayFabServer.UserData.ContainsKey("SaveGameData"));
-			string screen = GameHost.Show();
-			Assert.Contains("saveGameDone", screen);
-			Assert.DoesNotContain("saveGameButton", screen);
 		}
 	}
 }

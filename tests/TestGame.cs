@@ -2,7 +2,11 @@
 using System;
 using System.IO;
 using Host;
+using Player;
+using World;
+using World.Zones.Quests;
 using Xunit;
+using AppContext = DIFramework.AppContext;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
@@ -10,11 +14,41 @@ namespace Tests
 {
 	static class TestGame
 	{
+		public static PlayerModel Player { get { return AppContext.Container.GetRegisteredInstance<PlayerModel>(); } }
+
 		public static GameHost Start(bool dev, bool steamRunning = true)
 		{
 			Environment.SetEnvironmentVariable("GAME_DATA_DIR", Directory.CreateTempSubdirectory("game").FullName);
 			Environment.SetEnvironmentVariable("STEAM_NOT_RUNNING", steamRunning ? null : "1");
 			return new GameHost(dev);
+		}
+
+		// Starts the game again on the same data folder.
+		public static GameHost Restart(bool dev)
+		{
+			GameHost game = new GameHost(dev);
+			game.Execute("wait 15");
+			return game;
+		}
+
+		public static GameHost StartInZone0(double gold = 0)
+		{
+			GameHost game = Start(dev: true);
+			game.Execute("wait 8");
+			Player.InventoryModel.GoldCurrencyAmount = gold;
+			return game;
+		}
+
+		public static void Run(GameHost game, params string[] commands)
+		{
+			foreach (string command in commands)
+				Assert.Equal("", game.Execute(command));
+		}
+
+		public static QuestModel BuyFirstQuest(GameHost game)
+		{
+			Run(game, "click QuestNode0/QuestNodeUIButton", "wait 1", "click selectQuestButtonBase/selectQuestButton");
+			return AppContext.Container.GetRegisteredInstance<WorldController>().VisibleZoneController.AllQuestNodeControllersInZone[0].QuestNodeModel.CurrentQuestModel;
 		}
 	}
 }

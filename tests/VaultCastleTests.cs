@@ -21,11 +21,11 @@ using AppContext = DIFramework.AppContext;
 
 namespace Tests
 {
+	using static TestGame;
+
 	public class VaultCastleTests
 	{
 		const string DragCardToSlot = "drag FirstCardListEntryViewInstance(Clone)/BuffCardCollectionSpawnArea FirstCardSlotViewInstance(Clone)/CardSlotEquipArea";
-
-		static PlayerModel Player { get { return AppContext.Container.GetRegisteredInstance<PlayerModel>(); } }
 
 		// Signs in on a new account to which the server has given the items ("id", "id*uses" or
 		// "slot=card" for a slot holding a card) before the game reads the inventory, then waits in the World.
@@ -45,13 +45,6 @@ namespace Tests
 					instance.CustomData = new Dictionary<string, string> { { BuffCardSlotItemModel.ACTIVE_CARD_ID_KEY, parts[1] } };
 				PlayFabServer.Inventory.Add(instance);
 			}
-			game.Execute("wait 15");
-			return game;
-		}
-
-		static GameHost Reopen()
-		{
-			GameHost game = new GameHost(true);
 			game.Execute("wait 15");
 			return game;
 		}
@@ -192,7 +185,7 @@ namespace Tests
 			Assert.DoesNotContain("CardCastleSceneView", GameHost.Show());
 			Assert.DoesNotContain("Zone", MasterAudio.MutedBuses);
 
-			game = Reopen();
+			game = Restart(true);
 			slot = Owned<BuffCardSlotItemModel>("slot_guildian_0");
 			BuffCardItemModel card = slot.CardItemModel;
 			Assert.Equal("card_attack_common", card?.ID);

@@ -1,8 +1,7 @@
-// The World (jobs 9-16, 25): zones, quest nodes, guildhalls, cities and the world map, driven through the host.
+// The World (jobs 9-16, 25): zones, quest nodes, guildhalls, cities and the world map with its back key, driven through the host.
 using System.Linq;
 using DIFramework;
 using Host;
-using Player;
 using TouchToMoveCam;
 using Tutorial;
 using UnityEngine;
@@ -20,26 +19,13 @@ using Object = UnityEngine.Object;
 
 namespace Tests
 {
+	using static TestGame;
+
 	public class WorldTests
 	{
-		static PlayerModel Player { get { return AppContext.Container.GetRegisteredInstance<PlayerModel>(); } }
 		static WorldController World { get { return AppContext.Container.GetRegisteredInstance<WorldController>(); } }
 		static ZoneController Zone0 { get { return World.GetZoneControllerByID("zone0"); } }
 		static QuestNodeModel Node(int index) { return Zone0.AllQuestNodeControllersInZone[index].QuestNodeModel; }
-
-		static GameHost StartInZone0(double gold = 0)
-		{
-			GameHost game = TestGame.Start(dev: true);
-			game.Execute("wait 8");
-			Player.InventoryModel.GoldCurrencyAmount = gold;
-			return game;
-		}
-
-		static void Run(GameHost game, params string[] commands)
-		{
-			foreach (string command in commands)
-				Assert.Equal("", game.Execute(command));
-		}
 
 		[Fact]
 		public void WorldStartBuildsZone0AndShowsItWithTheHud()
@@ -58,9 +44,7 @@ namespace Tests
 		public void QuestNodeBuyUpgradeAndDestroyChargeGoldAndUnlockTheNextNode()
 		{
 			GameHost game = StartInZone0(100);
-			Run(game, "click QuestNode0/QuestNodeUIButton", "wait 1", "click selectQuestButtonBase/selectQuestButton");
-
-			QuestModel quest = Node(0).CurrentQuestModel;
+			QuestModel quest = BuyFirstQuest(game);
 			Assert.Equal("Scout the Woods", quest.Name);
 			Assert.Equal(100, Player.InventoryModel.GoldCurrencyAmount);
 			Assert.False(Node(1).Unlocked);
@@ -105,29 +89,36 @@ namespace Tests
 			System.IO.TextWriter stdout = System.Console.Out;
 			var log = new System.IO.StringWriter();
 			System.Console.SetOut(log);
-			GameHost game = StartInZone0(100);
-			Run(game, "click QuestNode0/QuestNodeUIButton", "wait 1", "click selectQuestButtonBase/selectQuestButton", "click questUpgradeUIView/UpgradeQuestButton",
-				"click QuestUIView(Clone)/NextQuestButton", "wait 1", "click selectQuestButtonBase/selectQuestButton", "click QuestUIView(Clone)/CloseButton");
-			Assert.Equal("Goblin Camp", Node(1).CurrentQuestModel.Name);
-			Assert.Equal(70, Player.InventoryModel.GoldCurrencyAmount);
+			try
+			{
+				GameHost game = StartInZone0(100);
+				BuyFirstQuest(game);
+				Run(game, "click questUpgradeUIView/UpgradeQuestButton", "click QuestUIView(Clone)/NextQuestButton", "wait 1", "click selectQuestButtonBase/selectQuestButton",
+					"click QuestUIView(Clone)/CloseButton");
+				Assert.Equal("Goblin Camp", Node(1).CurrentQuestModel.Name);
+				Assert.Equal(70, Player.InventoryModel.GoldCurrencyAmount);
 
-			game.Execute("wait 15");
-			Assert.NotEmpty(Object.FindObjectsOfType<World.Zones.Guildians.GuildianZoneView>());
-			Assert.NotEmpty(Object.FindObjectsOfType<World.Zones.Enemies.EnemyZoneView>());
-			game.Execute("wait 30");
-			Assert.True(Player.InventoryModel.GoldCurrencyAmount > 70);
-			Assert.True(Player.PlayerLevelModel.ExperienceAmount > 0);
-			Assert.Contains(PlayFabServer.Inventory, i => i.ItemId == "chest_0_1");
-			Assert.Contains(PlayFabServer.Inventory, i => i.ItemId == "zone1");
-			Assert.Equal("chest_0_1", PlayFabServer.PlayerEvents.First(e => e.EventName == "EarnedChest").Body["ChestName"]?.ToString());
-			Assert.NotNull(World.GetZoneControllerByID("zone1"));
+				game.Execute("wait 15");
+				Assert.NotEmpty(Object.FindObjectsOfType<World.Zones.Guildians.GuildianZoneView>());
+				Assert.NotEmpty(Object.FindObjectsOfType<World.Zones.Enemies.EnemyZoneView>());
+				game.Execute("wait 30");
+				Assert.True(Player.InventoryModel.GoldCurrencyAmount > 70);
+				Assert.True(Player.PlayerLevelModel.ExperienceAmount > 0);
+				Assert.Contains(PlayFabServer.Inventory, i => i.ItemId == "chest_0_1");
+				Assert.Contains(PlayFabServer.Inventory, i => i.ItemId == "zone1");
+				Assert.Equal("chest_0_1", PlayFabServer.PlayerEvents.First(e => e.EventName == "EarnedChest").Body["ChestName"]?.ToString());
+				Assert.NotNull(World.GetZoneControllerByID("zone1"));
 
-			Player.TutorialProgressData.CompleteStep(TutorialStep.EQUIPED_CARD_IN_CASTLE_7);
-			Run(game, "wait 1", "click HudUIView(Clone)/GoToWorldButton", "click zoneButtonsParent/Zone1Button", "click WorldMapUIView(Clone)/travelButton", "wait 1");
-			Assert.Equal("zone1", World.VisibleZoneController.ID);
-			Assert.Contains("MountainCity", GameHost.Show());
-			Assert.DoesNotContain("ForestCity", GameHost.Show());
-			System.Console.SetOut(stdout);
+				Player.TutorialProgressData.CompleteStep(TutorialStep.EQUIPED_CARD_IN_CASTLE_7);
+				Run(game, "wait 1", "click HudUIView(Clone)/GoToWorldButton", "click zoneButtonsParent/Zone1Button", "click WorldMapUIView(Clone)/travelButton", "wait 1");
+				Assert.Equal("zone1", World.VisibleZoneController.ID);
+				Assert.Contains("MountainCity", GameHost.Show());
+				Assert.DoesNotContain("ForestCity", GameHost.Show());
+			}
+			finally
+			{
+				System.Console.SetOut(stdout);
+			}
 			Assert.DoesNotContain("Exception:", log.ToString());
 		}
 	
@@ -151,9 +142,12 @@ namespace Tests
 			Assert.True(Zone0.zoneView.zoneCameras[0].enabled);
 			Assert.Same(Zone0, World.VisibleZoneController);
 
-			Run(game, "click HudUIView(Clone)/GoToWorldButton", "click WorldMapUIView(Clone)/HiddenBackButton", "wait 1");
+			Run(game, "click HudUIView(Clone)/GoToWorldButton");
+			Assert.Contains("WorldMapUIView", GameHost.Show());
+			Run(game, "key Back", "wait 1");
 			Assert.DoesNotContain("WorldMapUIView", GameHost.Show());
 			Assert.True(Zone0.zoneView.zoneCameras[0].enabled);
+			Assert.DoesNotContain("Zone", game.Execute("sounds").Split('\n')[2]);
 		}
 
 		[Fact]
@@ -178,8 +172,8 @@ namespace Tests
 		public void QuestPurchasesAndUpgradesNeedMoreGoldThanTheyCostAndBossesCannotBeDestroyed()
 		{
 			GameHost game = StartInZone0(30);
-			Run(game, "click QuestNode0/QuestNodeUIButton", "wait 1", "click selectQuestButtonBase/selectQuestButton", "click questUpgradeUIView/UpgradeQuestButton",
-				"click QuestUIView(Clone)/NextQuestButton", "wait 1");
+			BuyFirstQuest(game);
+			Run(game, "click questUpgradeUIView/UpgradeQuestButton", "click QuestUIView(Clone)/NextQuestButton", "wait 1");
 			Assert.True(Node(1).Unlocked);
 			Assert.Equal("selectQuestButton is not interactable", game.Execute("click selectQuestButtonBase/selectQuestButton"));
 

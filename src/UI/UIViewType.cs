@@ -8,7 +8,6 @@ namespace UI
         Store,
         Settings,
         WorldMap,
-        FirstTimeItem,
-        QuestNoticeBoard
+        FirstTimeItem
     }
 }

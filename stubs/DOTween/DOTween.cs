@@ -180,19 +180,11 @@ namespace DG.Tweening
 			}
 		}
 
-		internal void KillTween(bool complete)
+		internal void KillTween()
 		{
 			if (!active)
 			{
 				return;
-			}
-			if (complete)
-			{
-				CompleteTween();
-				if (!active)
-				{
-					return;
-				}
 			}
 			active = false;
 			DOTween.remove(this);
@@ -213,7 +205,7 @@ namespace DG.Tweening
 			Goto(position);
 			if (autoKill && parent == null)
 			{
-				KillTween(false);
+				KillTween();
 			}
 		}
 	}
@@ -221,11 +213,11 @@ namespace DG.Tweening
 	// DOTween's control methods are extensions, so a null tween is passed over instead of throwing.
 	public static class TweenExtensions
 	{
-		public static void Kill(this Tween t, bool complete = false)
+		public static void Kill(this Tween t)
 		{
 			if (t != null)
 			{
-				t.KillTween(complete);
+				t.KillTween();
 			}
 		}
 
@@ -279,10 +271,6 @@ namespace DG.Tweening
 			DOTween.remove(t);
 			t.parent = this;
 			t.autoKill = false;
-			if (t.loops < 0)
-			{
-				t.loops = 1;
-			}
 			children.Add(t);
 			starts.Add(duration);
 			duration += t.FullDuration;

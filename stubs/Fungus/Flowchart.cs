@@ -53,11 +53,6 @@ namespace Fungus
 			return activeIndex != -1;
 		}
 
-		public virtual Flowchart GetFlowchart()
-		{
-			return GetComponentInParent<Flowchart>();
-		}
-
 		public virtual void Execute()
 		{
 			int indent = 0;
@@ -120,11 +115,6 @@ namespace Fungus
 		public virtual int CommandIndex { get; set; }
 		public virtual int IndentLevel { get { return indentLevel; } set { indentLevel = value; } }
 		public virtual Block ParentBlock { get; set; }
-
-		public virtual Flowchart GetFlowchart()
-		{
-			return ParentBlock != null ? ParentBlock.GetFlowchart() : GetComponentInParent<Flowchart>();
-		}
 
 		public virtual void OnEnter()
 		{
@@ -250,18 +240,12 @@ namespace Fungus
 	public class ObjectValue
 	{
 		public int intValue;
-		public bool boolValue;
-		public float floatValue;
 		public string stringValue = "";
 
 		public object GetValue(Type type)
 		{
 			if (type == typeof(int)) return intValue;
-			if (type == typeof(bool)) return boolValue;
-			if (type == typeof(float)) return floatValue;
-			if (type == typeof(double)) return (double)floatValue;
 			if (type == typeof(string)) return stringValue;
-			if (type.IsEnum) return Enum.ToObject(type, intValue);
 			return null;
 		}
 	}
@@ -269,18 +253,9 @@ namespace Fungus
 	[AttributeUsage(AttributeTargets.Class)]
 	public class CommandInfoAttribute : Attribute
 	{
-		public CommandInfoAttribute(string category, string commandName, string helpText, int priority = 0)
+		public CommandInfoAttribute(string category, string commandName, string helpText)
 		{
-			Category = category;
-			CommandName = commandName;
-			HelpText = helpText;
-			Priority = priority;
 		}
-
-		public string Category { get; set; }
-		public string CommandName { get; set; }
-		public string HelpText { get; set; }
-		public int Priority { get; set; }
 	}
 
 	// Type only: IExecuteHandlerConfigurator names it.

@@ -1,5 +1,6 @@
 // Stand-in for Master Audio (DarkTonic.MasterAudio): an audio device that records what plays: sounds started, sounds still playing, muted buses, playlist clip and volume (faded over frames).
 using System.Collections.Generic;
+using DG.Tweening;
 using UnityEngine;
 
 namespace DarkTonic.MasterAudio
@@ -16,8 +17,7 @@ namespace DarkTonic.MasterAudio
 		public static string CurrentPlaylistClip;
 		public static float PlaylistVolume = 1f;
 
-		static float fadeTarget = 1f;
-		static float fadeSpeed;
+		static Tween fade;
 
 		static MasterAudio()
 		{
@@ -27,8 +27,7 @@ namespace DarkTonic.MasterAudio
 				PlayingSounds.Clear();
 				MutedBuses.Clear();
 				CurrentPlaylistClip = null;
-				PlaylistVolume = fadeTarget = 1f;
-				Engine.Updating -= fade;
+				PlaylistVolume = 1f;
 			};
 		}
 
@@ -61,30 +60,17 @@ namespace DarkTonic.MasterAudio
 			CurrentPlaylistClip = clipName;
 		}
 
-		// Moves the playlist volume to targetVolume over fadeTime seconds of game time.
+		// Moves the playlist volume to targetVolume over fadeTime seconds of game time with a DOTween tween (which Engine reset kills); a new fade replaces the running one.
 		public static void FadePlaylistToVolume(float targetVolume, float fadeTime)
 		{
-			fadeTarget = targetVolume;
-			Engine.Updating -= fade;
+			fade.Kill();
 			if (fadeTime <= 0f)
 			{
 				PlaylistVolume = targetVolume;
 				return;
 			}
-			fadeSpeed = System.Math.Abs(targetVolume - PlaylistVolume) / fadeTime;
-			Engine.Updating += fade;
-		}
-
-		static void fade()
-		{
-			float step = fadeSpeed * Time.deltaTime;
-			if (System.Math.Abs(fadeTarget - PlaylistVolume) <= step)
-			{
-				PlaylistVolume = fadeTarget;
-				Engine.Updating -= fade;
-				return;
-			}
-			PlaylistVolume += PlaylistVolume < fadeTarget ? step : -step;
+			float start = 0f;
+			fade = DOTween.To(null, fadeTime, () => start = PlaylistVolume, f => PlaylistVolume = Mathf.Lerp(start, targetVolume, f)).SetEase(Ease.Linear);
 		}
 	}
 

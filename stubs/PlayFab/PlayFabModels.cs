@@ -6,7 +6,7 @@ using System.Collections.Generic;
 namespace PlayFab.SharedModels
 {
     public class PlayFabRequestCommon { }
-    public class PlayFabResultCommon { public object Request; public object CustomData; }
+    public class PlayFabResultCommon { }
 }
 
 namespace PlayFab.Internal
@@ -23,7 +23,6 @@ namespace PlayFab.Json
     public static class JsonWrapper
     {
         public static T DeserializeObject<T>(string json) { return PlayFab.PlayFabJson.Deserialize<T>(json); }
-        public static string SerializeObject(object obj) { return PlayFab.PlayFabJson.Serialize(obj); }
     }
 }
 
@@ -36,7 +35,7 @@ namespace PlayFab
 
     public enum PlayFabErrorCode
     {
-        Success, Unknown, InvalidParams, NotAuthenticated, AccountNotFound, InvalidSteamTicket, AccountAlreadyLinked,
+        InvalidParams, NotAuthenticated, AccountNotFound, InvalidSteamTicket, AccountAlreadyLinked,
         LinkedAccountAlreadyClaimed, AccountNotLinked, InsufficientFunds, ItemNotFound, StoreNotFound, CatalogNotFound,
         WrongVirtualCurrency, WrongPrice, ContainerNotOwned, NotImplemented, PurchaseDoesNotExist, PaymentNotAuthorized, InvalidTitleId
     }
@@ -44,14 +43,8 @@ namespace PlayFab
     public class PlayFabError
     {
         public int HttpCode;
-        public string HttpStatus;
         public PlayFabErrorCode Error;
         public string ErrorMessage;
-        public Dictionary<string, List<string>> ErrorDetails;
-        public object CustomData;
-
-        public string GenerateErrorReport() { return ErrorMessage; }
-        public override string ToString() { return Error + " (" + HttpCode + "): " + ErrorMessage; }
     }
 }
 
@@ -64,15 +57,12 @@ namespace PlayFab.ClientModels
     public class CatalogItemBundleInfo
     {
         public List<string> BundledItems;
-        public List<string> BundledResultTables;
         public Dictionary<string, uint> BundledVirtualCurrencies;
     }
 
     public class CatalogItemContainerInfo
     {
-        public string KeyItemId;
         public List<string> ItemContents;
-        public List<string> ResultTableContents;
         public Dictionary<string, uint> VirtualCurrencyContents;
     }
 
@@ -80,7 +70,6 @@ namespace PlayFab.ClientModels
     {
         public uint? UsageCount;
         public uint? UsagePeriod;
-        public string UsagePeriodGroup;
     }
 
     public class CatalogItem
@@ -110,8 +99,6 @@ namespace PlayFab.ClientModels
         public string ItemId;
         public Dictionary<string, uint> VirtualCurrencyPrices;
         public Dictionary<string, uint> RealCurrencyPrices;
-        public object CustomData;
-        public uint? DisplayPosition;
     }
 
     public class ItemInstance
@@ -121,36 +108,26 @@ namespace PlayFab.ClientModels
         public string ItemClass;
         public string CatalogVersion;
         public string DisplayName;
-        public DateTime? PurchaseDate;
         public DateTime? Expiration;
         public int? RemainingUses;
         public int? UsesIncrementedBy;
-        public string Annotation;
-        public string BundleParent;
-        public string UnitCurrency;
-        public uint UnitPrice;
         public Dictionary<string, string> CustomData;
     }
 
     public class UserDataRecord
     {
         public string Value;
-        public DateTime LastUpdated;
     }
 
     public class ScriptExecutionError
     {
         public string Error;
         public string Message;
-        public string StackTrace;
     }
 
     public class LoginResult : PlayFabResultCommon
     {
         public string PlayFabId;
-        public string SessionTicket;
-        public bool NewlyCreated;
-        public DateTime? LastLoginTime;
     }
 
     public class LoginWithCustomIDRequest : PlayFabRequestCommon { public string CustomId; public bool? CreateAccount; public string TitleId; }
@@ -162,11 +139,11 @@ namespace PlayFab.ClientModels
     public class GetTitleDataRequest : PlayFabRequestCommon { public List<string> Keys; }
     public class GetTitleDataResult : PlayFabResultCommon { public Dictionary<string, string> Data; }
 
-    public class GetUserDataRequest : PlayFabRequestCommon { public List<string> Keys; public string PlayFabId; }
-    public class GetUserDataResult : PlayFabResultCommon { public Dictionary<string, UserDataRecord> Data; public uint DataVersion; }
+    public class GetUserDataRequest : PlayFabRequestCommon { public List<string> Keys; }
+    public class GetUserDataResult : PlayFabResultCommon { public Dictionary<string, UserDataRecord> Data; }
 
-    public class UpdateUserDataRequest : PlayFabRequestCommon { public Dictionary<string, string> Data; public List<string> KeysToRemove; }
-    public class UpdateUserDataResult : PlayFabResultCommon { public uint DataVersion; }
+    public class UpdateUserDataRequest : PlayFabRequestCommon { public Dictionary<string, string> Data; }
+    public class UpdateUserDataResult : PlayFabResultCommon { }
 
     public class GetUserInventoryRequest : PlayFabRequestCommon { }
     public class GetUserInventoryResult : PlayFabResultCommon
@@ -181,21 +158,16 @@ namespace PlayFab.ClientModels
         public object FunctionParameter;
         public bool? GeneratePlayStreamEvent;
         public CloudScriptRevisionOption? RevisionSelection;
-        public int? SpecificRevision;
     }
     public class ExecuteCloudScriptResult : PlayFabResultCommon
     {
-        public string FunctionName;
-        public int Revision;
         public object FunctionResult;
         public ScriptExecutionError Error;
     }
 
-    public class UnlockContainerItemRequest : PlayFabRequestCommon { public string ContainerItemId; public string CatalogVersion; public string CharacterId; }
+    public class UnlockContainerItemRequest : PlayFabRequestCommon { public string ContainerItemId; public string CatalogVersion; }
     public class UnlockContainerItemResult : PlayFabResultCommon
     {
-        public string UnlockedItemInstanceId;
-        public string UnlockedWithItemInstanceId;
         public List<ItemInstance> GrantedItems;
         public Dictionary<string, uint> VirtualCurrency;
     }
@@ -204,32 +176,31 @@ namespace PlayFab.ClientModels
     public class GetCatalogItemsResult : PlayFabResultCommon { public List<CatalogItem> Catalog; }
 
     public class GetStoreItemsRequest : PlayFabRequestCommon { public string StoreId; public string CatalogVersion; }
-    public class GetStoreItemsResult : PlayFabResultCommon { public List<StoreItem> Store; public string StoreId; public string CatalogVersion; }
+    public class GetStoreItemsResult : PlayFabResultCommon { public List<StoreItem> Store; }
 
     public class PurchaseItemRequest : PlayFabRequestCommon
     {
-        public string ItemId; public string VirtualCurrency; public int Price; public string StoreId; public string CatalogVersion; public string CharacterId;
+        public string ItemId; public string VirtualCurrency; public int Price; public string StoreId; public string CatalogVersion;
     }
     public class PurchaseItemResult : PlayFabResultCommon { public List<ItemInstance> Items; }
 
-    public class ItemPurchaseRequest { public string ItemId; public uint Quantity; public string Annotation; }
+    public class ItemPurchaseRequest { public string ItemId; public uint Quantity; }
     public class StartPurchaseRequest : PlayFabRequestCommon { public string CatalogVersion; public string StoreId; public List<ItemPurchaseRequest> Items; }
-    public class CartItem { public string ItemId; public string ItemClass; public string DisplayName; public Dictionary<string, uint> VirtualCurrencyPrices; }
-    public class StartPurchaseResult : PlayFabResultCommon { public string OrderId; public List<CartItem> Contents; }
-    public class PayForPurchaseRequest : PlayFabRequestCommon { public string OrderId; public string ProviderName; public string Currency; public string ProviderTransactionId; }
-    public class PayForPurchaseResult : PlayFabResultCommon { public string OrderId; public string Status; public string ProviderData; public string PurchaseCurrency; public uint PurchasePrice; }
+    public class StartPurchaseResult : PlayFabResultCommon { public string OrderId; }
+    public class PayForPurchaseRequest : PlayFabRequestCommon { public string OrderId; public string ProviderName; public string Currency; }
+    public class PayForPurchaseResult : PlayFabResultCommon { }
     public class ConfirmPurchaseRequest : PlayFabRequestCommon { public string OrderId; }
-    public class ConfirmPurchaseResult : PlayFabResultCommon { public string OrderId; public DateTime PurchaseDate; public List<ItemInstance> Items; }
+    public class ConfirmPurchaseResult : PlayFabResultCommon { public List<ItemInstance> Items; }
 
     public class LinkSteamAccountRequest : PlayFabRequestCommon { public string SteamTicket; public bool? ForceLink; }
     public class LinkSteamAccountResult : PlayFabResultCommon { }
     public class UnlinkKongregateAccountRequest : PlayFabRequestCommon { }
     public class UnlinkKongregateAccountResult : PlayFabResultCommon { }
-    public class LinkAndroidDeviceIDRequest : PlayFabRequestCommon { public string AndroidDeviceId; public string OS; public string AndroidDevice; public bool? ForceLink; }
+    public class LinkAndroidDeviceIDRequest : PlayFabRequestCommon { public string AndroidDeviceId; public bool? ForceLink; }
     public class LinkAndroidDeviceIDResult : PlayFabResultCommon { }
-    public class LinkIOSDeviceIDRequest : PlayFabRequestCommon { public string DeviceId; public string OS; public string DeviceModel; public bool? ForceLink; }
+    public class LinkIOSDeviceIDRequest : PlayFabRequestCommon { public string DeviceId; public bool? ForceLink; }
     public class LinkIOSDeviceIDResult : PlayFabResultCommon { }
 
     public class WriteClientPlayerEventRequest : PlayFabRequestCommon { public string EventName; public Dictionary<string, object> Body; public DateTime? Timestamp; }
-    public class WriteEventResponse : PlayFabResultCommon { public string EventId; }
+    public class WriteEventResponse : PlayFabResultCommon { }
 }

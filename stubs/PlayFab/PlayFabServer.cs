@@ -35,12 +35,10 @@ namespace PlayFab
         public string IOSDeviceId;
         public string KongregateId;
         public DateTime Created;
-        public DateTime? LastLogin;
         public List<ItemInstance> Inventory = new List<ItemInstance>();
         public Dictionary<string, int> VirtualCurrency = new Dictionary<string, int>();
         public Dictionary<string, UserDataRecord> UserData = new Dictionary<string, UserDataRecord>();
         public Dictionary<string, UserDataRecord> ReadOnlyData = new Dictionary<string, UserDataRecord>();
-        public uint DataVersion;
         public List<PlayerEventRecord> PlayerEvents = new List<PlayerEventRecord>();
     }
 
@@ -68,7 +66,7 @@ namespace PlayFab
     {
         public const string AccountsFileName = "playfab-accounts.json";
 
-        class Order { public string OrderId; public string PlayFabId; public string CatalogVersion; public string StoreId; public List<string> ItemIds; public string Currency; public uint Price; public bool Paid; }
+        class Order { public string OrderId; public string PlayFabId; public string CatalogVersion; public string StoreId; public List<string> ItemIds; }
 
         static PlayFabTitle title;
         static List<PlayFabAccount> accounts;
@@ -97,8 +95,6 @@ namespace PlayFab
         {
             title = null; accounts = null; CurrentAccount = null; ClockOffset = TimeSpan.Zero; orders.Clear();
         }
-
-        public static void Logout() { CurrentAccount = null; }
 
         public static void Save()
         {
@@ -137,7 +133,7 @@ namespace PlayFab
             return new PlayFabServerException(code, http, message);
         }
 
-        static string NewId() { var b = new byte[8]; random.NextBytes(b); return BitConverter.ToString(b).Replace("-", string.Empty); }
+        static string NewId() { var b = new byte[8]; random.NextBytes(b); return Convert.ToHexString(b); }
 
         internal static PlayFabAccount RequireLogin()
         {
@@ -151,22 +147,18 @@ namespace PlayFab
         {
             if (PlayFabSettings.TitleId != Title.TitleId) throw Error(PlayFabErrorCode.InvalidTitleId, "Invalid title id: " + PlayFabSettings.TitleId);
             var account = Accounts.FirstOrDefault(match);
-            bool created = false;
             if (account == null)
             {
                 if (!create) throw Error(PlayFabErrorCode.AccountNotFound, "User not found");
                 account = new PlayFabAccount { PlayFabId = NewId(), Created = Now };
                 link(account);
                 foreach (var vc in Title.VirtualCurrencies) account.VirtualCurrency[vc.Key] = vc.Value;
-                foreach (var id in Title.NewPlayerItems) Grant(account, FindCatalogItem(Title.PrimaryCatalogVersion, id), null);
+                foreach (var id in Title.NewPlayerItems) Grant(account, FindCatalogItem(Title.PrimaryCatalogVersion, id));
                 Accounts.Add(account);
-                created = true;
             }
-            var last = account.LastLogin;
-            account.LastLogin = Now;
             CurrentAccount = account;
             Save();
-            return new LoginResult { PlayFabId = account.PlayFabId, SessionTicket = account.PlayFabId + "-" + NewId(), NewlyCreated = created, LastLoginTime = last };
+            return new LoginResult { PlayFabId = account.PlayFabId };
         }
 
         internal static ulong SteamIdFromTicket(string ticket)
@@ -222,7 +214,7 @@ namespace PlayFab
         /// <summary>Adds a catalog item to the account as PlayFab does: stackable consumables add uses to the owned
         /// instance, anything else is a new instance; a bundle also grants its items and currencies. Returns the
         /// instances touched (copies).</summary>
-        internal static List<ItemInstance> Grant(PlayFabAccount account, CatalogItem item, string bundleParent)
+        internal static List<ItemInstance> Grant(PlayFabAccount account, CatalogItem item)
         {
             var granted = new List<ItemInstance>();
             int uses = item.Consumable != null && item.Consumable.UsageCount.HasValue ? (int)item.Consumable.UsageCount.Value : 0;
@@ -236,20 +228,18 @@ namespace PlayFab
                 instance = new ItemInstance
                 {
                     ItemId = item.ItemId, ItemInstanceId = NewId(), ItemClass = item.ItemClass, CatalogVersion = item.CatalogVersion,
-                    DisplayName = item.DisplayName, PurchaseDate = Now, BundleParent = bundleParent,
-                    RemainingUses = uses > 0 ? uses : (int?)null,
+                    DisplayName = item.DisplayName, RemainingUses = uses > 0 ? uses : (int?)null,
                     Expiration = item.Consumable != null && item.Consumable.UsagePeriod.HasValue ? Now.AddSeconds(item.Consumable.UsagePeriod.Value) : (DateTime?)null
                 };
                 account.Inventory.Add(instance);
             }
             var result = PlayFabJson.Copy(instance);
             result.UsesIncrementedBy = uses > 0 ? uses : (int?)null;
-            result.BundleParent = bundleParent;
             granted.Add(result);
             if (item.Bundle != null)
             {
                 if (item.Bundle.BundledItems != null)
-                    foreach (var id in item.Bundle.BundledItems) granted.AddRange(Grant(account, FindCatalogItem(item.CatalogVersion, id), instance.ItemInstanceId));
+                    foreach (var id in item.Bundle.BundledItems) granted.AddRange(Grant(account, FindCatalogItem(item.CatalogVersion, id)));
                 if (item.Bundle.BundledVirtualCurrencies != null)
                     foreach (var vc in item.Bundle.BundledVirtualCurrencies) AddCurrency(account, vc.Key, (int)vc.Value);
             }
@@ -269,21 +259,10 @@ namespace PlayFab
             var container = account.Inventory.FirstOrDefault(i => i.ItemId == containerItemId);
             var item = container == null ? null : GetCatalog(version).FirstOrDefault(i => i.ItemId == containerItemId);
             if (item == null || item.Container == null) throw Error(PlayFabErrorCode.ContainerNotOwned, "Container not owned: " + containerItemId);
-            ItemInstance key = null;
-            if (!string.IsNullOrEmpty(item.Container.KeyItemId))
-            {
-                key = account.Inventory.FirstOrDefault(i => i.ItemId == item.Container.KeyItemId);
-                if (key == null) throw Error(PlayFabErrorCode.ContainerNotOwned, "Key not owned: " + item.Container.KeyItemId);
-                UseOnce(account, key);
-            }
             UseOnce(account, container);
-            var result = new UnlockContainerItemResult
-            {
-                UnlockedItemInstanceId = container.ItemInstanceId, UnlockedWithItemInstanceId = key == null ? null : key.ItemInstanceId,
-                GrantedItems = new List<ItemInstance>(), VirtualCurrency = new Dictionary<string, uint>()
-            };
+            var result = new UnlockContainerItemResult { GrantedItems = new List<ItemInstance>(), VirtualCurrency = new Dictionary<string, uint>() };
             if (item.Container.ItemContents != null)
-                foreach (var id in item.Container.ItemContents) result.GrantedItems.AddRange(Grant(account, FindCatalogItem(item.CatalogVersion, id), null));
+                foreach (var id in item.Container.ItemContents) result.GrantedItems.AddRange(Grant(account, FindCatalogItem(item.CatalogVersion, id)));
             if (item.Container.VirtualCurrencyContents != null)
                 foreach (var vc in item.Container.VirtualCurrencyContents) { AddCurrency(account, vc.Key, (int)vc.Value); result.VirtualCurrency[vc.Key] = vc.Value; }
             Save();
@@ -311,10 +290,8 @@ namespace PlayFab
             int have;
             account.VirtualCurrency.TryGetValue(request.VirtualCurrency, out have);
             if (have < price) throw Error(PlayFabErrorCode.InsufficientFunds, "Insufficient funds: " + request.VirtualCurrency + " " + have + " < " + price);
-            account.VirtualCurrency[request.VirtualCurrency] = have - (int)price;
-            var items = Grant(account, item, null);
-            items[0].UnitCurrency = request.VirtualCurrency;
-            items[0].UnitPrice = price;
+            AddCurrency(account, request.VirtualCurrency, -(int)price);
+            var items = Grant(account, item);
             Save();
             return new PurchaseItemResult { Items = items };
         }
@@ -324,50 +301,43 @@ namespace PlayFab
             var account = RequireLogin();
             var store = GetStore(request.CatalogVersion, request.StoreId);
             var order = new Order { OrderId = ((ulong)random.NextInt64(1, long.MaxValue)).ToString(), PlayFabId = account.PlayFabId, CatalogVersion = request.CatalogVersion, StoreId = request.StoreId, ItemIds = new List<string>() };
-            var result = new StartPurchaseResult { OrderId = order.OrderId, Contents = new List<CartItem>() };
             foreach (var req in request.Items ?? new List<ItemPurchaseRequest>())
             {
-                var storeItem = store.FirstOrDefault(s => s.ItemId == req.ItemId);
-                if (storeItem == null) throw Error(PlayFabErrorCode.ItemNotFound, "Item not found in store: " + req.ItemId);
-                var item = FindCatalogItem(request.CatalogVersion, req.ItemId);
+                if (!store.Any(s => s.ItemId == req.ItemId)) throw Error(PlayFabErrorCode.ItemNotFound, "Item not found in store: " + req.ItemId);
+                FindCatalogItem(request.CatalogVersion, req.ItemId);
                 for (uint q = 0; q < Math.Max(1, req.Quantity); q++) order.ItemIds.Add(req.ItemId);
-                result.Contents.Add(new CartItem { ItemId = item.ItemId, ItemClass = item.ItemClass, DisplayName = item.DisplayName, VirtualCurrencyPrices = storeItem.VirtualCurrencyPrices });
             }
             orders[order.OrderId] = order;
-            return result;
+            return new StartPurchaseResult { OrderId = order.OrderId };
         }
 
-        internal static PayForPurchaseResult PayForPurchase(PayForPurchaseRequest request)
-        {
-            var account = RequireLogin();
-            Order order;
-            if (request.OrderId == null || !orders.TryGetValue(request.OrderId, out order) || order.PlayFabId != account.PlayFabId) throw Error(PlayFabErrorCode.PurchaseDoesNotExist, "Order not found");
-            var store = GetStore(order.CatalogVersion, order.StoreId);
-            uint price = 0, p;
-            foreach (var id in order.ItemIds)
-            {
-                var prices = store.First(s => s.ItemId == id).VirtualCurrencyPrices;
-                if (prices == null || !prices.TryGetValue(request.Currency ?? "", out p)) throw Error(PlayFabErrorCode.WrongVirtualCurrency, "Item is not for sale in " + request.Currency);
-                price += p;
-            }
-            order.Currency = request.Currency;
-            order.Price = price;
-            if (request.ProviderName != "Steam") throw Error(PlayFabErrorCode.NotImplemented, "Payment provider not supported: " + request.ProviderName);
-            Steamworks.SteamClientStandIn.InitTxn(ulong.Parse(order.OrderId));
-            return new PayForPurchaseResult { OrderId = order.OrderId, Status = "Init", PurchaseCurrency = order.Currency, PurchasePrice = price };
-        }
-
-        internal static ConfirmPurchaseResult ConfirmPurchase(string orderId)
+        static Order FindOrder(string orderId)
         {
             var account = RequireLogin();
             Order order;
             if (orderId == null || !orders.TryGetValue(orderId, out order) || order.PlayFabId != account.PlayFabId) throw Error(PlayFabErrorCode.PurchaseDoesNotExist, "Order not found");
-            if (!order.Paid) throw Error(PlayFabErrorCode.PaymentNotAuthorized, "The order has not been paid");
-            orders.Remove(orderId);
-            var items = new List<ItemInstance>();
-            foreach (var id in order.ItemIds) items.AddRange(Grant(account, FindCatalogItem(order.CatalogVersion, id), null));
-            Save();
-            return new ConfirmPurchaseResult { OrderId = orderId, PurchaseDate = Now, Items = items };
+            return order;
+        }
+
+        internal static PayForPurchaseResult PayForPurchase(PayForPurchaseRequest request)
+        {
+            var order = FindOrder(request.OrderId);
+            var store = GetStore(order.CatalogVersion, order.StoreId);
+            foreach (var id in order.ItemIds)
+            {
+                var prices = store.First(s => s.ItemId == id).VirtualCurrencyPrices;
+                if (prices == null || !prices.ContainsKey(request.Currency ?? "")) throw Error(PlayFabErrorCode.WrongVirtualCurrency, "Item is not for sale in " + request.Currency);
+            }
+            if (request.ProviderName != "Steam") throw Error(PlayFabErrorCode.NotImplemented, "Payment provider not supported: " + request.ProviderName);
+            Steamworks.SteamClientStandIn.InitTxn(ulong.Parse(order.OrderId));
+            return new PayForPurchaseResult();
+        }
+
+        /// <summary>Real-money orders are never paid here (Steam never authorizes them), so a known order is refused.</summary>
+        internal static ConfirmPurchaseResult ConfirmPurchase(string orderId)
+        {
+            FindOrder(orderId);
+            throw Error(PlayFabErrorCode.PaymentNotAuthorized, "The order has not been paid");
         }
 
         // ---- Cloud script ----
@@ -376,7 +346,7 @@ namespace PlayFab
         {
             var account = RequireLogin();
             var args = JsonNode.Parse(PlayFabJson.Serialize(request.FunctionParameter ?? new object())) as JsonObject ?? new JsonObject();
-            var result = new ExecuteCloudScriptResult { FunctionName = request.FunctionName, Revision = 1 };
+            var result = new ExecuteCloudScriptResult();
             var output = new PlayFab.Json.JsonObject();
             switch (request.FunctionName)
             {
@@ -388,7 +358,7 @@ namespace PlayFab
                         var missing = ids.FirstOrDefault(id => !catalog.Any(c => c.ItemId == id));
                         if (missing != null) { output["error"] = "Item not found: " + missing; break; }
                         var pairs = new List<string>();
-                        foreach (var id in ids) pairs.Add(id + ":" + Grant(account, FindCatalogItem(version, id), null)[0].ItemInstanceId);
+                        foreach (var id in ids) pairs.Add(id + ":" + Grant(account, FindCatalogItem(version, id))[0].ItemInstanceId);
                         output["result"] = string.Join(",", pairs);
                         Save();
                         break;
@@ -428,12 +398,10 @@ namespace PlayFab
                 foreach (var kv in request.Data)
                 {
                     if (kv.Value == null) account.UserData.Remove(kv.Key);
-                    else account.UserData[kv.Key] = new UserDataRecord { Value = kv.Value, LastUpdated = Now };
+                    else account.UserData[kv.Key] = new UserDataRecord { Value = kv.Value };
                 }
-            if (request.KeysToRemove != null) foreach (var k in request.KeysToRemove) account.UserData.Remove(k);
-            account.DataVersion++;
             Save();
-            return new UpdateUserDataResult { DataVersion = account.DataVersion };
+            return new UpdateUserDataResult();
         }
 
         internal static WriteEventResponse WritePlayerEvent(WriteClientPlayerEventRequest request)
@@ -442,7 +410,7 @@ namespace PlayFab
             if (string.IsNullOrEmpty(request.EventName)) throw Error(PlayFabErrorCode.InvalidParams, "EventName is required");
             account.PlayerEvents.Add(new PlayerEventRecord { EventName = request.EventName, Body = request.Body == null ? null : new Dictionary<string, object>(request.Body), Timestamp = request.Timestamp ?? Now });
             Save();
-            return new WriteEventResponse { EventId = NewId() };
+            return new WriteEventResponse();
         }
     }
 }

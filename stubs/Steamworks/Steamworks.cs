@@ -1,5 +1,5 @@
 // Stand-in for Steamworks.NET (Steam client API): one local signed-in user, auth session tickets, callbacks pumped by
-// SteamAPI.RunCallbacks, user stats and achievements kept in memory, microtransactions that the user never authorizes.
+// SteamAPI.RunCallbacks, achievements kept in memory, microtransactions that the user never authorizes.
 using System;
 using System.Collections.Generic;
 
@@ -7,15 +7,7 @@ namespace Steamworks
 {
     public enum EResult
     {
-        k_EResultNone = 0, k_EResultOK = 1, k_EResultFail = 2, k_EResultNoConnection = 3, k_EResultInvalidParam = 8,
-        k_EResultLoggedInElsewhere = 6, k_EResultAlreadyLoggedInElsewhere = 61, k_EResultNotLoggedOn = 21
-    }
-
-    public struct CSteamID
-    {
-        public ulong m_SteamID;
-        public CSteamID(ulong id) { m_SteamID = id; }
-        public override string ToString() { return m_SteamID.ToString(); }
+        k_EResultOK = 1, k_EResultFail = 2, k_EResultLoggedInElsewhere = 6, k_EResultAlreadyLoggedInElsewhere = 61
     }
 
     public struct HAuthTicket
@@ -27,9 +19,8 @@ namespace Steamworks
 
     public struct SteamServersDisconnected_t { public EResult m_eResult; }
     public struct GetAuthSessionTicketResponse_t { public HAuthTicket m_hAuthTicket; public EResult m_eResult; }
-    public struct UserStatsReceived_t { public ulong m_nGameID; public EResult m_eResult; public CSteamID m_steamIDUser; }
-    public struct UserStatsStored_t { public ulong m_nGameID; public EResult m_eResult; }
-    public struct MicroTxnAuthorizationResponse_t { public uint m_unAppID; public ulong m_ulOrderID; public byte m_bAuthorized; }
+    public struct UserStatsReceived_t { public EResult m_eResult; }
+    public struct MicroTxnAuthorizationResponse_t { public ulong m_ulOrderID; public byte m_bAuthorized; }
 
     public sealed class Callback<T>
     {
@@ -55,11 +46,9 @@ namespace Steamworks
         public static bool Running = Environment.GetEnvironmentVariable("STEAM_NOT_RUNNING") != "1";
         public static ulong SteamId = 76561190000000001UL;
         public static string PersonaName = "SteamPlayer";
-        public const uint AppId = 480;
 
         internal static bool initialized;
         internal static readonly Dictionary<string, bool> achievements = new Dictionary<string, bool>();
-        internal static readonly Dictionary<string, int> stats = new Dictionary<string, int>();
         static readonly Dictionary<Type, List<object>> callbacks = new Dictionary<Type, List<object>>();
         static readonly Queue<Action> pending = new Queue<Action>();
         static readonly Dictionary<uint, string> tickets = new Dictionary<uint, string>();
@@ -73,13 +62,12 @@ namespace Steamworks
 
         /// <summary>Achievements of the local user as stored on Steam (after StoreStats).</summary>
         public static IReadOnlyDictionary<string, bool> Achievements { get { return achievements; } }
-        public static IReadOnlyDictionary<string, int> Stats { get { return stats; } }
 
         public static void Reset()
         {
             Running = Environment.GetEnvironmentVariable("STEAM_NOT_RUNNING") != "1";
             initialized = false;
-            achievements.Clear(); stats.Clear(); callbacks.Clear(); pending.Clear(); tickets.Clear();
+            achievements.Clear(); callbacks.Clear(); pending.Clear(); tickets.Clear();
         }
 
         /// <summary>Raises SteamServersDisconnected_t at the next SteamAPI.RunCallbacks (e.g. k_EResultLoggedInElsewhere).</summary>
@@ -103,7 +91,7 @@ namespace Steamworks
         /// <summary>Steam Web API InitTxn: shows the purchase to the user, who does not pay.</summary>
         public static void InitTxn(ulong orderId)
         {
-            Queue(new MicroTxnAuthorizationResponse_t { m_unAppID = AppId, m_ulOrderID = orderId, m_bAuthorized = 0 });
+            Queue(new MicroTxnAuthorizationResponse_t { m_ulOrderID = orderId, m_bAuthorized = 0 });
         }
 
         internal static void Queue<T>(T param)
@@ -145,12 +133,10 @@ namespace Steamworks
             bytes.CopyTo(buffer, 0);
             size = (uint)bytes.Length;
             var handle = new HAuthTicket(nextTicket++);
-            tickets[handle.m_HAuthTicket] = BitConverter.ToString(bytes).Replace("-", string.Empty);
+            tickets[handle.m_HAuthTicket] = Convert.ToHexString(bytes);
             Queue(new GetAuthSessionTicketResponse_t { m_hAuthTicket = handle, m_eResult = EResult.k_EResultOK });
             return handle;
         }
-
-        internal static void CancelTicket(HAuthTicket ticket) { tickets.Remove(ticket.m_HAuthTicket); }
     }
 
     public static class SteamAPI
@@ -167,21 +153,15 @@ namespace Steamworks
         }
 
         public static void Shutdown() { SteamClientStandIn.initialized = false; }
-
-        public static bool IsSteamRunning() { return SteamClientStandIn.Running; }
     }
 
     public static class SteamUser
     {
-        public static CSteamID GetSteamID() { Check(); return new CSteamID(SteamClientStandIn.SteamId); }
-
         public static HAuthTicket GetAuthSessionTicket(byte[] pTicket, int cbMaxTicket, out uint pcbTicket)
         {
             Check();
             return SteamClientStandIn.NewTicket(pTicket, cbMaxTicket, out pcbTicket);
         }
-
-        public static void CancelAuthTicket(HAuthTicket hAuthTicket) { SteamClientStandIn.CancelTicket(hAuthTicket); }
 
         internal static void Check()
         {
@@ -196,21 +176,19 @@ namespace Steamworks
 
     public static class SteamUserStats
     {
-        // Achievements and stats changed since the last StoreStats, as the client keeps them.
+        // Achievements changed since the last StoreStats, as the client keeps them.
         static readonly Dictionary<string, bool> localAchievements = new Dictionary<string, bool>();
-        static readonly Dictionary<string, int> localStats = new Dictionary<string, int>();
         static bool received;
 
-        static SteamUserStats() { UnityEngine.Engine.Resetting += () => { localAchievements.Clear(); localStats.Clear(); received = false; }; }
+        static SteamUserStats() { UnityEngine.Engine.Resetting += () => { localAchievements.Clear(); received = false; }; }
 
         public static bool RequestCurrentStats()
         {
             if (!SteamClientStandIn.initialized) return false;
-            localAchievements.Clear(); localStats.Clear();
+            localAchievements.Clear();
             foreach (var kv in SteamClientStandIn.achievements) localAchievements[kv.Key] = kv.Value;
-            foreach (var kv in SteamClientStandIn.stats) localStats[kv.Key] = kv.Value;
             received = true;
-            SteamClientStandIn.Queue(new UserStatsReceived_t { m_nGameID = SteamClientStandIn.AppId, m_eResult = EResult.k_EResultOK, m_steamIDUser = new CSteamID(SteamClientStandIn.SteamId) });
+            SteamClientStandIn.Queue(new UserStatsReceived_t { m_eResult = EResult.k_EResultOK });
             return true;
         }
 
@@ -229,54 +207,26 @@ namespace Steamworks
             return true;
         }
 
-        public static bool ClearAchievement(string pchName)
-        {
-            if (!received) return false;
-            localAchievements[pchName] = false;
-            return true;
-        }
-
         public static bool IndicateAchievementProgress(string pchName, uint nCurProgress, uint nMaxProgress)
         {
             return received && nCurProgress < nMaxProgress;
-        }
-
-        public static bool GetStat(string pchName, out int pData)
-        {
-            pData = 0;
-            if (!received) return false;
-            localStats.TryGetValue(pchName, out pData);
-            return true;
-        }
-
-        public static bool SetStat(string pchName, int nData)
-        {
-            if (!received) return false;
-            localStats[pchName] = nData;
-            return true;
         }
 
         public static bool StoreStats()
         {
             if (!received) return false;
             foreach (var kv in localAchievements) SteamClientStandIn.achievements[kv.Key] = kv.Value;
-            foreach (var kv in localStats) SteamClientStandIn.stats[kv.Key] = kv.Value;
-            SteamClientStandIn.Queue(new UserStatsStored_t { m_nGameID = SteamClientStandIn.AppId, m_eResult = EResult.k_EResultOK });
             return true;
         }
 
         public static bool ResetAllStats(bool bAchievementsToo)
         {
             if (!received) return false;
-            var names = new List<string>(localStats.Keys);
-            foreach (var n in names) localStats[n] = 0;
             if (bAchievementsToo)
             {
-                names = new List<string>(localAchievements.Keys);
-                foreach (var n in names) localAchievements[n] = false;
+                foreach (var n in new List<string>(localAchievements.Keys)) localAchievements[n] = false;
+                SteamClientStandIn.achievements.Clear();
             }
-            SteamClientStandIn.stats.Clear();
-            if (bAchievementsToo) SteamClientStandIn.achievements.Clear();
             return true;
         }
     }

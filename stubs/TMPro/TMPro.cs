@@ -17,11 +17,10 @@ namespace TMPro
 	public abstract class TMP_Text : MaskableGraphic
 	{
 		[SerializeField] protected string m_text = string.Empty;
-		[SerializeField] protected FontStyles m_fontStyle = FontStyles.Normal;
 
 		public virtual string text { get { return m_text; } set { m_text = value; } }
 
-		public FontStyles fontStyle { get { return m_fontStyle; } set { m_fontStyle = value; } }
+		public FontStyles fontStyle { get; set; }
 	}
 
 	public class TextMeshProUGUI : TMP_Text
@@ -39,11 +38,9 @@ namespace TMPro
 		{
 			[SerializeField] private string m_Text;
 
-			public OptionData() { }
-
 			public OptionData(string text) { m_Text = text; }
 
-			public string text { get { return m_Text; } set { m_Text = value; } }
+			public string text { get { return m_Text; } }
 		}
 
 		[Serializable]
@@ -52,13 +49,10 @@ namespace TMPro
 		[SerializeField] private List<OptionData> m_Options = new List<OptionData>();
 		[SerializeField] private int m_Value;
 		[SerializeField] private DropdownEvent m_OnValueChanged = new DropdownEvent();
-		private TMP_Text m_CaptionText;
 
-		public List<OptionData> options { get { return m_Options; } set { m_Options = value; RefreshShownValue(); } }
+		public List<OptionData> options { get { return m_Options; } }
 
-		public DropdownEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
-
-		public TMP_Text captionText { get { return m_CaptionText; } set { m_CaptionText = value; RefreshShownValue(); } }
+		public DropdownEvent onValueChanged { get { return m_OnValueChanged; } }
 
 		// The index of the chosen option, clamped to the options; onValueChanged is raised only on a change.
 		public int value
@@ -66,32 +60,25 @@ namespace TMPro
 			get { return m_Value; }
 			set
 			{
-				if (value == m_Value || m_Options.Count == 0)
+				if (m_Options.Count == 0)
 					return;
-				m_Value = Math.Clamp(value, 0, m_Options.Count - 1);
-				RefreshShownValue();
+				value = Math.Clamp(value, 0, m_Options.Count - 1);
+				if (value == m_Value)
+					return;
+				m_Value = value;
 				m_OnValueChanged.Invoke(m_Value);
 			}
-		}
-
-		public void RefreshShownValue()
-		{
-			if (m_CaptionText == null)
-				return;
-			m_CaptionText.text = m_Options.Count > 0 && m_Value < m_Options.Count ? m_Options[m_Value].text : string.Empty;
 		}
 
 		public void AddOptions(List<OptionData> options)
 		{
 			m_Options.AddRange(options);
-			RefreshShownValue();
 		}
 
 		public void ClearOptions()
 		{
 			m_Options.Clear();
 			m_Value = 0;
-			RefreshShownValue();
 		}
 	}
 }

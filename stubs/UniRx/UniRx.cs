@@ -7,40 +7,11 @@ using UnityEngine;
 
 namespace UniRx
 {
-	[Serializable]
-	public struct Unit : IEquatable<Unit>
-	{
-		public static Unit Default { get { return default(Unit); } }
+	public struct Unit {}
 
-		public bool Equals(Unit other)
-		{
-			return true;
-		}
-
-		public override bool Equals(object obj)
-		{
-			return obj is Unit;
-		}
-
-		public override int GetHashCode()
-		{
-			return 0;
-		}
-
-		public override string ToString()
-		{
-			return "()";
-		}
-	}
-
-	public sealed class ReplaySubject<T> : IObservable<T>, IObserver<T>, IDisposable
+	public sealed class ReplaySubject<T> : IObservable<T>
 	{
 		readonly System.Reactive.Subjects.ReplaySubject<T> inner;
-
-		public ReplaySubject()
-		{
-			inner = new System.Reactive.Subjects.ReplaySubject<T>();
-		}
 
 		public ReplaySubject(int bufferSize)
 		{
@@ -48,10 +19,7 @@ namespace UniRx
 		}
 
 		public void OnNext(T value) { inner.OnNext(value); }
-		public void OnError(Exception error) { inner.OnError(error); }
-		public void OnCompleted() { inner.OnCompleted(); }
 		public IDisposable Subscribe(IObserver<T> observer) { return inner.Subscribe(observer); }
-		public void Dispose() { inner.Dispose(); }
 	}
 
 	public sealed class CompositeDisposable : IDisposable
@@ -95,7 +63,7 @@ namespace UniRx
 
 		public static IObservable<Unit> AsUnitObservable<T>(this IObservable<T> source)
 		{
-			return RxObservable.Select(source, _ => Unit.Default);
+			return RxObservable.Select(source, _ => default(Unit));
 		}
 
 		// Emits 0, 1, 2... each time the period has passed in scaled game time, checked once a frame.

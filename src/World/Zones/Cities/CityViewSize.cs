@@ -5,8 +5,6 @@ namespace World.Zones.Cities
 	/// </summary>
 	public enum CityViewSize
 	{
-		Small,
-		Medium,
-		Large
+		Small
 	}
 }
