@@ -113,7 +113,7 @@ namespace UnityEngine
 		// Brings the components of a GameObject tree in line with its active state: Awake, OnEnable, OnDisable.
 		internal static void Sync(GameObject go, Component only = null)
 		{
-			if (suspendMessages > 0 || go.isAsset || go.destroyed || (SceneManager.building != null && go.sceneData == SceneManager.building)) return;
+			if (suspendMessages > 0 || go.destroyed || FillsNew(go)) return;
 			foreach (Component c in only != null ? new[] { only } : go.components.ToArray())
 			{
 				if (c.destroyed) continue;

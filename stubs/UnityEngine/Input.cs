@@ -15,7 +15,6 @@ namespace UnityEngine
 
 	public struct Touch
 	{
-		public int fingerId { get; set; }
 		public Vector2 position { get; set; }
 		public Vector2 deltaPosition { get; set; }
 		public TouchPhase phase { get; set; }
@@ -55,8 +54,6 @@ namespace UnityEngine
 		public static Vector3 mousePosition { get { return mouse; } }
 		public static Vector2 mouseScrollDelta { get { return scroll; } }
 
-		public static bool GetMouseButton(int button) { return checkButton(button) && buttonHeld[button]; }
-		public static bool GetMouseButtonDown(int button) { return checkButton(button) && buttonDown[button]; }
 		public static bool GetMouseButtonUp(int button) { return checkButton(button) && buttonUp[button]; }
 
 		private static bool checkButton(int button)
@@ -84,23 +81,11 @@ namespace UnityEngine
 		// in GetMouseButtonDown/Up for the next frame.
 		public static void SetMouse(Vector3 position, bool held)
 		{
-			SetMouse(position, held, 0);
-		}
-
-		public static void SetMouse(Vector3 position, bool held, int button)
-		{
 			mouse = position;
-			if (!checkButton(button)) return;
+			int button = 0;
 			if (held && !buttonHeld[button]) buttonDown[button] = true;
 			if (!held && buttonHeld[button]) buttonUp[button] = true;
 			buttonHeld[button] = held;
-		}
-
-		// Stand-in: the touches on screen for the next frame. Ended and cancelled touches are gone after
-		// it; the others stay put (Stationary, no delta) until set again.
-		public static void SetTouches(params Touch[] newTouches)
-		{
-			currentTouches = newTouches != null ? (Touch[])newTouches.Clone() : new Touch[0];
 		}
 
 		// Stand-in: the value of a named axis, kept until set again (0 releases it).
@@ -121,16 +106,6 @@ namespace UnityEngine
 			Array.Clear(buttonDown, 0, MOUSE_BUTTONS);
 			Array.Clear(buttonUp, 0, MOUSE_BUTTONS);
 			scroll = Vector2.zero;
-			List<Touch> kept = new List<Touch>();
-			foreach (Touch t in currentTouches)
-			{
-				if (t.phase == TouchPhase.Ended || t.phase == TouchPhase.Canceled) continue;
-				Touch s = t;
-				s.phase = TouchPhase.Stationary;
-				s.deltaPosition = Vector2.zero;
-				kept.Add(s);
-			}
-			currentTouches = kept.ToArray();
 		}
 	}
 }

@@ -19,21 +19,6 @@ namespace UnityEngine
 			return (T)Read(Parse(json), typeof(T), null, null, typeof(T).Name, false);
 		}
 
-		public static void FromJsonOverwrite(string json, object objectToOverwrite)
-		{
-			if (string.IsNullOrEmpty(json) || objectToOverwrite == null) return;
-			Overwrite(Parse(json), objectToOverwrite, false);
-		}
-
-		// Unity's compact form: serialized fields in order, enums as numbers, null arrays as [] and null strings as "".
-		public static string ToJson(object obj)
-		{
-			if (obj == null) return "";
-			var sb = new StringBuilder();
-			Write(sb, obj, 0);
-			return sb.ToString();
-		}
-
 		private static JsonElement Parse(string json)
 		{
 			try { return JsonDocument.Parse(json, Options).RootElement; }
@@ -165,40 +150,6 @@ namespace UnityEngine
 				if (t != null) return t;
 			}
 			return null;
-		}
-
-		private static void Write(StringBuilder sb, object v, int depth)
-		{
-			if (v == null || (v is Object o && !o)) { sb.Append("null"); return; }
-			Type t = v.GetType();
-			if (v is string s) sb.Append(JsonSerializer.Serialize(s));
-			else if (v is bool b) sb.Append(b ? "true" : "false");
-			else if (t.IsEnum) sb.Append(Convert.ToInt64(v).ToString(CultureInfo.InvariantCulture));
-			else if (v is float f) sb.Append(f.ToString("R", CultureInfo.InvariantCulture));
-			else if (v is double d) sb.Append(d.ToString("R", CultureInfo.InvariantCulture));
-			else if (t.IsPrimitive) sb.Append(Convert.ToString(v, CultureInfo.InvariantCulture));
-			else if (v is IList list)
-			{
-				sb.Append('[');
-				for (int i = 0; i < list.Count; i++) { if (i > 0) sb.Append(','); Write(sb, list[i], depth + 1); }
-				sb.Append(']');
-			}
-			else
-			{
-				sb.Append('{');
-				int n = 0;
-				if (depth < 10)
-					foreach (FieldInfo field in SerializedFields.Fields(t))
-					{
-						if (n++ > 0) sb.Append(',');
-						sb.Append(JsonSerializer.Serialize(field.Name)).Append(':');
-						object fv = field.GetValue(v);
-						if (fv == null && (field.FieldType.IsArray || SerializedFields.IsList(field.FieldType))) sb.Append("[]");
-						else if (fv == null && field.FieldType == typeof(string)) sb.Append("\"\"");
-						else Write(sb, fv, depth + 1);
-					}
-				sb.Append('}');
-			}
 		}
 	}
 }

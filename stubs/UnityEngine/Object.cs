@@ -134,8 +134,7 @@ namespace UnityEngine
 		internal void SetActiveRaw(bool value) { m_Active = value; }
 
 		// Awake runs at once when the object is active (after the builder when a scene builder makes it).
-		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
-		public Component AddComponent(Type componentType) { return AddComponentInternal(componentType, Engine.FillsNew(this), true); }
+		public T AddComponent<T>() where T : Component { return (T)AddComponentInternal(typeof(T), Engine.FillsNew(this), true); }
 
 		internal Component AddComponentInternal(Type type, bool fill, bool sync)
 		{
@@ -149,8 +148,7 @@ namespace UnityEngine
 				return rt;
 			}
 			foreach (RequireComponent req in type.GetCustomAttributes(typeof(RequireComponent), true))
-				foreach (Type t in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
-					if (t != null && GetComponent(t) == null) AddComponentInternal(t, fill, false);
+				if (GetComponent(req.m_Type0) == null) AddComponentInternal(req.m_Type0, fill, false);
 			var c = (Component)Activator.CreateInstance(type, true);
 			Attach(c);
 			if (c is MonoBehaviour mb && !isAsset) Engine.behaviours.Add(mb);
@@ -259,6 +257,5 @@ namespace UnityEngine
 
 		public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine); }
 		public void StopCoroutine(IEnumerator routine) { Engine.StopCoroutines(this, c => c.root == routine); }
-		public void StopCoroutine(Coroutine routine) { Engine.StopCoroutines(this, c => c == routine); }
 	}
 }

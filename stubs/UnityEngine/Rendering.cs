@@ -10,14 +10,11 @@ namespace UnityEngine
 {
 	public enum RuntimePlatform
 	{
-		OSXEditor = 0,
 		OSXPlayer = 1,
 		WindowsPlayer = 2,
-		WindowsEditor = 7,
 		IPhonePlayer = 8,
 		Android = 11,
 		LinuxPlayer = 13,
-		LinuxEditor = 16,
 		WebGLPlayer = 17
 	}
 
@@ -45,12 +42,6 @@ namespace UnityEngine
 		public static int height { get { return screenHeight; } }
 		public static bool fullScreen { get { return isFullScreen; } set { isFullScreen = value; } }
 
-		public static void SetResolution(int width, int height, bool fullscreen)
-		{
-			screenWidth = width;
-			screenHeight = height;
-			isFullScreen = fullscreen;
-		}
 	}
 
 	public static class QualitySettings
@@ -93,9 +84,6 @@ namespace UnityEngine
 	public class Camera : Behaviour
 	{
 		private float m_FieldOfView = 60f;
-		private float m_NearClipPlane = 0.3f;
-		private float m_FarClipPlane = 1000f;
-		private float m_Aspect = -1f;
 
 		// Unity's main camera carries the MainCamera tag; the stand-in has no tags and takes the enabled
 		// camera named "Main Camera" or "MainCamera", else the first enabled camera.
@@ -114,16 +102,9 @@ namespace UnityEngine
 			}
 		}
 
-		public float fieldOfView { get { return m_FieldOfView; } set { m_FieldOfView = value; } }
-		public float nearClipPlane { get { return m_NearClipPlane; } set { m_NearClipPlane = value; } }
-		public float farClipPlane { get { return m_FarClipPlane; } set { m_FarClipPlane = value; } }
 		public int pixelWidth { get { return Screen.width; } }
 		public int pixelHeight { get { return Screen.height; } }
-		public float aspect
-		{
-			get { return m_Aspect > 0f ? m_Aspect : (float)pixelWidth / pixelHeight; }
-			set { m_Aspect = value; }
-		}
+		public float aspect { get { return (float)pixelWidth / pixelHeight; } }
 
 		// Draws into no display; the host shows the scene as text.
 		public void Render()
@@ -170,8 +151,6 @@ namespace UnityEngine
 			name = shaderName;
 		}
 
-		// Queue "Geometry", Unity's default.
-		public int renderQueue { get { return 2000; } }
 
 		// Every shader of the project is in the build; one instance per name, as Unity returns.
 		public static Shader Find(string name)
@@ -216,37 +195,22 @@ namespace UnityEngine
 
 		private Dictionary<string, object> properties { get { return m_Properties ?? (m_Properties = new Dictionary<string, object>()); } }
 
-		public Shader shader { get { return m_Shader; } set { m_Shader = value; } }
+		public Shader shader { get { return m_Shader; } }
 
 		public int renderQueue
 		{
-			get { return m_CustomRenderQueue >= 0 ? m_CustomRenderQueue : (m_Shader != null ? m_Shader.renderQueue : 2000); }
+			get { return m_CustomRenderQueue >= 0 ? m_CustomRenderQueue : 2000; }
 			set { m_CustomRenderQueue = value; }
 		}
 
-		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
 		public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
 
-		public bool HasProperty(string name) { return properties.ContainsKey(name); }
 
 		public void SetFloat(string name, float value) { properties[name] = value; }
-		public void SetInt(string name, int value) { properties[name] = (float)value; }
 		public void SetColor(string name, Color value) { properties[name] = value; }
 		public void SetVector(string name, Vector4 value) { properties[name] = value; }
 		public void SetTexture(string name, Texture value) { properties[name] = value; }
 
-		public float GetFloat(string name) { return properties.TryGetValue(name, out object v) && v is float f ? f : 0f; }
-		public int GetInt(string name) { return (int)GetFloat(name); }
-		public Color GetColor(string name)
-		{
-			if (!properties.TryGetValue(name, out object v)) return new Color(0f, 0f, 0f, 0f);
-			return v is Color c ? c : v is Vector4 w ? (Color)w : new Color(0f, 0f, 0f, 0f);
-		}
-		public Vector4 GetVector(string name)
-		{
-			if (!properties.TryGetValue(name, out object v)) return Vector4.zero;
-			return v is Vector4 w ? w : v is Color c ? (Vector4)c : Vector4.zero;
-		}
 		public Texture GetTexture(string name) { return properties.TryGetValue(name, out object v) ? v as Texture : null; }
 	}
 
@@ -275,7 +239,6 @@ namespace UnityEngine
 
 	public class Texture2D : Texture
 	{
-		private TextureFormat m_Format = TextureFormat.RGBA32;
 		private Color32[] m_Pixels;
 
 		// The blank placeholder texture of an art asset; a data file may give m_Width and m_Height.
@@ -283,18 +246,13 @@ namespace UnityEngine
 		{
 		}
 
-		public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true)
-		{
-		}
 
 		public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain)
 		{
 			SetSize(width, height);
-			m_Format = textureFormat;
 			name = "";
 		}
 
-		public TextureFormat format { get { return m_Format; } }
 
 		private Color32[] pixels
 		{
@@ -306,7 +264,6 @@ namespace UnityEngine
 			}
 		}
 
-		public Color32[] GetPixels32() { return (Color32[])pixels.Clone(); }
 
 		public void SetPixels32(Color32[] colors)
 		{
@@ -318,18 +275,6 @@ namespace UnityEngine
 			Array.Copy(colors, p, p.Length);
 		}
 
-		public Color GetPixel(int x, int y)
-		{
-			if (width == 0 || height == 0) return new Color(0f, 0f, 0f, 0f);
-			int cx = Mathf.Clamp(x, 0, width - 1), cy = Mathf.Clamp(y, 0, height - 1);
-			return pixels[cy * width + cx];
-		}
-
-		public void SetPixel(int x, int y, Color color)
-		{
-			if (x < 0 || y < 0 || x >= width || y >= height) return;
-			pixels[y * width + x] = color;
-		}
 
 		// Uploads to a GPU in Unity; here the pixels are already where GetPixel reads them.
 		public void Apply()
@@ -339,20 +284,12 @@ namespace UnityEngine
 
 	public class Sprite : Object
 	{
-		private Texture2D m_Texture;
-		private Rect m_Rect;
-		private Vector2 m_Pivot;
-		private float m_PixelsPerUnit = 100f;
 
 		// The blank placeholder sprite of an art asset.
 		private Sprite()
 		{
 		}
 
-		public Texture2D texture { get { return m_Texture; } }
-		public Rect rect { get { return m_Rect; } }
-		public Vector2 pivot { get { return m_Pivot; } }
-		public float pixelsPerUnit { get { return m_PixelsPerUnit; } }
 		// Only a sprite atlas (built by the editor's packer) packs sprites; none exists here.
 		public bool packed { get { return false; } }
 
@@ -368,8 +305,7 @@ namespace UnityEngine
 			{
 				throw new ArgumentException("Could not create sprite: the rectangle lies outside the texture.");
 			}
-			// Unity's pivot argument is normalised; the sprite keeps it in pixels.
-			return new Sprite { m_Texture = texture, m_Rect = rect, m_Pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height), m_PixelsPerUnit = pixelsPerUnit, name = "" };
+			return new Sprite { name = "" };
 		}
 	}
 
@@ -415,8 +351,7 @@ namespace UnityEngine
 				m_Triangles = value != null ? (int[])value.Clone() : new int[0];
 			}
 		}
-		public int vertexCount { get { return m_Vertices == null ? 0 : m_Vertices.Length; } }
-		public Bounds bounds { get { return m_Bounds; } set { m_Bounds = value; } }
+		public Bounds bounds { get { return m_Bounds; } }
 
 		public void RecalculateBounds()
 		{
@@ -440,30 +375,11 @@ namespace UnityEngine
 	public class MeshFilter : Component
 	{
 		[SerializeField] private Mesh m_Mesh;
-		private bool m_MeshIsInstance;
 
-		public Mesh sharedMesh { get { return m_Mesh; } set { m_Mesh = value; m_MeshIsInstance = false; } }
+		public Mesh sharedMesh { get { return m_Mesh; } set { m_Mesh = value; } }
+		public Mesh mesh { set { m_Mesh = value; } }
 
 		// Like Unity, reading mesh gives this filter its own copy of a shared mesh first.
-		public Mesh mesh
-		{
-			get
-			{
-				if (m_Mesh != null && !m_MeshIsInstance)
-				{
-					Mesh copy = new Mesh();
-					copy.vertices = m_Mesh.vertices;
-					copy.uv = m_Mesh.uv;
-					copy.uv2 = m_Mesh.uv2;
-					copy.triangles = m_Mesh.triangles;
-					copy.name = m_Mesh.name + " Instance";
-					m_Mesh = copy;
-					m_MeshIsInstance = true;
-				}
-				return m_Mesh;
-			}
-			set { m_Mesh = value; m_MeshIsInstance = true; }
-		}
 	}
 
 	public class Renderer : Component
@@ -473,7 +389,6 @@ namespace UnityEngine
 		private bool m_Enabled = true;
 
 		public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
-		public int sortingOrder { get; set; }
 
 		public Material sharedMaterial { get { return m_Material; } set { m_Material = value; m_MaterialIsInstance = false; } }
 
@@ -522,26 +437,20 @@ namespace UnityEngine
 	public class ParticleSystem : Component
 	{
 		private float m_Duration = 5f;
-		private int m_ParticleCount;
 
 		public float duration { get { return m_Duration; } }
-		public int particleCount { get { return m_ParticleCount; } }
 
-		public void Emit(int count)
-		{
-			if (count > 0) m_ParticleCount += count;
-		}
+		public void Emit(int count) { }
 	}
 
 	public sealed class Canvas : Behaviour
 	{
 		private Camera m_Camera;
 		private int m_SortingOrder;
-		private float m_PlaneDistance = 100f;
 
 		public Camera worldCamera { get { return m_Camera; } set { m_Camera = value; } }
 		public int sortingOrder { get { return m_SortingOrder; } set { m_SortingOrder = value; } }
-		public float planeDistance { get { return m_PlaneDistance; } set { m_PlaneDistance = value; } }
+		public float planeDistance { get { return 100f; } }
 	}
 
 	public class GUIStyle

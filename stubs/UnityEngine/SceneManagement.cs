@@ -14,7 +14,6 @@ namespace UnityEngine.SceneManagement
 	{
 		internal readonly string name;
 		internal readonly List<GameObject> roots = new List<GameObject>();
-		internal bool isLoaded;
 
 		internal SceneData(string name) { this.name = name; }
 	}
@@ -33,7 +32,7 @@ namespace UnityEngine.SceneManagement
 		private static readonly Dictionary<string, Action> builders = new Dictionary<string, Action>();
 		private static readonly List<SceneData> loaded = new List<SceneData>();
 		private static SceneData active;
-		internal static SceneData dontDestroyOnLoad = new SceneData("DontDestroyOnLoad") { isLoaded = true };
+		internal static SceneData dontDestroyOnLoad = new SceneData("DontDestroyOnLoad");
 		internal static SceneData building;
 
 		// Stand-in: the host registers the builder that makes a scene's root objects. While it runs, new
@@ -49,7 +48,7 @@ namespace UnityEngine.SceneManagement
 			get
 			{
 				if (building != null) return building;
-				if (active == null) { active = new SceneData("") { isLoaded = true }; loaded.Add(active); }
+				if (active == null) { active = new SceneData(""); loaded.Add(active); }
 				return active;
 			}
 		}
@@ -95,14 +94,12 @@ namespace UnityEngine.SceneManagement
 			try { builders[sceneName](); }
 			catch (Exception e) { Debug.LogException(e); }
 			finally { building = outer; }
-			scene.isLoaded = true;
 			foreach (GameObject root in scene.roots.ToArray()) Engine.Sync(root);
 		}
 
 		private static void Unload(SceneData scene)
 		{
 			foreach (GameObject root in scene.roots.ToArray()) Engine.DestroyNow(root);
-			scene.isLoaded = false;
 			loaded.Remove(scene);
 			if (active == scene) active = loaded.Count > 0 ? loaded[0] : null;
 		}
@@ -111,7 +108,7 @@ namespace UnityEngine.SceneManagement
 		{
 			loaded.Clear();
 			active = building = null;
-			dontDestroyOnLoad = new SceneData("DontDestroyOnLoad") { isLoaded = true };
+			dontDestroyOnLoad = new SceneData("DontDestroyOnLoad");
 		}
 	}
 }

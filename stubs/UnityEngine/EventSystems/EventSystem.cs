@@ -9,11 +9,7 @@ namespace UnityEngine.EventSystems
 
 		protected virtual void OnEnable() { }
 
-		protected virtual void Start() { }
-
 		protected virtual void OnDisable() { }
-
-		protected virtual void OnDestroy() { }
 
 		public virtual bool IsActive()
 		{
@@ -34,15 +30,6 @@ namespace UnityEngine.EventSystems
 		public static EventSystem current
 		{
 			get { return m_EventSystems.Count > 0 ? m_EventSystems[0] : null; }
-			set
-			{
-				int index = m_EventSystems.IndexOf(value);
-				if (index > 0)
-				{
-					m_EventSystems.RemoveAt(index);
-					m_EventSystems.Insert(0, value);
-				}
-			}
 		}
 
 		protected override void OnEnable()

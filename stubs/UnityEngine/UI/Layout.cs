@@ -5,10 +5,7 @@ namespace UnityEngine.UI
 {
 	public class ScrollRect : UIBehaviour
 	{
-		private Vector2 m_Velocity;
 		private float m_VerticalNormalizedPosition = 1f;
-
-		public Vector2 velocity { get { return m_Velocity; } set { m_Velocity = value; } }
 
 		// 1 is the top of the content, 0 the bottom.
 		public float verticalNormalizedPosition
@@ -19,7 +16,6 @@ namespace UnityEngine.UI
 
 		public virtual void StopMovement()
 		{
-			m_Velocity = Vector2.zero;
 		}
 	}
 
@@ -27,7 +23,7 @@ namespace UnityEngine.UI
 	{
 		[SerializeField] protected Vector2 m_ReferenceResolution = new Vector2(800, 600);
 
-		public Vector2 referenceResolution { get { return m_ReferenceResolution; } set { m_ReferenceResolution = value; } }
+		public Vector2 referenceResolution { get { return m_ReferenceResolution; } }
 	}
 
 	public abstract class LayoutGroup : UIBehaviour

@@ -8,18 +8,13 @@ namespace UnityEngine.UI
 	public class Selectable : UIBehaviour
 	{
 		[SerializeField] private bool m_Interactable = true;
-		private Graphic m_TargetGraphic;
 
 		public bool interactable { get { return m_Interactable; } set { m_Interactable = value; } }
 
-		// Unless set, the object's own Graphic, which the editor assigns when a Selectable is added.
-		public Graphic targetGraphic
-		{
-			get { return m_TargetGraphic != null ? m_TargetGraphic : GetComponent<Graphic>(); }
-			set { m_TargetGraphic = value; }
-		}
+		// The object's own Graphic, which the editor assigns when a Selectable is added.
+		public Graphic targetGraphic { get { return GetComponent<Graphic>(); } }
 
-		public Image image { get { return targetGraphic as Image; } set { m_TargetGraphic = value; } }
+		public Image image { get { return targetGraphic as Image; } }
 
 		public virtual bool IsInteractable()
 		{
@@ -27,28 +22,14 @@ namespace UnityEngine.UI
 		}
 	}
 
-	public class Button : Selectable, IPointerClickHandler
+	public class Button : Selectable
 	{
 		[Serializable]
 		public class ButtonClickedEvent : UnityEvent { }
 
 		[SerializeField] private ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
 
-		public ButtonClickedEvent onClick { get { return m_OnClick; } set { m_OnClick = value; } }
-
-		private void Press()
-		{
-			if (!IsActive() || !IsInteractable())
-				return;
-			m_OnClick.Invoke();
-		}
-
-		public virtual void OnPointerClick(PointerEventData eventData)
-		{
-			if (eventData.button != PointerEventData.InputButton.Left)
-				return;
-			Press();
-		}
+		public ButtonClickedEvent onClick { get { return m_OnClick; } }
 	}
 
 	public class Toggle : Selectable, IPointerClickHandler
@@ -72,8 +53,6 @@ namespace UnityEngine.UI
 
 		public virtual void OnPointerClick(PointerEventData eventData)
 		{
-			if (eventData.button != PointerEventData.InputButton.Left)
-				return;
 			if (!IsActive() || !IsInteractable())
 				return;
 			isOn = !isOn;
@@ -89,12 +68,6 @@ namespace UnityEngine.UI
 		[SerializeField] private float m_MaxValue = 1f;
 		[SerializeField] protected float m_Value;
 		[SerializeField] private SliderEvent m_OnValueChanged = new SliderEvent();
-
-		public SliderEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
-
-		public float minValue { get { return m_MinValue; } set { if (m_MinValue != value) { m_MinValue = value; Set(m_Value); } } }
-
-		public float maxValue { get { return m_MaxValue; } set { if (m_MaxValue != value) { m_MaxValue = value; Set(m_Value); } } }
 
 		public virtual float value { get { return m_Value; } set { Set(value); } }
 
@@ -117,7 +90,7 @@ namespace UnityEngine.UI
 		[SerializeField] protected string m_Text = string.Empty;
 		[SerializeField] private OnChangeEvent m_OnValueChanged = new OnChangeEvent();
 
-		public OnChangeEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
+		public OnChangeEvent onValueChanged { get { return m_OnValueChanged; } }
 
 		// Null is stored as ""; onValueChanged is raised only on a change.
 		public string text
