@@ -1,7 +1,7 @@
 // Runs the game the way the Unity player would: builds scenes, steps frames and feeds input from
 // text commands. Commands: wait SECONDS, click NAME, hover NAME, drag NAME NAME, scroll AMOUNT,
 // hold NAME SECONDS, key AXIS, type NAME TEXT, toggle NAME, choose NAME INDEX, show, sounds, quit. NAME is a
-// GameObject name or a path suffix such as HudUIView/SaveButton.
+// GameObject name or a path suffix such as HudUIView/SaveButton, NAME#N the N-th of them (from 0) in the order show prints them.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -71,16 +71,26 @@ namespace Host
 			return float.Parse(word, CultureInfo.InvariantCulture);
 		}
 
-		/// <summary>The active GameObject whose name or path ends with NAME.</summary>
+		/// <summary>The active GameObject whose name or path ends with NAME; NAME#N is the N-th of them, counted from 0 in the order Show prints them.</summary>
 		public static GameObject Find(string name)
 		{
-			foreach (Transform t in Object.FindObjectsOfType<Transform>())
-			{
-				string path = PathOf(t);
-				if (path == name || path.EndsWith("/" + name))
-					return t.gameObject;
-			}
-			throw new HostException("no active object " + name);
+			string[] parts = name.Split('#');
+			GameObject found = parts.Length == 1 ? GameObject.Find(name) : Active()
+				.Where(t => PathOf(t) == parts[0] || PathOf(t).EndsWith("/" + parts[0])).Select(t => t.gameObject).ElementAtOrDefault(int.Parse(parts[1]));
+			return found ?? throw new HostException("no active object " + name);
+		}
+
+		/// <summary>The active objects in the order Show prints them: each root, then its active children depth first.</summary>
+		static IEnumerable<Transform> Active()
+		{
+			return Object.FindObjectsOfType<Transform>().Where(t => t.parent == null).SelectMany(Active);
+		}
+
+		static IEnumerable<Transform> Active(Transform t)
+		{
+			if (!t.gameObject.activeSelf)
+				return Enumerable.Empty<Transform>();
+			return Enumerable.Range(0, t.childCount).SelectMany(i => Active(t.GetChild(i))).Prepend(t);
 		}
 
 		static string PathOf(Transform t)
@@ -107,7 +117,7 @@ namespace Host
 		static void Send<T>(GameObject target, PointerEventData data, Action<T, PointerEventData> handle)
 		{
 			foreach (T handler in target.GetComponents<T>())
-				handle(handler, data);
+				Engine.Guard(() => handle(handler, data));
 		}
 
 		// Presses the pointer on the target, keeps it down for the given seconds of game time, and releases it there.
@@ -115,15 +125,17 @@ namespace Host
 		{
 			Button button = target.GetComponent<Button>();
 			PointerEventData data = Pointer(target);
+			Input.SetMouse(data.position, true);
 			Send<IPointerDownHandler>(target, data, (h, d) => h.OnPointerDown(d));
 			if (seconds > 0)
 				Engine.Run(seconds);
+			Input.SetMouse(data.position, false);
 			Send<IPointerUpHandler>(target, data, (h, d) => h.OnPointerUp(d));
 			string result = "";
 			if (button == null)
 				Send<IPointerClickHandler>(target, data, (h, d) => h.OnPointerClick(d));
 			else if (button.interactable)
-				button.onClick.Invoke();
+				Engine.Guard(button.onClick.Invoke);
 			else
 				result = target.name + " is not interactable";
 			Engine.Step();
@@ -186,7 +198,7 @@ namespace Host
 			InputField input = target.GetComponent<InputField>();
 			if (input == null)
 				throw new HostException(target.name + " takes no text");
-			input.text = text;
+			Engine.Guard(() => input.text = text);
 			Engine.Step();
 			return "";
 		}
@@ -196,7 +208,7 @@ namespace Host
 			Toggle toggle = target.GetComponent<Toggle>();
 			if (toggle == null)
 				throw new HostException(target.name + " is no toggle");
-			toggle.isOn = !toggle.isOn;
+			Engine.Guard(() => toggle.isOn = !toggle.isOn);
 			Engine.Step();
 			return "";
 		}
@@ -206,7 +218,7 @@ namespace Host
 			TMP_Dropdown dropdown = target.GetComponent<TMP_Dropdown>();
 			if (dropdown == null)
 				throw new HostException(target.name + " is no dropdown");
-			dropdown.value = index;
+			Engine.Guard(() => dropdown.value = index);
 			Engine.Step();
 			return "";
 		}
@@ -224,16 +236,14 @@ namespace Host
 		public static string Show()
 		{
 			var text = new StringBuilder();
-			foreach (Transform root in Object.FindObjectsOfType<Transform>().Where(t => t.parent == null))
-				Show(root, 0, text);
+			foreach (Transform t in Active())
+				Show(t, text);
 			return text.ToString().TrimEnd();
 		}
 
-		static void Show(Transform t, int depth, StringBuilder text)
+		static void Show(Transform t, StringBuilder text)
 		{
-			if (!t.gameObject.activeSelf)
-				return;
-			text.Append(' ', depth * 2).Append(t.name);
+			text.Append(' ', PathOf(t).Count(c => c == '/') * 2).Append(t.name);
 			foreach (Component c in t.GetComponents<Component>())
 			{
 				if (c is TMP_Text label && label.text.Length > 0)
@@ -250,8 +260,6 @@ namespace Host
 					text.Append(" [dropdown ").Append(dropdown.value).Append(']');
 			}
 			text.Append('\n');
-			for (int i = 0; i < t.childCount; i++)
-				Show(t.GetChild(i), depth + 1, text);
 		}
 	}
 

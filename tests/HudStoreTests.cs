@@ -46,13 +46,12 @@ namespace Tests
 			return Object.FindObjectsOfType<PurchasableItemView>().First(v => v.PlayfabCatalogItem != null && v.PlayfabCatalogItem.ItemId == itemId);
 		}
 
-		// Selects the store item (its view renamed after the item id so the host can name it) and clicks Buy Now.
-		static void Buy(GameHost game, string itemId)
+		const string Bundles = "BundlePurchasesContainer", Gems = "GemPurchasesContainer";
+
+		// Selects the N-th store item of a container (in the server store's order) and clicks Buy Now.
+		static void Buy(GameHost game, string container, int item)
 		{
-			Item(itemId).gameObject.name = itemId;
-			Assert.Equal("", game.Execute("click " + itemId + "/Button"));
-			Assert.Equal("", game.Execute("click ConfirmPurchaseDialogView/BuyNowButton"));
-			game.Execute("wait 2");
+			Run(game, "click " + container + "/purchasableItemViewReference(Clone)/Button#" + item, "click ConfirmPurchaseDialogView/BuyNowButton", "wait 2");
 		}
 
 		static int ServerUses(string itemId)
@@ -170,7 +169,7 @@ namespace Tests
 			Assert.Equal(6, Object.FindObjectsOfType<PurchasableItemView>().Length);
 
 			// The owned chest's stack grows by the server's increment.
-			Buy(game, "chest_0_1");
+			Buy(game, Gems, 1);
 			Assert.Equal(40, PlayFabServer.Currencies["GM"]);
 			Assert.Equal(40, Player.InventoryModel.GemsCurrencyAmount);
 			Assert.Equal(2, ServerUses("chest_0_1"));
@@ -182,7 +181,7 @@ namespace Tests
 
 			// Closed, the summary is ready for the next purchase.
 			Assert.Equal("", game.Execute("click PurchaseSummaryView/CloseButton"));
-			Buy(game, "chest_0_1");
+			Buy(game, Gems, 1);
 			Assert.Equal(3, Player.InventoryModel.GetItemByID("chest_0_1").StackedCount);
 			Assert.Single(Object.FindObjectsOfType<PurchasedItemView>());
 			Assert.True(GameHost.Find("PurchaseSummaryView/CloseButton").activeInHierarchy);
@@ -193,8 +192,7 @@ namespace Tests
 		{
 			GameHost game = OpenStore(() => PlayFabServer.Title.VirtualCurrencies["GM"] = 5);
 
-			Item("chest_0_1").gameObject.name = "chest_0_1";
-			game.Execute("click chest_0_1/Button");
+			Run(game, "click " + Gems + "/purchasableItemViewReference(Clone)/Button#1");
 			Assert.Contains("BuyGemsButton", GameHost.Show());
 			game.Execute("click ConfirmPurchaseDialogView/BuyNowButton");
 			game.Execute("wait 2");
@@ -215,9 +213,9 @@ namespace Tests
 			Assert.Equal("2.99", gold.PriceText.text);
 			Assert.Equal("RM", gold.CurrencyCode);
 
-			foreach (string id in new[] { "bundle_gold", "bundle_starter" })
+			foreach (int bundle in new[] { 2, 0 })
 			{
-				Buy(game, id);
+				Buy(game, Bundles, bundle);
 				Assert.Contains("ErrorDialog", GameHost.Show());
 				game.Execute("click CloseErrorButton");
 			}
@@ -233,7 +231,7 @@ namespace Tests
 			GameHost game = OpenStore(() => PlayFabServer.Title.Stores["main"]["default"].First(s => s.ItemId == "bundle_starter").VirtualCurrencyPrices = new System.Collections.Generic.Dictionary<string, uint> { { "GM", 20 } });
 			Assert.True(Item("bundle_starter").TimerTextView.gameObject.activeSelf);
 
-			Buy(game, "bundle_starter");
+			Buy(game, Gems, 0);
 			Assert.Equal("0", PlayFabServer.UserData["StarterBundleExpiryUTC"].Value);
 			Assert.Equal(0, Player.StarterBundleTimeRemaining);
 			Assert.Equal(130, PlayFabServer.Currencies["GM"]);
@@ -254,7 +252,7 @@ namespace Tests
 		public void FirstTimeItemGrantsItsRewardsAndRevealsThemInTurn()
 		{
 			GameHost game = OpenStore();
-			Buy(game, "card_gold_rare");
+			Buy(game, Gems, 3);
 			game.Execute("wait 3");
 			Assert.Equal(1, ServerUses("card_attack_common"));
 			Assert.NotNull(Player.InventoryModel.GetItemByID("card_attack_common"));
@@ -308,6 +306,11 @@ namespace Tests
 			game.Execute("click SettingsUIView(Clone)/closeGameButton");
 			game.Execute("click settingUIConfirmQuitGameView/confirmButton");
 			Assert.True(Application.QuitRequested);
+
+			// The player keeps its screen mode: the next start finds it.
+			game = Restart(true);
+			Run(game, "click HudUIView(Clone)/SettingsButton");
+			Assert.Contains("fullscreenToggle [toggle off]", GameHost.Show());
 		}
 	}
 }

@@ -25,7 +25,11 @@ namespace Tests
 
 	public class VaultCastleTests
 	{
-		const string DragCardToSlot = "drag FirstCardListEntryViewInstance(Clone)/BuffCardCollectionSpawnArea FirstCardSlotViewInstance(Clone)/CardSlotEquipArea";
+		// Drags the N-th card of the collection list onto the first slot.
+		static string DragCardToSlot(int card = 0)
+		{
+			return "drag FirstCardListEntryViewInstance(Clone)/BuffCardCollectionSpawnArea#" + card + " FirstCardSlotViewInstance(Clone)/CardSlotEquipArea";
+		}
 
 		// Signs in on a new account to which the server has given the items ("id", "id*uses" or
 		// "slot=card" for a slot holding a card) before the game reads the inventory, then waits in the World.
@@ -76,23 +80,19 @@ namespace Tests
 			return Server(slotId).CustomData[BuffCardSlotItemModel.ACTIVE_CARD_ID_KEY];
 		}
 
-		// Opens the chest and hovers each reward (the views renamed so the host can name them).
-		static void OpenChest(GameHost game)
+		// Opens the vault's N-th chest, hovers each of its rewards and dismisses them.
+		static void OpenChest(GameHost game, int chest)
 		{
-			Assert.Equal("", game.Execute("click ChestInventoryView(Clone)/Button"));
-			game.Execute("wait 3");
-			RewardView[] rewards = Object.FindObjectsOfType<RewardView>();
-			for (int i = 0; i < rewards.Length; i++)
-				rewards[i].name = "Reward" + i;
-			for (int i = 0; i < rewards.Length; i++)
-				game.Execute("hover Reward" + i);
-			game.Execute("wait 2");
+			Run(game, "click ChestInventoryView(Clone)/Button#" + chest, "wait 3");
+			for (int i = 0; i < Object.FindObjectsOfType<RewardView>().Length; i++)
+				Run(game, "hover RewardView(Clone)#" + i);
+			Run(game, "wait 2");
 		}
 
 		[Fact]
 		public void VaultOpensOwnedChestsRevealsRewardsAndRemovesAChestTheServerNoLongerHas()
 		{
-			GameHost game = Play("chest_0_1*3", "card_attack_common");
+			GameHost game = Play("chest_0_1*3", "card_attack_common", "chest_1_1");
 			Player.TutorialProgressData.CompleteStep(TutorialStep.DEFEAT_BOSS_4);
 			Assert.Equal("", game.Execute("click GoToVaultButton"));
 			game.Execute("wait 2");
@@ -103,7 +103,7 @@ namespace Tests
 			InventoryModel inventory = Player.InventoryModel;
 			double gold = inventory.GoldCurrencyAmount;
 			int level = Player.PlayerLevelModel.Level;
-			OpenChest(game);
+			OpenChest(game, 0);
 			Assert.Equal(2, Server("chest_0_1").RemainingUses);
 			Assert.Equal(2, PlayFabServer.Inventory.Count(i => i.ItemId == "card_attack_common"));
 			screen = GameHost.Show();
@@ -115,6 +115,17 @@ namespace Tests
 			Assert.Equal(2, inventory.GetItemByID("chest_0_1").StackedCount);
 			Assert.Equal(2, inventory.GetItemByID("card_attack_common").StackedCount);
 
+			// The second chest's gold and experience scale with the player level: 300 gold to the power 1 + 2 x level,
+			// 20 experience times 1 + 1.5 x level.
+			Player.PlayerLevelModel.SetLevel(1);
+			gold = inventory.GoldCurrencyAmount;
+			double experience = Player.PlayerLevelModel.ExperienceAmount;
+			OpenChest(game, 1);
+			Run(game, "click DismissButton", "wait 1");
+			Assert.Equal(27000000, inventory.GoldCurrencyAmount - gold);
+			Assert.Equal(50, Player.PlayerLevelModel.ExperienceAmount - experience);
+			Assert.Null(inventory.GetItemByID("chest_1_1"));
+
 			PlayFabServer.Inventory.Remove(Server("chest_0_1"));
 			Assert.Equal("", game.Execute("click ChestInventoryView(Clone)/Button"));
 			game.Execute("wait 2");
@@ -124,21 +135,6 @@ namespace Tests
 			Assert.DoesNotContain("ChestInventorySceneView", GameHost.Show());
 			Assert.False(AppContext.Container.HasRegisteredInstance<ChestInventorySceneController>());
 			Assert.DoesNotContain("Zone", MasterAudio.MutedBuses);
-		}
-
-		[Fact]
-		public void ChestGoldAndExperienceScaleWithThePlayerLevel()
-		{
-			GameHost game = Play("chest_1_1");
-			Player.TutorialProgressData.CompleteStep(TutorialStep.DEFEAT_BOSS_4);
-			Player.PlayerLevelModel.SetLevel(1);
-			game.Execute("click GoToVaultButton");
-			game.Execute("wait 2");
-			double gold = Player.InventoryModel.GoldCurrencyAmount, experience = Player.PlayerLevelModel.ExperienceAmount;
-			OpenChest(game);
-			// 300 gold to the power 1 + 2 x level; 20 experience times 1 + 1.5 x level.
-			Assert.Equal(27000000, Player.InventoryModel.GoldCurrencyAmount - gold);
-			Assert.Equal(50, Player.PlayerLevelModel.ExperienceAmount - experience);
 		}
 
 		[Fact]
@@ -170,16 +166,16 @@ namespace Tests
 		[Fact]
 		public void CastleEquipsADraggedCardOnTheServerAndTheNextSignInEquipsItAgain()
 		{
-			GameHost game = Play("card_attack_common");
+			GameHost game = Play("card_attack_common", "card_explore_uncommon");
 			OpenCastle(game);
-			Assert.Equal("", game.Execute(DragCardToSlot));
+			Assert.Equal("", game.Execute(DragCardToSlot(1)));
 			game.Execute("wait 1");
 			var slot = Owned<BuffCardSlotItemModel>("slot_guildian_0");
 			Assert.Equal("card_attack_common", slot.CardItemModel?.ID);
 			Assert.True(slot.CardItemModel.BuffModel.IsEquipped);
 			Assert.Equal("card_attack_common", ActiveCard("slot_guildian_0"));
 			game.Execute("toggle HideEquippedCardsToggle");
-			Assert.Empty(Collection());
+			Assert.Equal(new[] { "Keen Eyes" }, Collection());
 			Assert.Equal("", game.Execute("click CardCastleSceneView/CloseButton"));
 			game.Execute("wait 1");
 			Assert.DoesNotContain("CardCastleSceneView", GameHost.Show());
@@ -197,7 +193,14 @@ namespace Tests
 			Assert.Null(slot.CardItemModel);
 			Assert.False(card.BuffModel.IsEquipped);
 			Assert.Equal("-1", ActiveCard("slot_guildian_0"));
-			Assert.Equal(new[] { "Sharp Blades" }, Collection());
+			Assert.Equal(new[] { "Keen Eyes", "Sharp Blades" }, Collection());
+
+			// The ejected card leaves the pointer: the next card dragged in takes the slot, and Close leaves no card behind.
+			Run(game, DragCardToSlot(), "wait 1");
+			Assert.Equal("card_explore_uncommon", slot.CardItemModel?.ID);
+			Assert.Equal("card_explore_uncommon", ActiveCard("slot_guildian_0"));
+			Run(game, "click CardCastleSceneView/CloseButton", "wait 1");
+			Assert.Empty(Object.FindObjectsOfType<ItemCardView>());
 		}
 
 		[Fact]
@@ -207,7 +210,7 @@ namespace Tests
 			OpenCastle(game);
 			game.Execute("toggle QuestsCategory");
 			game.Execute("wait 1");
-			Assert.Equal("", game.Execute(DragCardToSlot));
+			Assert.Equal("", game.Execute(DragCardToSlot()));
 			game.Execute("wait 1");
 			Assert.Null(Owned<ItemModel>("slot_quest_0"));
 			Assert.Null(Server("slot_quest_0"));

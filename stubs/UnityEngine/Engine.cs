@@ -1,4 +1,4 @@
-// Stand-in for the Unity player loop (Unity engine): Engine (stand-in only: Step, Run, Post, Updating, Reset), Time, coroutines and their yield instructions.
+// Stand-in for the Unity player loop (Unity engine): Engine (stand-in only: Step, Run, Post, Guard, Updating, Reset), Time, coroutines and their yield instructions.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -82,7 +82,8 @@ namespace UnityEngine
 			Resetting?.Invoke();
 		}
 
-		private static void Guard(Action a)
+		// Runs a handler of the game's; an exception is logged and the caller goes on, as in Unity.
+		public static void Guard(Action a)
 		{
 			try { a?.Invoke(); }
 			catch (Exception e) { Debug.LogException(e); }

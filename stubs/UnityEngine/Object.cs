@@ -180,10 +180,11 @@ namespace UnityEngine
 			return all.Length > 0 ? all[0] : default(T);
 		}
 
+		// The object itself is always searched, as in Unity; its children only when active or includeInactive.
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false)
 		{
-			var list = new List<T>();
-			Collect(this, includeInactive, list);
+			var list = new List<T>(GetComponents<T>());
+			foreach (Transform child in transform.children) Collect(child.gameObject, includeInactive, list);
 			return list.ToArray();
 		}
 

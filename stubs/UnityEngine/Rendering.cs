@@ -26,22 +26,12 @@ namespace UnityEngine
 
 	public static class Screen
 	{
-		private const int DEFAULT_WIDTH = 1920;
-		private const int DEFAULT_HEIGHT = 1080;
+		// The standalone player keeps its screen mode between starts, in the PlayerPrefs file.
+		private const string FULLSCREEN_KEY = "Screenmanager Is Fullscreen mode";
 
-		private static int screenWidth = DEFAULT_WIDTH;
-		private static int screenHeight = DEFAULT_HEIGHT;
-		private static bool isFullScreen = true;
-
-		static Screen()
-		{
-			Engine.Resetting += () => { screenWidth = DEFAULT_WIDTH; screenHeight = DEFAULT_HEIGHT; isFullScreen = true; };
-		}
-
-		public static int width { get { return screenWidth; } }
-		public static int height { get { return screenHeight; } }
-		public static bool fullScreen { get { return isFullScreen; } set { isFullScreen = value; } }
-
+		public static int width { get { return 1920; } }
+		public static int height { get { return 1080; } }
+		public static bool fullScreen { get { return PlayerPrefs.GetInt(FULLSCREEN_KEY, 1) != 0; } set { PlayerPrefs.SetInt(FULLSCREEN_KEY, value ? 1 : 0); } }
 	}
 
 	public static class QualitySettings

@@ -24,7 +24,7 @@ namespace UI.City
       {
         if (canvasScaler == null)
         {
-          canvasScaler = GetComponentInChildren<CanvasScaler>(true);
+          canvasScaler = GetComponentInChildren<CanvasScaler>();
         }
         return canvasScaler;
       }
