@@ -1,4 +1,4 @@
-// Sound, press-and-hold repeat, blob shadows and the build record (jobs 29 and 30), driven through the host.
+// Sound, press-and-hold repeat, blob shadows and the build record, driven through the host.
 using System.IO;
 using Host;
 using HHTools;

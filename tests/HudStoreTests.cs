@@ -1,4 +1,4 @@
-// HUD, store, settings and first-time item reveal (jobs 17-21), driven through the host.
+// HUD, store, settings and first-time item reveal, driven through the host.
 using System.Linq;
 using DarkTonic.MasterAudio;
 using DIFramework;

@@ -1,4 +1,4 @@
-// Chest vault, card castle, slot unlocks and card buffs (jobs 22-25), driven through the host.
+// Chest vault, card castle, slot unlocks and card buffs, driven through the host.
 using System.Collections.Generic;
 using System.Linq;
 using ChestInventory;

@@ -1,4 +1,4 @@
-// The World (jobs 9-16, 25): zones, quest nodes, guildhalls, cities and the world map with its back key, driven through the host.
+// The World: zones, quest nodes, guildhalls, cities and the world map with its back key, driven through the host.
 using System.Linq;
 using DIFramework;
 using Host;

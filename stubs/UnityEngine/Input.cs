@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Input (Unity engine): mouse, touches, axes and scroll, set by the host through the stand-in members SetMouse, SetTouches, SetAxis and SetScroll.
+// Stand-in for UnityEngine.Input (Unity engine): mouse, touches, axes and scroll, set by the host through the stand-in members SetMouse, SetAxis and SetScroll.
 using System;
 using System.Collections.Generic;
 
@@ -6,11 +6,7 @@ namespace UnityEngine
 {
 	public enum TouchPhase
 	{
-		Began = 0,
-		Moved = 1,
-		Stationary = 2,
-		Ended = 3,
-		Canceled = 4
+		Ended = 3
 	}
 
 	public struct Touch
@@ -26,7 +22,6 @@ namespace UnityEngine
 
 		private static Vector3 mouse;
 		private static readonly bool[] buttonHeld = new bool[MOUSE_BUTTONS];
-		private static readonly bool[] buttonDown = new bool[MOUSE_BUTTONS];
 		private static readonly bool[] buttonUp = new bool[MOUSE_BUTTONS];
 		private static Vector2 scroll;
 		private static Touch[] currentTouches = new Touch[0];
@@ -41,7 +36,6 @@ namespace UnityEngine
 		{
 			mouse = Vector3.zero;
 			Array.Clear(buttonHeld, 0, MOUSE_BUTTONS);
-			Array.Clear(buttonDown, 0, MOUSE_BUTTONS);
 			Array.Clear(buttonUp, 0, MOUSE_BUTTONS);
 			scroll = Vector2.zero;
 			currentTouches = new Touch[0];
@@ -77,13 +71,12 @@ namespace UnityEngine
 			return axes.TryGetValue(axisName, out float v) ? v : 0f;
 		}
 
-		// Stand-in: moves the mouse and holds or releases the left button; a change of the button shows
-		// in GetMouseButtonDown/Up for the next frame.
+		// Stand-in: moves the mouse and holds or releases the left button; a release shows in
+		// GetMouseButtonUp for the next frame.
 		public static void SetMouse(Vector3 position, bool held)
 		{
 			mouse = position;
 			int button = 0;
-			if (held && !buttonHeld[button]) buttonDown[button] = true;
 			if (!held && buttonHeld[button]) buttonUp[button] = true;
 			buttonHeld[button] = held;
 		}
@@ -100,10 +93,9 @@ namespace UnityEngine
 			scroll = new Vector2(0f, amount);
 		}
 
-		// Stand-in: called by the Engine at the end of each frame; Down/Up flags and the wheel last one frame.
+		// Stand-in: called by the Engine at the end of each frame; the Up flags and the wheel last one frame.
 		public static void EndFrame()
 		{
-			Array.Clear(buttonDown, 0, MOUSE_BUTTONS);
 			Array.Clear(buttonUp, 0, MOUSE_BUTTONS);
 			scroll = Vector2.zero;
 		}

@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine rendering types (Unity engine): Camera, Screen, Renderer, MeshRenderer, MeshFilter, Mesh, Material, Shader, Texture, Texture2D, Sprite, ParticleSystem, Canvas, GUIStyle, QualitySettings, SystemInfo, RuntimePlatform.
-// Nothing is drawn: these hold their state and do the math (projection, bounds, pixels) that the game reads back.
+// Nothing is drawn: these hold their state and do the math (projection, bounds) that the game reads back.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -18,11 +18,11 @@ namespace UnityEngine
 		WebGLPlayer = 17
 	}
 
-	public enum FilterMode { Point = 0, Bilinear = 1, Trilinear = 2 }
-	public enum TextureWrapMode { Repeat = 0, Clamp = 1, Mirror = 2, MirrorOnce = 3 }
-	public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
+	public enum FilterMode { Point = 0, Bilinear = 1 }
+	public enum TextureWrapMode { Repeat = 0, Clamp = 1 }
+	public enum TextureFormat { RGBA32 = 4, ARGB32 = 5 }
 	public enum SpriteMeshType { FullRect = 0, Tight = 1 }
-	public enum FontStyle { Normal = 0, Bold = 1, Italic = 2, BoldAndItalic = 3 }
+	public enum FontStyle { Bold = 1 }
 
 	public static class Screen
 	{
@@ -229,8 +229,6 @@ namespace UnityEngine
 
 	public class Texture2D : Texture
 	{
-		private Color32[] m_Pixels;
-
 		// The blank placeholder texture of an art asset; a data file may give m_Width and m_Height.
 		private Texture2D()
 		{
@@ -244,29 +242,17 @@ namespace UnityEngine
 		}
 
 
-		private Color32[] pixels
-		{
-			get
-			{
-				int count = width * height;
-				if (m_Pixels == null || m_Pixels.Length != count) m_Pixels = new Color32[count];
-				return m_Pixels;
-			}
-		}
-
-
+		// Nothing reads the pixels back; Unity refuses too few of them.
 		public void SetPixels32(Color32[] colors)
 		{
-			Color32[] p = pixels;
-			if (colors == null || colors.Length < p.Length)
+			if (colors == null || colors.Length < width * height)
 			{
 				throw new ArgumentException("Array size must be at least width*height");
 			}
-			Array.Copy(colors, p, p.Length);
 		}
 
 
-		// Uploads to a GPU in Unity; here the pixels are already where GetPixel reads them.
+		// Uploads the pixels to the GPU in Unity; nothing is drawn here.
 		public void Apply()
 		{
 		}
@@ -368,8 +354,6 @@ namespace UnityEngine
 
 		public Mesh sharedMesh { get { return m_Mesh; } set { m_Mesh = value; } }
 		public Mesh mesh { set { m_Mesh = value; } }
-
-		// Like Unity, reading mesh gives this filter its own copy of a shared mesh first.
 	}
 
 	public class Renderer : Component

@@ -1,6 +1,6 @@
 // Stand-in for UnityEngine.Resources, TextAsset and ScriptableObject (Unity engine): assets read from the Resources folder next to the assembly.
 //
-// Rules (see DESIGN.md): Load(path) looks for Resources/path.json or Resources/path.txt.
+// Rules: Load(path) looks for Resources/path.json or Resources/path.txt.
 // - TextAsset: the file's text; no file gives null.
 // - ScriptableObject type: path.json read with JsonUtility into a new, filled instance; no file gives null.
 // - Component type (a prefab): a new asset GameObject named after the path, holding that component with its

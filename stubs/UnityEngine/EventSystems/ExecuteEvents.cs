@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.EventSystems event data, handler interfaces and ExecuteEvents (Unity engine): the host builds PointerEventData and sends it with ExecuteEvents.
+// Stand-in for UnityEngine.EventSystems event data and handler interfaces (Unity engine): the host builds PointerEventData and sends it to the handlers.
 using System;
 using System.Collections.Generic;
 
