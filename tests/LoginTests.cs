@@ -34,6 +34,11 @@ namespace Tests
 			Assert.True(container.HasRegisteredInstance<BuffQueryController>());
 			Assert.True(PlayFabServer.UserData.ContainsKey("StarterBundleExpiryUTC"));
 			Assert.InRange(player.StarterBundleTimeRemaining, 1, 2 * 24 * 3600);
+
+			// A later start is another process: it signs in to the same account and loads its save.
+			Assert.DoesNotContain("Save Game Data does not exist", TestGame.RunHost(dev, "wait 15\n"));
+			PlayFabServer.Reset();
+			Assert.Single(PlayFabServer.Accounts);
 		}
 
 		[Fact]

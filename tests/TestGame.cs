@@ -1,5 +1,6 @@
 // Starts the game through the host, as `dotnet run --project host` does, on a fresh data folder.
 using System;
+using System.Diagnostics;
 using System.IO;
 using Host;
 using Player;
@@ -29,6 +30,17 @@ namespace Tests
 			GameHost game = new GameHost(dev);
 			game.Execute("wait 15");
 			return game;
+		}
+
+		// Runs the built host as another process on the same data folder, as a player's later start; gives its output.
+		public static string RunHost(bool dev, string input)
+		{
+			using Process host = Process.Start(new ProcessStartInfo("dotnet", "\"" + typeof(GameHost).Assembly.Location + "\"" + (dev ? " --dev" : "")) { RedirectStandardInput = true, RedirectStandardOutput = true });
+			host.StandardInput.Write(input);
+			host.StandardInput.Close();
+			string output = host.StandardOutput.ReadToEnd();
+			host.WaitForExit();
+			return output;
 		}
 
 		public static GameHost StartInZone0(double gold = 0)
