@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using AppContext = DIFramework.AppContext;
@@ -189,10 +190,19 @@ namespace Tests
 		{
 			GameHost game = TestGame.Start(dev: false);
 			game.Execute("wait 15");
-			PlayFabServer.Title.TitleData["TITLE_DATA_VERSION"] = "02";
-			game.Execute("wait 280");
-			Assert.True(Get<ClientVersion.ClientVersionController>().IsUpToDate);
-			game.Execute("wait 20");
+			// The title file the stand-in server reads gets a new version while the game runs.
+			string title = File.ReadAllText(PlayFabServer.TitleFile);
+			try
+			{
+				File.WriteAllText(PlayFabServer.TitleFile, title.Replace("\"TITLE_DATA_VERSION\": \"01\"", "\"TITLE_DATA_VERSION\": \"02\""));
+				game.Execute("wait 280");
+				Assert.True(Get<ClientVersion.ClientVersionController>().IsUpToDate);
+				game.Execute("wait 20");
+			}
+			finally
+			{
+				File.WriteAllText(PlayFabServer.TitleFile, title);
+			}
 			Assert.False(Get<ClientVersion.ClientVersionController>().IsUpToDate);
 			Assert.Contains("A new version has been made ready", GameHost.Show());
 			Assert.Contains("Please reload the game", GameHost.Show());

@@ -1,6 +1,7 @@
 // Stand-in for the PlayFab title server (PlayFab service): one title loaded from PlayFab/title.json next to the
-// assemblies (catalogs, stores, title data, new-player grants) and player accounts kept in a JSON file under
-// UnityEngine.Application.persistentDataPath. PlayFabClientAPI calls do their work here; tests may inspect it.
+// assemblies (catalogs, stores, title data, new-player grants), read again when that file changes, and player
+// accounts kept in a JSON file under UnityEngine.Application.persistentDataPath. PlayFabClientAPI calls do their
+// work here; tests may inspect it.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -69,6 +70,7 @@ namespace PlayFab
         class Order { public string OrderId; public string PlayFabId; public string CatalogVersion; public string StoreId; public List<string> ItemIds; }
 
         static PlayFabTitle title;
+        static DateTime titleWriteTime;
         static List<PlayFabAccount> accounts;
         static readonly Dictionary<string, Order> orders = new Dictionary<string, Order>();
         static readonly Random random = new Random();
@@ -80,7 +82,7 @@ namespace PlayFab
         public static DateTime Now { get { return DateTime.UtcNow + ClockOffset; } }
         /// <summary>The account signed in by the last successful login of this client, or null.</summary>
         public static PlayFabAccount CurrentAccount { get; private set; }
-        public static PlayFabTitle Title { get { if (title == null) title = LoadTitle(); return title; } }
+        public static PlayFabTitle Title { get { if (title == null || File.GetLastWriteTimeUtc(TitleFile) != titleWriteTime) { titleWriteTime = File.GetLastWriteTimeUtc(TitleFile); title = LoadTitle(); } return title; } }
         public static List<PlayFabAccount> Accounts { get { if (accounts == null) accounts = LoadAccounts(); return accounts; } }
         public static string TitleFile { get { return Path.Combine(AppContext.BaseDirectory, "PlayFab", "title.json"); } }
         public static string AccountsFile { get { return Path.Combine(UnityEngine.Application.persistentDataPath, AccountsFileName); } }
