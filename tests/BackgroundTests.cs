@@ -174,11 +174,11 @@ namespace Tests
 		[Fact]
 		public void LoggedInElsewhereStopsSavingPausesZonesAndWarns()
 		{
-			GameHost game = TestGame.Start(dev: false);
+			GameHost game = TestGame.Start(dev: false, loggedInElsewhereAfter: "20");
 			game.Execute("wait 15");
 			string saved = PlayFabServer.UserData["SaveGameData"].Value;
-			SteamClientStandIn.RaiseServersDisconnected(EResult.k_EResultLoggedInElsewhere);
-			game.Execute("wait 1");
+			Assert.DoesNotContain("Logged in on another machine", GameHost.Show());
+			game.Execute("wait 6");
 			Assert.Contains("Logged in on another machine", GameHost.Show());
 			Assert.All(Get<WorldController>().ActiveZoneControllers, z => Assert.False(z.TurnDispatcher.IsActive));
 			game.Execute("wait 600");

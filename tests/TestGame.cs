@@ -17,10 +17,11 @@ namespace Tests
 	{
 		public static PlayerModel Player { get { return AppContext.Container.GetRegisteredInstance<PlayerModel>(); } }
 
-		public static GameHost Start(bool dev, bool steamRunning = true)
+		public static GameHost Start(bool dev, bool steamRunning = true, string loggedInElsewhereAfter = null)
 		{
 			Environment.SetEnvironmentVariable("GAME_DATA_DIR", Directory.CreateTempSubdirectory("game").FullName);
 			Environment.SetEnvironmentVariable("STEAM_NOT_RUNNING", steamRunning ? null : "1");
+			Environment.SetEnvironmentVariable("STEAM_LOGGED_IN_ELSEWHERE_AFTER", loggedInElsewhereAfter);
 			return new GameHost(dev);
 		}
 

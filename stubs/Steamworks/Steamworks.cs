@@ -2,6 +2,7 @@
 // SteamAPI.RunCallbacks, achievements kept in memory, microtransactions that the user never authorizes.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 namespace Steamworks
 {
@@ -44,6 +45,8 @@ namespace Steamworks
     {
         /// <summary>False makes SteamAPI.Init fail as when the Steam client is not running. Env STEAM_NOT_RUNNING=1 sets it false.</summary>
         public static bool Running = Environment.GetEnvironmentVariable("STEAM_NOT_RUNNING") != "1";
+        /// <summary>Env STEAM_LOGGED_IN_ELSEWHERE_AFTER=SECONDS: once that much game time has passed, the next SteamAPI.RunCallbacks raises a logged-in-elsewhere disconnect.</summary>
+        static string loggedInElsewhereAfter = Environment.GetEnvironmentVariable("STEAM_LOGGED_IN_ELSEWHERE_AFTER");
         public static ulong SteamId = 76561190000000001UL;
         public static string PersonaName = "SteamPlayer";
 
@@ -66,6 +69,7 @@ namespace Steamworks
         public static void Reset()
         {
             Running = Environment.GetEnvironmentVariable("STEAM_NOT_RUNNING") != "1";
+            loggedInElsewhereAfter = Environment.GetEnvironmentVariable("STEAM_LOGGED_IN_ELSEWHERE_AFTER");
             initialized = false;
             achievements.Clear(); callbacks.Clear(); pending.Clear(); tickets.Clear();
         }
@@ -119,6 +123,11 @@ namespace Steamworks
 
         internal static void RunCallbacks()
         {
+            if (loggedInElsewhereAfter != null && UnityEngine.Time.time >= float.Parse(loggedInElsewhereAfter, CultureInfo.InvariantCulture))
+            {
+                loggedInElsewhereAfter = null;
+                RaiseServersDisconnected(EResult.k_EResultLoggedInElsewhere);
+            }
             int n = pending.Count;
             for (int i = 0; i < n && pending.Count > 0; i++) pending.Dequeue()();
         }
