@@ -314,7 +314,8 @@ namespace Tests
 			SteamUserStats.RequestCurrentStats();
 			SteamUserStats.SetAchievement("GOT_RARE_ITEM");
 			SteamUserStats.StoreStats();
-			game.Execute("wait 8");
+			// A later start finds on Steam what the last one stored.
+			game = Restart(false);
 			PauseZones();
 			var models = Get<GuildQuestAchievements.Dispatchers.PlayerInventoryAchievementDispatcher>().AchievementModels;
 			Assert.True(models.Single(m => m.achievement == GuildQuestAchievements.GuildQuestAchievements.GOT_RARE_ITEM).completed);

@@ -1,8 +1,11 @@
 // Stand-in for Steamworks.NET (Steam client API): one local signed-in user, auth session tickets, callbacks pumped by
-// SteamAPI.RunCallbacks, achievements kept in memory, microtransactions that the user never authorizes.
+// SteamAPI.RunCallbacks, achievements kept in a JSON file under UnityEngine.Application.persistentDataPath,
+// microtransactions that the user never authorizes.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.IO;
+using System.Text.Json;
 
 namespace Steamworks
 {
@@ -49,6 +52,8 @@ namespace Steamworks
         static string loggedInElsewhereAfter = Environment.GetEnvironmentVariable("STEAM_LOGGED_IN_ELSEWHERE_AFTER");
         public static ulong SteamId = 76561190000000001UL;
         public static string PersonaName = "SteamPlayer";
+        public const string StatsFileName = "steam-stats.json";
+        public static string StatsFile { get { return Path.Combine(UnityEngine.Application.persistentDataPath, StatsFileName); } }
 
         internal static bool initialized;
         internal static readonly Dictionary<string, bool> achievements = new Dictionary<string, bool>();
@@ -194,6 +199,8 @@ namespace Steamworks
         public static bool RequestCurrentStats()
         {
             if (!SteamClientStandIn.initialized) return false;
+            if (File.Exists(SteamClientStandIn.StatsFile))
+                foreach (var kv in JsonSerializer.Deserialize<Dictionary<string, bool>>(File.ReadAllText(SteamClientStandIn.StatsFile))) SteamClientStandIn.achievements[kv.Key] = kv.Value;
             localAchievements.Clear();
             foreach (var kv in SteamClientStandIn.achievements) localAchievements[kv.Key] = kv.Value;
             received = true;
@@ -225,6 +232,7 @@ namespace Steamworks
         {
             if (!received) return false;
             foreach (var kv in localAchievements) SteamClientStandIn.achievements[kv.Key] = kv.Value;
+            File.WriteAllText(SteamClientStandIn.StatsFile, JsonSerializer.Serialize(SteamClientStandIn.achievements));
             return true;
         }
 
