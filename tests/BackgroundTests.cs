@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using AppContext = DIFramework.AppContext;
@@ -173,11 +174,11 @@ namespace Tests
 		[Fact]
 		public void LoggedInElsewhereStopsSavingPausesZonesAndWarns()
 		{
-			GameHost game = TestGame.Start(dev: false);
+			GameHost game = TestGame.Start(dev: false, loggedInElsewhereAfter: "20");
 			game.Execute("wait 15");
 			string saved = PlayFabServer.UserData["SaveGameData"].Value;
-			SteamClientStandIn.RaiseServersDisconnected(EResult.k_EResultLoggedInElsewhere);
-			game.Execute("wait 1");
+			Assert.DoesNotContain("Logged in on another machine", GameHost.Show());
+			game.Execute("wait 6");
 			Assert.Contains("Logged in on another machine", GameHost.Show());
 			Assert.All(Get<WorldController>().ActiveZoneControllers, z => Assert.False(z.TurnDispatcher.IsActive));
 			game.Execute("wait 600");
@@ -189,10 +190,19 @@ namespace Tests
 		{
 			GameHost game = TestGame.Start(dev: false);
 			game.Execute("wait 15");
-			PlayFabServer.Title.TitleData["TITLE_DATA_VERSION"] = "02";
-			game.Execute("wait 280");
-			Assert.True(Get<ClientVersion.ClientVersionController>().IsUpToDate);
-			game.Execute("wait 20");
+			// The title file the stand-in server reads gets a new version while the game runs.
+			string title = File.ReadAllText(PlayFabServer.TitleFile);
+			try
+			{
+				File.WriteAllText(PlayFabServer.TitleFile, title.Replace("\"TITLE_DATA_VERSION\": \"01\"", "\"TITLE_DATA_VERSION\": \"02\""));
+				game.Execute("wait 280");
+				Assert.True(Get<ClientVersion.ClientVersionController>().IsUpToDate);
+				game.Execute("wait 20");
+			}
+			finally
+			{
+				File.WriteAllText(PlayFabServer.TitleFile, title);
+			}
 			Assert.False(Get<ClientVersion.ClientVersionController>().IsUpToDate);
 			Assert.Contains("A new version has been made ready", GameHost.Show());
 			Assert.Contains("Please reload the game", GameHost.Show());
@@ -304,7 +314,8 @@ namespace Tests
 			SteamUserStats.RequestCurrentStats();
 			SteamUserStats.SetAchievement("GOT_RARE_ITEM");
 			SteamUserStats.StoreStats();
-			game.Execute("wait 8");
+			// A later start finds on Steam what the last one stored.
+			game = Restart(false);
 			PauseZones();
 			var models = Get<GuildQuestAchievements.Dispatchers.PlayerInventoryAchievementDispatcher>().AchievementModels;
 			Assert.True(models.Single(m => m.achievement == GuildQuestAchievements.GuildQuestAchievements.GOT_RARE_ITEM).completed);

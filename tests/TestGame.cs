@@ -1,5 +1,6 @@
 // Starts the game through the host, as `dotnet run --project host` does, on a fresh data folder.
 using System;
+using System.Diagnostics;
 using System.IO;
 using Host;
 using Player;
@@ -16,10 +17,11 @@ namespace Tests
 	{
 		public static PlayerModel Player { get { return AppContext.Container.GetRegisteredInstance<PlayerModel>(); } }
 
-		public static GameHost Start(bool dev, bool steamRunning = true)
+		public static GameHost Start(bool dev, bool steamRunning = true, string loggedInElsewhereAfter = null)
 		{
 			Environment.SetEnvironmentVariable("GAME_DATA_DIR", Directory.CreateTempSubdirectory("game").FullName);
 			Environment.SetEnvironmentVariable("STEAM_NOT_RUNNING", steamRunning ? null : "1");
+			Environment.SetEnvironmentVariable("STEAM_LOGGED_IN_ELSEWHERE_AFTER", loggedInElsewhereAfter);
 			return new GameHost(dev);
 		}
 
@@ -29,6 +31,17 @@ namespace Tests
 			GameHost game = new GameHost(dev);
 			game.Execute("wait 15");
 			return game;
+		}
+
+		// Runs the built host as another process on the same data folder, as a player's later start; gives its output.
+		public static string RunHost(bool dev, string input)
+		{
+			using Process host = Process.Start(new ProcessStartInfo("dotnet", "\"" + typeof(GameHost).Assembly.Location + "\"" + (dev ? " --dev" : "")) { RedirectStandardInput = true, RedirectStandardOutput = true });
+			host.StandardInput.Write(input);
+			host.StandardInput.Close();
+			string output = host.StandardOutput.ReadToEnd();
+			host.WaitForExit();
+			return output;
 		}
 
 		public static GameHost StartInZone0(double gold = 0)

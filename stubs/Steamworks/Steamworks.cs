@@ -1,7 +1,11 @@
 // Stand-in for Steamworks.NET (Steam client API): one local signed-in user, auth session tickets, callbacks pumped by
-// SteamAPI.RunCallbacks, achievements kept in memory, microtransactions that the user never authorizes.
+// SteamAPI.RunCallbacks, achievements kept in a JSON file under UnityEngine.Application.persistentDataPath,
+// microtransactions that the user never authorizes.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Text.Json;
 
 namespace Steamworks
 {
@@ -44,8 +48,12 @@ namespace Steamworks
     {
         /// <summary>False makes SteamAPI.Init fail as when the Steam client is not running. Env STEAM_NOT_RUNNING=1 sets it false.</summary>
         public static bool Running = Environment.GetEnvironmentVariable("STEAM_NOT_RUNNING") != "1";
+        /// <summary>Env STEAM_LOGGED_IN_ELSEWHERE_AFTER=SECONDS: once that much game time has passed, the next SteamAPI.RunCallbacks raises a logged-in-elsewhere disconnect.</summary>
+        static string loggedInElsewhereAfter = Environment.GetEnvironmentVariable("STEAM_LOGGED_IN_ELSEWHERE_AFTER");
         public static ulong SteamId = 76561190000000001UL;
         public static string PersonaName = "SteamPlayer";
+        public const string StatsFileName = "steam-stats.json";
+        public static string StatsFile { get { return Path.Combine(UnityEngine.Application.persistentDataPath, StatsFileName); } }
 
         internal static bool initialized;
         internal static readonly Dictionary<string, bool> achievements = new Dictionary<string, bool>();
@@ -66,6 +74,7 @@ namespace Steamworks
         public static void Reset()
         {
             Running = Environment.GetEnvironmentVariable("STEAM_NOT_RUNNING") != "1";
+            loggedInElsewhereAfter = Environment.GetEnvironmentVariable("STEAM_LOGGED_IN_ELSEWHERE_AFTER");
             initialized = false;
             achievements.Clear(); callbacks.Clear(); pending.Clear(); tickets.Clear();
         }
@@ -119,6 +128,11 @@ namespace Steamworks
 
         internal static void RunCallbacks()
         {
+            if (loggedInElsewhereAfter != null && UnityEngine.Time.time >= float.Parse(loggedInElsewhereAfter, CultureInfo.InvariantCulture))
+            {
+                loggedInElsewhereAfter = null;
+                RaiseServersDisconnected(EResult.k_EResultLoggedInElsewhere);
+            }
             int n = pending.Count;
             for (int i = 0; i < n && pending.Count > 0; i++) pending.Dequeue()();
         }
@@ -185,6 +199,8 @@ namespace Steamworks
         public static bool RequestCurrentStats()
         {
             if (!SteamClientStandIn.initialized) return false;
+            if (File.Exists(SteamClientStandIn.StatsFile))
+                foreach (var kv in JsonSerializer.Deserialize<Dictionary<string, bool>>(File.ReadAllText(SteamClientStandIn.StatsFile))) SteamClientStandIn.achievements[kv.Key] = kv.Value;
             localAchievements.Clear();
             foreach (var kv in SteamClientStandIn.achievements) localAchievements[kv.Key] = kv.Value;
             received = true;
@@ -216,6 +232,7 @@ namespace Steamworks
         {
             if (!received) return false;
             foreach (var kv in localAchievements) SteamClientStandIn.achievements[kv.Key] = kv.Value;
+            File.WriteAllText(SteamClientStandIn.StatsFile, JsonSerializer.Serialize(SteamClientStandIn.achievements));
             return true;
         }
 
