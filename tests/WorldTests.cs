@@ -78,7 +78,7 @@ namespace Tests
 			Run(game, "click baseGuildhallView/upgradeStatsButton", "click GuildhallUIUpgradeView/UpgradeCapacityButton", "click GuildhallUIUpgradeView/UpgradeSpawnTimeButton");
 			Assert.Equal(2, hall.CurrentCapacity);
 			Assert.Equal(3, hall.SpawnTurns);
-			Assert.Equal(100 - 10 - 10, Player.InventoryModel.GoldCurrencyAmount);
+			Assert.Equal(100 - 10 - 20, Player.InventoryModel.GoldCurrencyAmount);
 			Run(game, "click CityUIView(Clone)/closeButton", "click CityUIView(Clone)/closeButton", "wait 1");
 			Assert.DoesNotContain("CityUIView", GameHost.Show());
 		}
@@ -206,7 +206,7 @@ namespace Tests
 			Assert.Equal(3, hall.CurrentCapacity);
 			Assert.Equal(2, hall.SpawnTurns);
 			Assert.True(hall.IsMaxUpgraded());
-			Assert.Equal(1000 - (10 + 15) * 2, Player.InventoryModel.GoldCurrencyAmount);
+			Assert.Equal(1000 - (10 + 15) - (20 + 25), Player.InventoryModel.GoldCurrencyAmount);
 			string screen = GameHost.Show();
 			Assert.DoesNotContain("UpgradeCapacityButton", screen);
 			Assert.Contains("highestGuildianCount \"Fully Upgraded\"", screen);

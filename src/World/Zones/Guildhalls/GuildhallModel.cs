@@ -98,7 +98,7 @@ namespace World.Zones.Guildhalls
 				{
 					spawnTurns = value;
 				}
-				nextSpawnLevelCost = GetNextLevelCost(InitialSpawnTurns - spawnTurns, SpawnTimeInitialCost, SpawnTimeIncreaseCostPerLevel);
+				nextSpawnLevelCost = GetNextLevelCost(InitialSpawnTurns + MinSpawnTurns - spawnTurns, SpawnTimeInitialCost, SpawnTimeIncreaseCostPerLevel);
 				if(SpawnTimeUpdated != null)
 				{
 					SpawnTimeUpdated();
