@@ -165,6 +165,11 @@ namespace Tests
 			Assert.Empty(Collection());
 			game.Execute("choose BuffTargetSubTypeDropDown 1");
 			Assert.Equal(new[] { "Node Bounty" }, Collection());
+			game.Execute("choose BuffTargetSubTypeDropDown 2");
+			game.Execute("toggle GuildiansCategory");
+			game.Execute("toggle GuildiansCategory");
+			game.Execute("wait 1");
+			Assert.Equal(new[] { "Keen Eyes", "Sharp Blades" }, Collection());
 		}
 
 		[Fact]

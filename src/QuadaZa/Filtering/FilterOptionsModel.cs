@@ -105,7 +105,7 @@ namespace QuadaZa.Filtering
 
         public bool IsBuffTargetSubTypeValid(ConditionSubType buffTargetSubType)
         {
-            if (buffTargetSubTypes == null || buffTargetSubTypes.Length == 0)
+            if (!usingSubTypes || buffTargetSubTypes == null || buffTargetSubTypes.Length == 0)
             {
                 return true;
             }
