@@ -175,13 +175,12 @@ namespace Tests
 		{
 			GameHost game = TestGame.Start(dev: false);
 			game.Execute("wait 15");
-			string saved = PlayFabServer.UserData["SaveGameData"].Value;
 			SteamClientStandIn.RaiseServersDisconnected(EResult.k_EResultLoggedInElsewhere);
 			game.Execute("wait 1");
 			Assert.Contains("Logged in on another machine", GameHost.Show());
 			Assert.All(Get<WorldController>().ActiveZoneControllers, z => Assert.False(z.TurnDispatcher.IsActive));
 			game.Execute("wait 600");
-			Assert.Equal(saved, PlayFabServer.UserData["SaveGameData"].Value);
+			Assert.False(PlayFabServer.UserData.ContainsKey("SaveGameData"));
 		}
 
 		[Fact]
@@ -230,6 +229,11 @@ namespace Tests
 			Assert.False(Shown("TutorialWorldArrow(Clone)"));
 			new PurchaseQuestUpgradeCMD(node.CurrentQuestModel, 1).Execute();
 			game.Execute("wait 0.1");
+			Assert.Equal(7, progress.ProgressMask);
+			game.Execute("click HudUIView(Clone)/SaveButton");
+			game.Execute("wait 4");
+			game = Restart(false);
+			progress = Get<PlayerModel>().TutorialProgressData;
 			Assert.Equal(7, progress.ProgressMask);
 
 			TutorialButton(5);
