@@ -195,6 +195,7 @@ namespace Tests
 			Assert.False(Get<ClientVersion.ClientVersionController>().IsUpToDate);
 			Assert.Contains("A new version has been made ready", GameHost.Show());
 			Assert.Contains("Please reload the game", GameHost.Show());
+			Assert.DoesNotContain("saveGameDone", GameHost.Show());
 
 			// The warning's save button saves the game.
 			PlayFabServer.UserData.Remove("SaveGameData");
