@@ -110,7 +110,7 @@ namespace Tests
 				Assert.NotNull(World.GetZoneControllerByID("zone1"));
 
 				Player.TutorialProgressData.CompleteStep(TutorialStep.EQUIPED_CARD_IN_CASTLE_7);
-				Run(game, "wait 1", "click HudUIView(Clone)/GoToWorldButton", "click zoneButtonsParent/Zone1Button", "click WorldMapUIView(Clone)/travelButton", "wait 1");
+				Run(game, "wait 1", "click HudUIView(Clone)/GoToWorldButton", "click zoneButtonsParent/Zone1Button", "click WorldMapUIInfoPanelView/travelButton", "wait 1");
 				Assert.Equal("zone1", World.VisibleZoneController.ID);
 				Assert.Contains("MountainCity", GameHost.Show());
 				Assert.DoesNotContain("ForestCity", GameHost.Show());
@@ -127,17 +127,23 @@ namespace Tests
 		{
 			GameHost game = StartInZone0();
 			Player.TutorialProgressData.CompleteStep(TutorialStep.EQUIPED_CARD_IN_CASTLE_7);
-			Run(game, "wait 1", "click HudUIView(Clone)/GoToWorldButton", "click zoneButtonsParent/Zone1Button");
+			Run(game, "wait 1", "click HudUIView(Clone)/GoToWorldButton");
 			string screen = GameHost.Show();
+			Assert.Contains("initialInformationPanel", screen);
+			Assert.DoesNotContain("travelButton", screen);
+			Assert.DoesNotContain("WorldMapUILockedZoneView", screen);
+			Run(game, "click zoneButtonsParent/Zone1Button");
+			screen = GameHost.Show();
 			Assert.Contains("WorldMapUILockedZoneView", screen);
 			Assert.DoesNotContain("WorldMapUIInfoPanelView", screen);
+			Assert.DoesNotContain("initialInformationPanel", screen);
 
 			Run(game, "click zoneButtonsParent/Zone0Button");
 			Assert.Contains("zoneTitle \"The Forest\"", GameHost.Show());
 			Assert.Contains("bossCount \"1 Bosses\"", GameHost.Show());
 			Assert.False(Zone0.zoneView.zoneCameras[0].enabled);
 
-			Run(game, "click WorldMapUIView(Clone)/travelButton", "wait 1");
+			Run(game, "click WorldMapUIInfoPanelView/travelButton", "wait 1");
 			Assert.DoesNotContain("WorldMapUIView", GameHost.Show());
 			Assert.True(Zone0.zoneView.zoneCameras[0].enabled);
 			Assert.Same(Zone0, World.VisibleZoneController);
