@@ -162,10 +162,13 @@ namespace Tests
 		{
 			GameHost game = TestGame.Start(dev: false);
 			game.Execute("wait 15");
+			Run(game, "click SettingsButton", "click ShowMigrationButton", "type idInputField abc");
+			Assert.Equal("no active object confirmButton", game.Execute("click confirmButton"));
+			Assert.DoesNotContain("criticalError", GameHost.Show());
 			Migrate(game, "nosuchuser");
 			Assert.True(Shown("MigrationView/errorLayout"));
-			Assert.True(Shown("MigrationView/closeErrorButton"));
-			Assert.False(Shown("MigrationView/criticalError"));
+			Assert.True(Shown("errorLayout/closeErrorButton"));
+			Assert.False(Shown("errorLayout/criticalError"));
 			game.Execute("wait 620");
 			Assert.True(PlayFabServer.UserData.ContainsKey("SaveGameData"));
 		}
