@@ -163,10 +163,13 @@ namespace Tests
 		{
 			GameHost game = TestGame.Start(dev: false);
 			game.Execute("wait 15");
+			Run(game, "click SettingsButton", "click ShowMigrationButton", "type idInputField abc");
+			Assert.Equal("no active object confirmButton", game.Execute("click confirmButton"));
+			Assert.DoesNotContain("criticalError", GameHost.Show());
 			Migrate(game, "nosuchuser");
 			Assert.True(Shown("MigrationView/errorLayout"));
-			Assert.True(Shown("MigrationView/closeErrorButton"));
-			Assert.False(Shown("MigrationView/criticalError"));
+			Assert.True(Shown("errorLayout/closeErrorButton"));
+			Assert.False(Shown("errorLayout/criticalError"));
 			game.Execute("wait 620");
 			Assert.True(PlayFabServer.UserData.ContainsKey("SaveGameData"));
 		}
@@ -176,13 +179,12 @@ namespace Tests
 		{
 			GameHost game = TestGame.Start(dev: false, loggedInElsewhereAfter: "20");
 			game.Execute("wait 15");
-			string saved = PlayFabServer.UserData["SaveGameData"].Value;
 			Assert.DoesNotContain("Logged in on another machine", GameHost.Show());
 			game.Execute("wait 6");
 			Assert.Contains("Logged in on another machine", GameHost.Show());
 			Assert.All(Get<WorldController>().ActiveZoneControllers, z => Assert.False(z.TurnDispatcher.IsActive));
 			game.Execute("wait 600");
-			Assert.Equal(saved, PlayFabServer.UserData["SaveGameData"].Value);
+			Assert.False(PlayFabServer.UserData.ContainsKey("SaveGameData"));
 		}
 
 		[Fact]
@@ -206,6 +208,7 @@ namespace Tests
 			Assert.False(Get<ClientVersion.ClientVersionController>().IsUpToDate);
 			Assert.Contains("A new version has been made ready", GameHost.Show());
 			Assert.Contains("Please reload the game", GameHost.Show());
+			Assert.DoesNotContain("saveGameDone", GameHost.Show());
 
 			// The warning's save button saves the game.
 			PlayFabServer.UserData.Remove("SaveGameData");
@@ -240,6 +243,11 @@ namespace Tests
 			Assert.False(Shown("TutorialWorldArrow(Clone)"));
 			new PurchaseQuestUpgradeCMD(node.CurrentQuestModel, 1).Execute();
 			game.Execute("wait 0.1");
+			Assert.Equal(7, progress.ProgressMask);
+			game.Execute("click HudUIView(Clone)/SaveButton");
+			game.Execute("wait 4");
+			game = Restart(false);
+			progress = Get<PlayerModel>().TutorialProgressData;
 			Assert.Equal(7, progress.ProgressMask);
 
 			TutorialButton(5);
