@@ -36,6 +36,8 @@ namespace Tests
 			Assert.InRange(player.StarterBundleTimeRemaining, 1, 2 * 24 * 3600);
 
 			// A later start is another process: it signs in to the same account and loads its save.
+			game.Execute("click HudUIView(Clone)/SaveButton");
+			game.Execute("wait 3");
 			Assert.DoesNotContain("Save Game Data does not exist", TestGame.RunHost(dev, "wait 15\n"));
 			PlayFabServer.Reset();
 			Assert.Single(PlayFabServer.Accounts);
