@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using AppContext = DIFramework.AppContext;
 using Host;
 using Inventory.Guildians;
@@ -14,7 +13,6 @@ using UI.Commands;
 using UnityEngine;
 using UnityEngine.UI;
 using World;
-using World.Zones;
 using World.Zones.Guildhalls;
 using World.Zones.Quests;
 using Xunit;
@@ -26,8 +24,6 @@ namespace Tests
 	public class BackgroundTests
 	{
 		static T Get<T>() { return AppContext.Container.GetRegisteredInstance<T>(); }
-
-		static ZoneModel Zone0 { get { return Get<WorldModel>().ActiveZoneModels.First(z => z.ID == "zone0"); } }
 
 		static SaveGameData ServerSave()
 		{
@@ -63,17 +59,16 @@ namespace Tests
 		[Fact]
 		public void SaveButtonWritesTheSaveAndASecondStartRestoresIt()
 		{
-			GameHost game = TestGame.Start(dev: false);
-			game.Execute("wait 15");
+			GameHost game = StartInWorld(dev: false);
 			PauseZones();
 			PlayerModel player = Get<PlayerModel>();
-			QuestNodeModel node = Zone0.AllQuestNodeModelsInZone[0];
+			QuestNodeModel node = Node(0);
 			new PurchaseQuestCMD(node, node.AvailableQuestModels[0]).Execute();
 			new PurchaseQuestUpgradeCMD(node.CurrentQuestModel, 3).Execute();
 			player.InventoryModel.GoldCurrencyAmount = 1234;
 			player.PlayerLevelModel.AddExperience(150);
 			player.TutorialProgressData.ProgressMask = 0x1f;
-			GuildhallModel hall = Zone0.CityModels[0].GuildhallModels[0];
+			GuildhallModel hall = Zone0.ZoneModel.CityModels[0].GuildhallModels[0];
 			hall.CurrentCapacity = 2;
 			hall.SpawnTurns = 3;
 
@@ -92,10 +87,10 @@ namespace Tests
 			Assert.Equal(2, player.PlayerLevelModel.Level);
 			Assert.Equal(40, player.PlayerLevelModel.ExperienceAmount);
 			Assert.Equal(0x1f, player.TutorialProgressData.ProgressMask);
-			node = Zone0.AllQuestNodeModelsInZone[0];
+			node = Node(0);
 			Assert.Same(node.AvailableQuestModels[0], node.CurrentQuestModel);
 			Assert.Equal(3, node.CurrentQuestModel.Level);
-			hall = Zone0.CityModels[0].GuildhallModels[0];
+			hall = Zone0.ZoneModel.CityModels[0].GuildhallModels[0];
 			Assert.Equal(2, hall.CurrentCapacity);
 			Assert.Equal(3, hall.SpawnTurns);
 			Assert.Equal(GuildianType.Explorer, hall.GuildianItemModel.GuildianType);
@@ -117,9 +112,8 @@ namespace Tests
 		[Fact]
 		public void OfflineTimeIsPlayedOnLoadAndTheWorldStartGoesOn()
 		{
-			GameHost game = TestGame.Start(dev: false);
-			game.Execute("wait 15");
-			QuestNodeModel node = Zone0.AllQuestNodeModelsInZone[0];
+			GameHost game = StartInWorld(dev: false);
+			QuestNodeModel node = Node(0);
 			new PurchaseQuestCMD(node, node.AvailableQuestModels[0]).Execute();
 			game.Execute("click HudUIView(Clone)/SaveButton");
 			game.Execute("wait 4");
@@ -140,8 +134,7 @@ namespace Tests
 		[Fact]
 		public void MigrationLinksThisSteamUserToTheAccountOfTheGivenId()
 		{
-			GameHost game = TestGame.Start(dev: false);
-			game.Execute("wait 15");
+			GameHost game = StartInWorld(dev: false);
 			PlayFabAccount steamAccount = PlayFabServer.CurrentAccount;
 			var old = new PlayFabAccount { PlayFabId = "OLDACCOUNT1", CustomId = "olduser42", Created = PlayFabServer.Now };
 			PlayFabServer.Accounts.Add(old);
@@ -161,8 +154,7 @@ namespace Tests
 		[Fact]
 		public void MigrationWithAnUnknownIdShowsTheErrorAndSavingGoesOn()
 		{
-			GameHost game = TestGame.Start(dev: false);
-			game.Execute("wait 15");
+			GameHost game = StartInWorld(dev: false);
 			Run(game, "click SettingsButton", "click ShowMigrationButton", "type idInputField abc");
 			Assert.Equal("no active object confirmButton", game.Execute("click confirmButton"));
 			Assert.DoesNotContain("criticalError", GameHost.Show());
@@ -177,8 +169,7 @@ namespace Tests
 		[Fact]
 		public void LoggedInElsewhereStopsSavingPausesZonesAndWarns()
 		{
-			GameHost game = TestGame.Start(dev: false, loggedInElsewhereAfter: "20");
-			game.Execute("wait 15");
+			GameHost game = StartInWorld(dev: false, loggedInElsewhereAfter: "20");
 			Assert.DoesNotContain("Logged in on another machine", GameHost.Show());
 			game.Execute("wait 6");
 			Assert.Contains("Logged in on another machine", GameHost.Show());
@@ -190,8 +181,7 @@ namespace Tests
 		[Fact]
 		public void TitleVersionIsCheckedAgainEvery300Seconds()
 		{
-			GameHost game = TestGame.Start(dev: false);
-			game.Execute("wait 15");
+			GameHost game = StartInWorld(dev: false);
 			// The title file the stand-in server reads gets a new version while the game runs.
 			string title = File.ReadAllText(PlayFabServer.TitleFile);
 			try
@@ -219,24 +209,16 @@ namespace Tests
 			Assert.DoesNotContain("saveGameButton", screen);
 		}
 
-		// A button whose press completes the tutorial step, named "TutorialButton" + step so the host can click it.
-		static void TutorialButton(int step)
-		{
-			var view = new GameObject("TutorialButton" + step).AddComponent<ButtonTutorialView>();
-			typeof(ButtonTutorialView).GetField("tutorialStepID", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(view, step);
-		}
-
 		[Fact]
 		public void TutorialStepsCompleteFromTheirTriggersAfterTheirPreviousStep()
 		{
-			GameHost game = TestGame.Start(dev: false);
-			game.Execute("wait 15");
+			GameHost game = StartInWorld(dev: false);
 			PauseZones();
 			TutorialProgressData progress = Get<PlayerModel>().TutorialProgressData;
 			Assert.Equal(1, progress.ProgressMask);
 			Assert.Equal(100, Get<PlayerModel>().InventoryModel.GoldCurrencyAmount);
 			Assert.True(Shown("TutorialWorldArrow(Clone)") && Shown("TutorialWorldRing(Clone)"));
-			QuestNodeModel node = Zone0.AllQuestNodeModelsInZone[0];
+			QuestNodeModel node = Node(0);
 			new PurchaseQuestCMD(node, node.AvailableQuestModels[0]).Execute();
 			game.Execute("wait 0.1");
 			Assert.Equal(3, progress.ProgressMask);
@@ -250,14 +232,24 @@ namespace Tests
 			progress = Get<PlayerModel>().TutorialProgressData;
 			Assert.Equal(7, progress.ProgressMask);
 
-			TutorialButton(5);
-			Run(game, "click TutorialButton5");
-			Assert.False(progress.IsStepComplete(TutorialStep.OPEN_CHEST_5));
+			// The boss step's flowchart block grants its rewards through the view: gold and a chest.
+			PauseZones();
+			PlayerModel player = Get<PlayerModel>();
+			double gold = player.InventoryModel.GoldCurrencyAmount;
 			progress.CompleteStep(TutorialStep.DEFEAT_BOSS_4);
-			Run(game, "click TutorialButton5");
+			GameObject.Find("TutorialView(Clone)").GetComponent<TutorialView>().flowchart.ExecuteBlock("BossReward");
+			game.Execute("wait 5");
+			Assert.Equal(gold + 100, player.InventoryModel.GoldCurrencyAmount);
+			Assert.Equal(1, player.InventoryModel.GetItemByID("chest_0_1").StackedCount);
+			Assert.Contains(PlayFabServer.Inventory, i => i.ItemId == "chest_0_1");
+			Assert.Equal(player.InventoryModel.GoldCurrencyAmount, ServerSave().PlayerModelSaveData.GoldCurrencyAmount);
+
+			// The vault's chest button completes the chest step, saved once the vault is left.
+			Run(game, "click GoToVaultButton", "wait 2");
+			OpenChest(game, 0);
 			Assert.True(progress.IsStepComplete(TutorialStep.OPEN_CHEST_5));
+			Run(game, "click DismissButton", "wait 1", "click CloseSceneButton", "wait 4");
 			Assert.True(GameHost.Find("CardCastleButton").GetComponent<Button>().interactable);
-			game.Execute("wait 4");
 			Assert.Equal(progress.ProgressMask, ServerSave().PlayerModelSaveData.TutorialProgressMask);
 			PlayerEventRecord stepEvent = PlayFabServer.PlayerEvents.Single(e => e.EventName == "TutorialStepComplete" && e.Body["Step"].ToString() == "5");
 			Assert.Equal(PlayFabServer.CurrentAccount.PlayFabId, stepEvent.Body["PlayerUniquePlayfabID"]);
@@ -267,8 +259,7 @@ namespace Tests
 		[Fact]
 		public void TutorialRewindsToTheLastCriticalStepAndGoesOnFromIt()
 		{
-			GameHost game = TestGame.Start(dev: false);
-			game.Execute("wait 15");
+			GameHost game = StartInWorld(dev: false);
 			int upToCastle = 0x3f | 1 << 7, closedCastle = upToCastle | 1 << 8;
 			Get<PlayerModel>().TutorialProgressData.ProgressMask = closedCastle;
 			game.Execute("click HudUIView(Clone)/SaveButton");
@@ -299,22 +290,6 @@ namespace Tests
 		}
 
 		[Fact]
-		public void TutorialFlowchartBlockGrantsGoldAndItemRewardsThroughTheView()
-		{
-			GameHost game = TestGame.Start(dev: false);
-			game.Execute("wait 15");
-			PlayerModel player = Get<PlayerModel>();
-			TutorialView view = GameObject.Find("TutorialView(Clone)").GetComponent<TutorialView>();
-			double gold = player.InventoryModel.GoldCurrencyAmount;
-			view.flowchart.ExecuteBlock("BossReward");
-			game.Execute("wait 5");
-			Assert.Equal(gold + 100, player.InventoryModel.GoldCurrencyAmount);
-			Assert.Equal(1, player.InventoryModel.GetItemByID("chest_0_1").StackedCount);
-			Assert.Contains(PlayFabServer.Inventory, i => i.ItemId == "chest_0_1");
-			Assert.Equal(player.InventoryModel.GoldCurrencyAmount, ServerSave().PlayerModelSaveData.GoldCurrencyAmount);
-		}
-
-		[Fact]
 		public void AchievementsReachSteamAndAreSyncedFromIt()
 		{
 			GameHost game = TestGame.Start(dev: false);
@@ -330,13 +305,13 @@ namespace Tests
 
 			PlayerModel player = Get<PlayerModel>();
 			player.PlayerLevelModel.AddExperience(23610);
-			foreach (QuestNodeModel node in Zone0.AllQuestNodeModelsInZone.Take(2))
+			foreach (QuestNodeModel node in new[] { Node(0), Node(1) })
 				new PurchaseQuestCMD(node, node.AvailableQuestModels[0]).Execute();
 			game.Execute("wait 6");
 			Assert.DoesNotContain(SteamClientStandIn.Achievements, a => a.Key != "GOT_RARE_ITEM" && a.Value);
 
 			player.PlayerLevelModel.AddExperience(16000);
-			QuestNodeModel boss = Zone0.AllQuestNodeModelsInZone[2];
+			QuestNodeModel boss = Node(2);
 			new PurchaseQuestCMD(boss, boss.AvailableQuestModels[0]).Execute();
 			player.InventoryModel.GoldCurrencyAmount = 5000;
 			game.Execute("wait 6");
@@ -348,10 +323,9 @@ namespace Tests
 		[Fact]
 		public void GameEventsArriveAsPlayerEventsWithTheirBody()
 		{
-			GameHost game = TestGame.Start(dev: false);
-			game.Execute("wait 15");
+			GameHost game = StartInWorld(dev: false);
 			PauseZones();
-			QuestNodeModel node = Zone0.AllQuestNodeModelsInZone[0];
+			QuestNodeModel node = Node(0);
 			new PurchaseQuestCMD(node, node.AvailableQuestModels[0]).Execute();
 			new PurchaseQuestUpgradeCMD(node.CurrentQuestModel, 1).Execute();
 			Get<PlayerModel>().PlayerLevelModel.AddExperience(39610);

@@ -1,4 +1,3 @@
-using System.Linq;
 using AppSceneManagement;
 using DIFramework;
 using Host;

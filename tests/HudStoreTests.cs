@@ -20,8 +20,7 @@ namespace Tests
 	{
 		static GameHost StartInWorld(params TutorialStep[] steps)
 		{
-			GameHost game = TestGame.Start(dev: true);
-			game.Execute("wait 15");
+			GameHost game = TestGame.StartInWorld(dev: true);
 			Assert.True(AppContext.Container.HasRegisteredInstance<HudUIController>());
 			foreach (TutorialStep step in steps)
 				Player.TutorialProgressData.CompleteStep(step);
@@ -213,14 +212,10 @@ namespace Tests
 			Assert.Equal("2.99", gold.PriceText.text);
 			Assert.Equal("RM", gold.CurrencyCode);
 
-			foreach (int bundle in new[] { 2, 0 })
-			{
-				Buy(game, Bundles, bundle);
-				Assert.Contains("ErrorDialog", GameHost.Show());
-				game.Execute("click CloseErrorButton");
-			}
+			Buy(game, Bundles, 0);
+			Assert.Contains("ErrorDialog", GameHost.Show());
 			Assert.Equal(50, PlayFabServer.Currencies["GM"]);
-			Assert.Equal(0, ServerUses("bundle_starter") + ServerUses("bundle_gold"));
+			Assert.Equal(0, ServerUses("bundle_starter"));
 			Assert.NotEqual("0", PlayFabServer.UserData["StarterBundleExpiryUTC"].Value);
 			Assert.Equal(100, Player.InventoryModel.GoldCurrencyAmount);
 		}

@@ -21,8 +21,7 @@ namespace Tests
 		[InlineData(true)]
 		public void SignInLoadsCatalogAndInventoryAndReachesTheWorld(bool dev)
 		{
-			GameHost game = TestGame.Start(dev);
-			game.Execute("wait 15");
+			GameHost game = TestGame.StartInWorld(dev);
 
 			DependencyContainer container = AppContext.Container;
 			Assert.True(Reached(AppScene.WORLD));

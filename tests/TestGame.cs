@@ -2,9 +2,11 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using ChestInventory;
 using Host;
 using Player;
 using World;
+using World.Zones;
 using World.Zones.Quests;
 using Xunit;
 using AppContext = DIFramework.AppContext;
@@ -24,6 +26,18 @@ namespace Tests
 			Environment.SetEnvironmentVariable("STEAM_LOGGED_IN_ELSEWHERE_AFTER", loggedInElsewhereAfter);
 			return new GameHost(dev);
 		}
+
+		// Starts the game on a fresh data folder and waits until the World runs.
+		public static GameHost StartInWorld(bool dev, string loggedInElsewhereAfter = null)
+		{
+			GameHost game = Start(dev, loggedInElsewhereAfter: loggedInElsewhereAfter);
+			game.Execute("wait 15");
+			return game;
+		}
+
+		public static ZoneController Zone0 { get { return AppContext.Container.GetRegisteredInstance<WorldController>().GetZoneControllerByID("zone0"); } }
+
+		public static QuestNodeModel Node(int index) { return Zone0.AllQuestNodeControllersInZone[index].QuestNodeModel; }
 
 		// Starts the game again on the same data folder.
 		public static GameHost Restart(bool dev)
@@ -58,10 +72,19 @@ namespace Tests
 				Assert.Equal("", game.Execute(command));
 		}
 
+		// Opens the vault's N-th chest, hovers each of its rewards and dismisses them.
+		public static void OpenChest(GameHost game, int chest)
+		{
+			Run(game, "click ChestInventoryView(Clone)/Button#" + chest, "wait 3");
+			for (int i = 0; i < UnityEngine.Object.FindObjectsOfType<RewardView>().Length; i++)
+				Run(game, "hover RewardView(Clone)#" + i);
+			Run(game, "wait 2");
+		}
+
 		public static QuestModel BuyFirstQuest(GameHost game)
 		{
 			Run(game, "click QuestNode0/QuestNodeUIButton", "wait 1", "click selectQuestButtonBase/selectQuestButton");
-			return AppContext.Container.GetRegisteredInstance<WorldController>().VisibleZoneController.AllQuestNodeControllersInZone[0].QuestNodeModel.CurrentQuestModel;
+			return Node(0).CurrentQuestModel;
 		}
 	}
 }

@@ -13,7 +13,6 @@ using PlayFab.ClientModels;
 using Player;
 using Tutorial;
 using UI.Commands;
-using World;
 using World.Zones.Quests;
 using UnityEngine;
 using Xunit;
@@ -78,15 +77,6 @@ namespace Tests
 		static string ActiveCard(string slotId)
 		{
 			return Server(slotId).CustomData[BuffCardSlotItemModel.ACTIVE_CARD_ID_KEY];
-		}
-
-		// Opens the vault's N-th chest, hovers each of its rewards and dismisses them.
-		static void OpenChest(GameHost game, int chest)
-		{
-			Run(game, "click ChestInventoryView(Clone)/Button#" + chest, "wait 3");
-			for (int i = 0; i < Object.FindObjectsOfType<RewardView>().Length; i++)
-				Run(game, "hover RewardView(Clone)#" + i);
-			Run(game, "wait 2");
 		}
 
 		[Fact]
@@ -235,12 +225,6 @@ namespace Tests
 			Assert.Same(nodeCard, nodeSlot.CardItemModel);
 		}
 
-		static QuestNodeController Node(int index)
-		{
-			return AppContext.Container.GetRegisteredInstance<WorldController>().ActiveZoneControllers.Single(z => z.ID == "zone0")
-				.AllQuestNodeControllersInZone.Single(n => n.QuestNodeModel.ZoneBasedIndex == index);
-		}
-
 		[Fact]
 		public void SlotGroupsAndSlotsUnlockByPlayerLevelAndQuestNodeLevelThroughGrantItems()
 		{
@@ -254,7 +238,7 @@ namespace Tests
 			Assert.NotNull(Server("slot_quest_0"));
 			Assert.NotNull(Owned<BuffCardSlotItemModel>("slot_quest_0"));
 
-			QuestNodeModel node = Node(1).QuestNodeModel;
+			QuestNodeModel node = Node(1);
 			new PurchaseQuestCMD(node, node.AvailableQuestModels[0]).Execute();
 			new PurchaseQuestUpgradeCMD(node.CurrentQuestModel, 1).Execute();
 			game.Execute("wait 3");
@@ -276,11 +260,11 @@ namespace Tests
 
 			// Node 0 holds an explore quest, node 1 a battle quest: the battle card doubles only node 1's gold,
 			// to which the node 1 card adds 10.
-			QuestNodeModel explore = Node(0).QuestNodeModel, battle = Node(1).QuestNodeModel;
+			QuestNodeModel explore = Node(0), battle = Node(1);
 			new PurchaseQuestCMD(explore, explore.AvailableQuestModels[0]).Execute();
 			new PurchaseQuestCMD(battle, battle.AvailableQuestModels[0]).Execute();
-			Assert.Equal(explore.CurrentQuestModel.CurrencyOutput, Node(0).GoldBuffsQueryResult.BaseAndBuffsTotal);
-			Assert.Equal((battle.CurrentQuestModel.CurrencyOutput + 10) * 2, Node(1).GoldBuffsQueryResult.BaseAndBuffsTotal);
+			Assert.Equal(explore.CurrentQuestModel.CurrencyOutput, Zone0.AllQuestNodeControllersInZone[0].GoldBuffsQueryResult.BaseAndBuffsTotal);
+			Assert.Equal((battle.CurrentQuestModel.CurrencyOutput + 10) * 2, Zone0.AllQuestNodeControllersInZone[1].GoldBuffsQueryResult.BaseAndBuffsTotal);
 		}
 	}
 }

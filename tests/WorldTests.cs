@@ -7,9 +7,7 @@ using Tutorial;
 using UnityEngine;
 using PlayFab;
 using UI.Hud;
-using UI.Quests;
 using World;
-using World.Zones;
 using World.Zones.Guildhalls;
 using Inventory;
 using Inventory.Guildians;
@@ -24,8 +22,6 @@ namespace Tests
 	public class WorldTests
 	{
 		static WorldController World { get { return AppContext.Container.GetRegisteredInstance<WorldController>(); } }
-		static ZoneController Zone0 { get { return World.GetZoneControllerByID("zone0"); } }
-		static QuestNodeModel Node(int index) { return Zone0.AllQuestNodeControllersInZone[index].QuestNodeModel; }
 
 		[Fact]
 		public void WorldStartBuildsZone0AndShowsItWithTheHud()

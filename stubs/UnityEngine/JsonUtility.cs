@@ -3,7 +3,6 @@ using System;
 using System.Collections;
 using System.Globalization;
 using System.Reflection;
-using System.Text;
 using System.Text.Json;
 using UnityEngine.Serialization;
 

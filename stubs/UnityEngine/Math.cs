@@ -1,6 +1,5 @@
 // Stand-in for UnityEngine math types (Unity engine): Vector2/3/4, Quaternion, Mathf, Rect, Bounds, Ray, Plane, Random, Color, Color32, LayerMask.
 using System;
-using System.Collections.Generic;
 using System.Globalization;
 
 namespace UnityEngine
