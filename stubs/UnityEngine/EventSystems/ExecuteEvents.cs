@@ -1,5 +1,4 @@
 // Stand-in for UnityEngine.EventSystems event data and handler interfaces (Unity engine): the host builds PointerEventData and sends it to the handlers.
-using System.Collections.Generic;
 
 namespace UnityEngine.EventSystems
 {
