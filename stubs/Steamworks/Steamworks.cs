@@ -52,8 +52,7 @@ namespace Steamworks
         static string loggedInElsewhereAfter = Environment.GetEnvironmentVariable("STEAM_LOGGED_IN_ELSEWHERE_AFTER");
         public static ulong SteamId = 76561190000000001UL;
         public static string PersonaName = "SteamPlayer";
-        public const string StatsFileName = "steam-stats.json";
-        public static string StatsFile { get { return Path.Combine(UnityEngine.Application.persistentDataPath, StatsFileName); } }
+        internal static string StatsFile { get { return Path.Combine(UnityEngine.Application.persistentDataPath, "steam-stats.json"); } }
 
         internal static bool initialized;
         internal static readonly Dictionary<string, bool> achievements = new Dictionary<string, bool>();
