@@ -101,18 +101,18 @@ namespace Tests
 			Assert.Contains("DuplicateGoldText \"100 Thousand", screen);
 			Assert.Equal("", game.Execute("click DismissButton"));
 			game.Execute("wait 1");
-			Assert.Equal(gold + System.Math.Ceiling(System.Math.Pow(100, 1 + level)) + 100000, inventory.GoldCurrencyAmount);
+			Assert.Equal(gold + 100 * (1 + level) + 100000, inventory.GoldCurrencyAmount);
 			Assert.Equal(2, inventory.GetItemByID("chest_0_1").StackedCount);
 			Assert.Equal(2, inventory.GetItemByID("card_attack_common").StackedCount);
 
-			// The second chest's gold and experience scale with the player level: 300 gold to the power 1 + 2 x level,
+			// The second chest's gold and experience scale with the player level: 300 gold times 1 + 2 x level,
 			// 20 experience times 1 + 1.5 x level.
 			Player.PlayerLevelModel.SetLevel(1);
 			gold = inventory.GoldCurrencyAmount;
 			double experience = Player.PlayerLevelModel.ExperienceAmount;
 			OpenChest(game, 1);
 			Run(game, "click DismissButton", "wait 1");
-			Assert.Equal(27000000, inventory.GoldCurrencyAmount - gold);
+			Assert.Equal(900, inventory.GoldCurrencyAmount - gold);
 			Assert.Equal(50, Player.PlayerLevelModel.ExperienceAmount - experience);
 			Assert.Null(inventory.GetItemByID("chest_1_1"));
 

@@ -169,7 +169,7 @@ namespace ChestInventory.Commands
 			totalXpBoostAmount = System.Math.Ceiling(addToTotalXpBoostAmount);
 
 			// Modify totalGoldCurrency depending on chest's multiplier and player level
-			var addToTotalGoldAmount = System.Math.Pow(totalGoldCurrency, (1f + chestItemModel.GoldPerLevelMultiplier * playerModel.PlayerLevelModel.Level));
+			var addToTotalGoldAmount = totalGoldCurrency * (1f + chestItemModel.GoldPerLevelMultiplier * playerModel.PlayerLevelModel.Level);
 			totalGoldCurrency = System.Math.Ceiling(addToTotalGoldAmount);
 						
 			// The ItemModel list should only consist of non-gems, non-xp-boosts, and non-packs
