@@ -112,6 +112,7 @@ namespace SaveGame
             playFabTimeService.TimestampError -= GetTimestampError;
 
             Debug.LogError("SaveGameController : GetTimestampError : Playfab Error : " + errorMessage);
+            StartAutoSaving();
         }
 
         /// <summary>
