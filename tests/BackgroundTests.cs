@@ -97,6 +97,18 @@ namespace Tests
 		}
 
 		[Fact]
+		public void AutoSaveGoesOnAfterASaveWhoseServerTimeRequestFailed()
+		{
+			GameHost game = StartInWorld(dev: true);
+			string customId = PlayFabServer.CurrentAccount.CustomId;
+			PlayFabServer.Reset();
+			Run(game, "click HudUIView(Clone)/SaveButton", "wait 4");
+			PlayFabClientAPI.LoginWithCustomID(new PlayFab.ClientModels.LoginWithCustomIDRequest { CustomId = customId }, r => {}, e => {});
+			game.Execute("wait 620");
+			Assert.True(PlayFabServer.UserData.ContainsKey("SaveGameData"));
+		}
+
+		[Fact]
 		public void SaveFormatKeepsHighQuestLevelsRechargeAndEmptyNodesAndGuildhalls()
 		{
 			int read;
@@ -162,6 +174,16 @@ namespace Tests
 			Assert.True(Shown("MigrationView/errorLayout"));
 			Assert.True(Shown("errorLayout/closeErrorButton"));
 			Assert.False(Shown("errorLayout/criticalError"));
+			game.Execute("wait 620");
+			Assert.True(PlayFabServer.UserData.ContainsKey("SaveGameData"));
+		}
+
+		[Fact]
+		public void MigrationWithoutSteamShowsTheErrorAndSavingGoesOn()
+		{
+			GameHost game = StartInWorld(dev: true);
+			Migrate(game, "olduser42");
+			Assert.True(Shown("MigrationView/errorLayout"));
 			game.Execute("wait 620");
 			Assert.True(PlayFabServer.UserData.ContainsKey("SaveGameData"));
 		}

@@ -70,11 +70,13 @@ namespace Account.Commands
 			{
                 platformSteam.Steam.GetAuthSessionTicket(onPlatformIDReceived, (EResult error) => 
                 {
+                    saveGameController.StartAutoSaving();
                     linkFailedHandler(false);
 				});
 			}
 			else
 			{
+                saveGameController.StartAutoSaving();
                 linkFailedHandler(false);
 			}
 		}
