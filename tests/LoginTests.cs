@@ -43,6 +43,31 @@ namespace Tests
 		}
 
 		[Fact]
+		public void ALostSignInIsRetriedOnceASecondUntilThePlatformStops()
+		{
+			GameHost game = TestGame.StartInWorld(dev: false);
+			Platforms.Platform platform = AppContext.Container.GetRegisteredInstance<Platforms.Platform>();
+			System.IO.TextWriter stdout = System.Console.Out;
+			var log = new System.IO.StringWriter();
+			System.Console.SetOut(log);
+			try
+			{
+				PlayFabSettings.TitleId = "lost";
+				platform.Login();
+				game.Execute("wait 5");
+				Assert.InRange(log.ToString().Split("LoginWithSteam failed").Length - 1, 4, 6);
+				platform.Dispose();
+				log.GetStringBuilder().Clear();
+				game.Execute("wait 3");
+			}
+			finally
+			{
+				System.Console.SetOut(stdout);
+			}
+			Assert.Equal("", log.ToString());
+		}
+
+		[Fact]
 		public void AnotherTitleVersionShowsTheWarningAndStops()
 		{
 			GameHost game = TestGame.Start(dev: true);

@@ -133,10 +133,11 @@ namespace Platforms {
             
             // Each false on onLogin starts a retry of Login every second until a true arrives. At
             // that moment, the replayed latest value is the false itself, so the loop does not
-            // stop immediately.
-            onLogin.Where(v => !v)
-                .Subscribe(_ => Observable.Interval(TimeSpan.FromSeconds(1)).TakeUntil(onLogin.Where(v => v))
-                      .Subscribe(__ => Login()))
+            // stop immediately. A later false replaces the running loop, so one loop runs at a
+            // time, and Dispose ends it.
+            System.Reactive.Linq.Observable.Switch(onLogin.Where(v => !v)
+                .Select(_ => Observable.Interval(TimeSpan.FromSeconds(1)).TakeUntil(onLogin.Where(v => v))))
+                .Subscribe(__ => Login())
                 .AddTo(disposables);
             
             PlayFab.GetUserReadOnlyData("CloudScriptVersion", v => {
