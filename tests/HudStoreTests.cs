@@ -184,6 +184,15 @@ namespace Tests
 			Assert.Equal(3, Player.InventoryModel.GetItemByID("chest_0_1").StackedCount);
 			Assert.Single(Object.FindObjectsOfType<PurchasedItemView>());
 			Assert.True(GameHost.Find("PurchaseSummaryView/CloseButton").activeInHierarchy);
+
+			// Bought by item id with no store id, or an empty one, the item comes from the default store.
+			Platforms.Platform platform = AppContext.Container.GetRegisteredInstance<Platforms.Platform>();
+			PlayFabError error = null;
+			platform.Purchase("chest_0_1", "GM", null, r => {}, e => error = e);
+			platform.Purchase("chest_0_1", "GM", "", r => {}, e => error = e);
+			game.Execute("wait 1");
+			Assert.Null(error);
+			Assert.Equal(5, ServerUses("chest_0_1"));
 		}
 
 		[Fact]

@@ -212,6 +212,11 @@ namespace Platforms {
         }
 
         public virtual void Purchase(string itemId, string currencyCode, string storeId, Action<PlayFab.ClientModels.PurchaseItemResult> onSuccess, Action<PlayFab.PlayFabError> onError) {
+            // A null or empty store id means the default store read from title data.
+            if (string.IsNullOrEmpty(storeId)) {
+                storeId = defaultStoreId;
+            }
+
             List<CatalogItem> store;
             // Only stores already fetched through GetStore can be bought from by item id.
             if (!stores.TryGetValue(storeId, out store)) {
