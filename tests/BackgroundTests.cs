@@ -357,6 +357,12 @@ namespace Tests
 			Assert.Equal("10", level.Body["Level"].ToString());
 			Assert.Equal("WebGL", level.Body["GameOriginSource"]);
 
+			// Every card earned counts: the eleventh copy of a card makes ten duplicates.
+			for (int i = 0; i < 11; i++)
+				Get<PlayerModel>().InventoryModel.AddItem(Get<Inventory.CatalogModel>().GetItemByID("card_attack_common").Clone());
+			game.Execute("wait 1");
+			Assert.Contains(PlayFabServer.PlayerEvents, e => e.EventName == "DuplicateCards" && e.Body["CardCount"].ToString() == "10");
+
 			game = Restart(false);
 			PlayerEventRecord unlocked = PlayFabServer.PlayerEvents.Single(e => e.EventName == "QuestUnlocked");
 			Assert.Equal("0", unlocked.Body["ZoneIndex"].ToString());

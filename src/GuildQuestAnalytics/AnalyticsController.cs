@@ -90,8 +90,6 @@ namespace GuildQuestAnalytics
                     duplicatesEarned.AddInformation(INFO_CARD_COUNT, numDuplicates);
                     SendMessage(duplicatesEarned);
                 }
-
-                playerModel.InventoryModel.ItemAdded -= OnPlayerEarnedItem;
             }
         }
 
