@@ -84,7 +84,7 @@ namespace GuildQuestAnalytics
                     duplicatesEarned.AddInformation(INFO_CARD_COUNT, numUniques);
                     SendMessage(duplicatesEarned);
                 }
-                if (numDuplicates % DUPLICATES_NEEDED == 0)
+                if (numDuplicates > 0 && numDuplicates % DUPLICATES_NEEDED == 0)
                 {
                     AnalyticEvent duplicatesEarned = new AnalyticEvent(LABEL_DUPLICATE_CARDS);
                     duplicatesEarned.AddInformation(INFO_CARD_COUNT, numDuplicates);
