@@ -83,7 +83,7 @@ namespace ChestInventory.Commands
 			inventoryService.ContainerOpenFailed += onChestOpenFailed;
 			inventoryService.UnlockContainer(chestItemModel.ID);
 
-			var jumpDestIdx = UnityEngine.Random.Range(0, chestInventorySceneView.CameraJumpTweenDestinations.Length - 1);
+			var jumpDestIdx = UnityEngine.Random.Range(0, chestInventorySceneView.CameraJumpTweenDestinations.Length);
 			var camJumpTweenDestination = chestInventorySceneView.CameraJumpTweenDestinations[jumpDestIdx];
 			var camJumpTween = chestInventorySceneView.ChestInventoryCamera.transform.DOMove(camJumpTweenDestination.position, JUMP_CAM_TWEEN_TIME_SEC);
 			camJumpTween.SetEase(Ease.InQuad);
