@@ -59,6 +59,7 @@ namespace ChestInventory.Commands
 		private Tweener cameraRewardRevealLookAtTween;
 
 		private float failedChestUnlockResendDelaySec;
+		private bool chestNotOwned;
 
 		public OpenChestCMD(ChestItemModel chestItemModel, ChestInventoryView chestInventoryView, ChestInventorySceneView chestInventorySceneView, Action<ChestItemModel, ChestInventoryView> onCompleteHandler)
 		{
@@ -112,6 +113,7 @@ namespace ChestInventory.Commands
 				inventoryService.ContainerOpened -= onChestContainerOpened;
 				inventoryService.ContainerOpenFailed -= onChestOpenFailed;
 				
+				chestNotOwned = true;
 				playerModel.InventoryModel.RemoveItem(chestItemModel);
 				chestView.gameObject.SetActive(false);
 
@@ -200,12 +202,17 @@ namespace ChestInventory.Commands
 			SoundController.PlaySoundClip("Treasure Chest Rumble");
 
 			yield return new WaitForSeconds(CHEST_SHAKE_TIME_MIN_SEC);
-			while (chestRewardItemModels == null)
+			while (chestRewardItemModels == null && !chestNotOwned)
 			{
 				yield return new WaitForSeconds(CHEST_SHAKE_TIME_MIN_SEC);
 			}
 						
 			chestShakeTween.Kill();
+			if (chestNotOwned)
+			{
+				chestView.transform.rotation = chestOriginalRotation;
+				yield break;
+			}
 			
 			coRoutineRunner.StartCoroutine(revealRewards());
 		}
