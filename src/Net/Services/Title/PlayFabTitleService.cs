@@ -34,7 +34,11 @@ namespace Net.Services.Title
 
 		private void onTitleDataRetreived(GetTitleDataResult getTitleDataResult)
 		{
-			if (this.TitleVersionReceived != null)
+			if (!getTitleDataResult.Data.ContainsKey(GAME_VERSION_TITLE_DATA_KEY))
+			{
+				this.onTitleDataFailed(new PlayFabError { ErrorMessage = "Title data has no " + GAME_VERSION_TITLE_DATA_KEY });
+			}
+			else if (this.TitleVersionReceived != null)
 			{
 				this.TitleVersionReceived(getTitleDataResult.Data[GAME_VERSION_TITLE_DATA_KEY]);
 			}
