@@ -58,7 +58,15 @@ namespace Net.Services.Inventory
 		// Public Methods //
 		public void GetCatalog(string catalogVersionOverride = null)
 		{
-			this.platform.OnCatalog.Subscribe(this.onCatalogItemsReceived);
+			if (catalogVersionOverride != null)
+			{
+				GetCatalogItemsRequest getCatalogItemsRequest = new GetCatalogItemsRequest { CatalogVersion = catalogVersionOverride };
+				PlayFabClientAPI.GetCatalogItems(getCatalogItemsRequest, result => this.onCatalogItemsReceived(result.Catalog), this.onCatalogItemsFailed);
+			}
+			else
+			{
+				this.platform.OnCatalog.Subscribe(this.onCatalogItemsReceived);
+			}
 		}
 
 		private void onCatalogItemsReceived(List<CatalogItem> catalogItems)
