@@ -1,9 +1,14 @@
 using AppSceneManagement;
+using System.Globalization;
 using Boot;
 using DIFramework;
 using Host;
 using Inventory;
+using Inventory.BuffCards;
+using Inventory.Chests;
+using Inventory.Guildians;
 using PlayFab;
+using PlayFab.ClientModels;
 using Player;
 using Xunit;
 
@@ -40,6 +45,31 @@ namespace Tests
 			Assert.DoesNotContain("Save Game Data does not exist", TestGame.RunHost(dev, "wait 15\n"));
 			PlayFabServer.Reset();
 			Assert.Single(PlayFabServer.Accounts);
+		}
+
+		[Fact]
+		public void TheCatalogReadsItsDotDecimalsOnACommaDecimalDevice()
+		{
+			CultureInfo culture = CultureInfo.CurrentCulture;
+			CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+			try
+			{
+				GameHost game = TestGame.Start(dev: true);
+				foreach (CatalogItem item in PlayFabServer.Title.Catalogs["main"])
+					item.CustomData = item.CustomData.Replace("\"AttackLevelScale\":\"1\"", "\"AttackLevelScale\":\"0.5\"").Replace("FFFFFFFF,0,", "FFFFFFFF,0.25,");
+				game.Execute("wait 15");
+
+				CatalogModel catalog = AppContext.Container.GetRegisteredInstance<CatalogModel>();
+				Assert.Equal(0.5f, ((GuildianItemModel)catalog.GetItemByID("guildian_explorer")).AttackLevelScale);
+				BuffCardItemModel card = (BuffCardItemModel)catalog.GetItemByID("card_explore_uncommon");
+				Assert.Equal(1.5, card.BuffModel.BuffAmount);
+				Assert.Equal(0.25f, card.ImageEffect1ScrollX);
+				Assert.Equal(2.5f, ((ChestItemModel)catalog.GetItemByID("chest_1_2")).GoldPerLevelMultiplier);
+			}
+			finally
+			{
+				CultureInfo.CurrentCulture = culture;
+			}
 		}
 
 		[Fact]

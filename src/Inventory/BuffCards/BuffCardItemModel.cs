@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using UnityEngine;
 
 namespace Inventory.BuffCards
@@ -44,15 +45,15 @@ namespace Inventory.BuffCards
                     return;
                 }
                 ImageEffect1ColorRGBA = hexIntoToColor32(effectSettings[0]);
-                ImageEffect1ScrollX = float.Parse(effectSettings[1]);
-                ImageEffect1ScrollY = float.Parse(effectSettings[2]);
-                ImageEffect1TileX = float.Parse(effectSettings[3]);
-                ImageEffect1TileY = float.Parse(effectSettings[4]);
+                ImageEffect1ScrollX = float.Parse(effectSettings[1], CultureInfo.InvariantCulture);
+                ImageEffect1ScrollY = float.Parse(effectSettings[2], CultureInfo.InvariantCulture);
+                ImageEffect1TileX = float.Parse(effectSettings[3], CultureInfo.InvariantCulture);
+                ImageEffect1TileY = float.Parse(effectSettings[4], CultureInfo.InvariantCulture);
                 ImageEffect2ColorRGBA = hexIntoToColor32(effectSettings[5]);
-                ImageEffect2ScrollX = float.Parse(effectSettings[6]);
-                ImageEffect2ScrollY = float.Parse(effectSettings[7]);
-                ImageEffect2TileX = float.Parse(effectSettings[8]);
-                ImageEffect2TileY = float.Parse(effectSettings[9]);
+                ImageEffect2ScrollX = float.Parse(effectSettings[6], CultureInfo.InvariantCulture);
+                ImageEffect2ScrollY = float.Parse(effectSettings[7], CultureInfo.InvariantCulture);
+                ImageEffect2TileX = float.Parse(effectSettings[8], CultureInfo.InvariantCulture);
+                ImageEffect2TileY = float.Parse(effectSettings[9], CultureInfo.InvariantCulture);
             }
         }
         private Color32 hexIntoToColor32(string hexString)

@@ -109,7 +109,7 @@ namespace Inventory.Buffs
 
             if (!string.IsNullOrEmpty(cardSlotItemModelRaw.BuffAmount))
             {
-                newBuffModel.BuffAmount = float.Parse(cardSlotItemModelRaw.BuffAmount);
+                newBuffModel.BuffAmount = double.Parse(cardSlotItemModelRaw.BuffAmount, System.Globalization.CultureInfo.InvariantCulture);
                 containsData = true;
             }
             else

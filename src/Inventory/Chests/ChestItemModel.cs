@@ -1,5 +1,6 @@
 using Rarity;
 using System;
+using System.Globalization;
 using UnityEngine;
 
 namespace Inventory.Chests
@@ -22,11 +23,11 @@ namespace Inventory.Chests
                 ChestItemModelRaw raw = JsonUtility.FromJson<ChestItemModelRaw>(customData);
                 if (raw.GoldPerLevelMultiplier != null)
                 {
-                    GoldPerLevelMultiplier = float.Parse(raw.GoldPerLevelMultiplier);
+                    GoldPerLevelMultiplier = float.Parse(raw.GoldPerLevelMultiplier, CultureInfo.InvariantCulture);
                 }
                 if (raw.XPPerLevelMultiplier != null)
                 {
-                    XPPerLevelMultiplier = float.Parse(raw.XPPerLevelMultiplier);
+                    XPPerLevelMultiplier = float.Parse(raw.XPPerLevelMultiplier, CultureInfo.InvariantCulture);
                 }
             }
         }

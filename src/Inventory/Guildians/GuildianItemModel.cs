@@ -6,6 +6,7 @@
  * stores but never computes. CopyMainDataFrom gives each copy its own clone of the ability.
  */
 using System;
+using System.Globalization;
 using Player;
 using UnityEngine;
 using Unlocks;
@@ -69,23 +70,23 @@ namespace Inventory.Guildians
             if (customData != null)
             {
                 // A field that is empty or not numeric makes its Parse call throw, and the
-                // constructor fails. double.Parse and float.Parse read numbers in the current
-                // culture, so the decimal separator in the data must match it.
+                // constructor fails. double.Parse and float.Parse read numbers in the invariant
+                // culture, so the data uses a dot as decimal separator on every device.
                 GuildianItemModelRaw raw = JsonUtility.FromJson<GuildianItemModelRaw>(customData);
 
                 this.GuildianType = (GuildianType)int.Parse(raw.GuildianType);
-                this.HitPoints = double.Parse(raw.HitPoints);
-                this.HitPointsLevelScale = float.Parse(raw.HitPointsLevelScale);
-                this.Attack = double.Parse(raw.Attack);
-                this.AttackLevelScale = float.Parse(raw.AttackLevelScale);
-                this.Defense = double.Parse(raw.Defense);
-                this.DefenseLevelScale = float.Parse(raw.DefenseLevelScale);
-                this.Exploration = double.Parse(raw.Exploration);
-                this.ExplorationLevelScale = float.Parse(raw.ExplorationLevelScale);
+                this.HitPoints = double.Parse(raw.HitPoints, CultureInfo.InvariantCulture);
+                this.HitPointsLevelScale = float.Parse(raw.HitPointsLevelScale, CultureInfo.InvariantCulture);
+                this.Attack = double.Parse(raw.Attack, CultureInfo.InvariantCulture);
+                this.AttackLevelScale = float.Parse(raw.AttackLevelScale, CultureInfo.InvariantCulture);
+                this.Defense = double.Parse(raw.Defense, CultureInfo.InvariantCulture);
+                this.DefenseLevelScale = float.Parse(raw.DefenseLevelScale, CultureInfo.InvariantCulture);
+                this.Exploration = double.Parse(raw.Exploration, CultureInfo.InvariantCulture);
+                this.ExplorationLevelScale = float.Parse(raw.ExplorationLevelScale, CultureInfo.InvariantCulture);
 
                 GuildianAbilityType ability = (GuildianAbilityType)int.Parse(raw.GuildianAbility);
-                double amount = double.Parse(raw.AbilityAmount);
-                float amountLevelScale = float.Parse(raw.AbilityAmountLevelScale);
+                double amount = double.Parse(raw.AbilityAmount, CultureInfo.InvariantCulture);
+                float amountLevelScale = float.Parse(raw.AbilityAmountLevelScale, CultureInfo.InvariantCulture);
 
                 // Maps the type code to an ability. Only the two attack abilities receive Attack
                 // and AttackLevelScale, and a code not listed here leaves GuildianAbility null.
