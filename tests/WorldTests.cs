@@ -10,6 +10,7 @@ using UI.Hud;
 using World;
 using World.Zones.Guildhalls;
 using Inventory;
+using Inventory.Buffs;
 using Inventory.Guildians;
 using World.Zones.Quests;
 using Xunit;
@@ -226,6 +227,13 @@ namespace Tests
 			Assert.Equal(2 * battle.QuestNodeModel.CurrentQuestModel.CurrencyOutput, battle.GoldBuffsQueryResult.BaseAndBuffsTotal, 6);
 			Assert.Equal(explore.QuestNodeModel.CurrentQuestModel.CurrencyOutput, explore.GoldBuffsQueryResult.BaseAndBuffsTotal, 6);
 			Assert.Contains("goldCardMultiplier \"2\"", GameHost.Show());
+
+			// A second multiplier on the same quest type multiplies the first.
+			ItemModel another = AppContext.Container.GetRegisteredInstance<CatalogModel>().GetItemByID("card_gold_rare").Clone();
+			another.ID = "card_gold_another";
+			another.BuffModel = BuffModel.FromRaw("{\"BuffTargetType\":\"4\",\"BuffEffectType\":\"6\",\"BuffTargetSubType\":\"Battle\",\"BuffAmount\":\"1.5\",\"BuffApplicationType\":\"1\"}");
+			Player.ActiveItemBuffsCollection.ApplyBuffFromItem(another);
+			Assert.Equal(3 * battle.QuestNodeModel.CurrentQuestModel.CurrencyOutput, battle.GoldBuffsQueryResult.BaseAndBuffsTotal, 6);
 		}
 	
 		[Fact]

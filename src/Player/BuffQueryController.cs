@@ -18,7 +18,7 @@ namespace Player {
 		 *	Calculates an updated base amount from the active buffs matching the BuffsQuery
 		 */
 		public BuffQueryResult GetBonusAmountFromAllBuffs (double baseAmmount, BuffsQuery buffsQuery) {
-			double buffsTotalMultiplier = 0; // aggregate of all multiplier buffs -> is +Y%
+			double buffsTotalMultiplier = 1; // product of all multiplier buffs -> is xY
 			double buffsTotalAdditive = 0; // aggregate of all additive buffs -> is +X
 
 			// loop over, handling any buffs that apply
@@ -50,7 +50,7 @@ namespace Player {
 				BuffModel currBuffModel = buffModelsByEffectType[i];
 				if (isBuffValid (buffSpecificParameters, targetZoneID, currBuffModel)) {
 					if (currBuffModel.BuffApplicationType == BuffApplicationType.Multiplicative) { // BuffApplicationType is additive or multiplier
-						buffsTotalMultiplier += currBuffModel.BuffAmount;
+						buffsTotalMultiplier *= currBuffModel.BuffAmount;
 					} else if (currBuffModel.BuffApplicationType == BuffApplicationType.Additive) {
 						buffsTotalAdditive += currBuffModel.BuffAmount;
 					}
