@@ -66,6 +66,10 @@ namespace Inventory
             {
                 FirstTimeItemsCollection firstTimeItemsCollection = firstTimeItemCollections[i];
                 int currIndex = Array.IndexOf(firstTimeItemsCollection.FirstTimeItemIDs, itemID);
+                while (currIndex != -1 && !string.IsNullOrEmpty(firstTimeItemsCollection.InstanceIDs[currIndex]))
+                {
+                    currIndex = Array.IndexOf(firstTimeItemsCollection.FirstTimeItemIDs, itemID, currIndex + 1);
+                }
 
                 //Ensure result was contained in FirstTimeItemIDs IDs and not yet granted.  
                 //we are also breaking from our assumption that we can't give out more than one first time item...hopefully not going to come back and bite me someday with that

@@ -41,7 +41,7 @@ namespace GuildQuestAchievements.Dispatchers
 					allComplete &= AchievementModels[i].completed;
 					if (!AchievementModels[i].completed && AchievementModels[i].AchievementActionType == AchievementActionType.HaveGold)
 					{
-						if (playerInventoryModel.GoldCurrencyAmount - AchievementModels[i].Requrement > 0)
+						if (playerInventoryModel.GoldCurrencyAmount - AchievementModels[i].Requrement >= 0)
 						{
 							AchievementModels[i].indicateValue = AchievementModels[i].maxValue;
 							this.dispatchUpdate(AchievementModels[i]);
