@@ -72,7 +72,7 @@ namespace Inventory.BuffCards
 
         private void Awake()
         {
-            materialInstance = new Material(MeshRenderer.material);
+            materialInstance = new Material(MeshRenderer.sharedMaterial);
             MeshRenderer.material = materialInstance;
             transformRef = transform;
         }        
@@ -88,6 +88,8 @@ namespace Inventory.BuffCards
             {
                 collectionSelectScaleTween.Kill();
             }
+
+            Destroy(materialInstance);
         }
 
         public void SetTitle(string titleText)
@@ -180,6 +182,10 @@ namespace Inventory.BuffCards
         public void PlayCollectionSelectAnim()
         {
             isTweening = true;
+            if (collectionSelectScaleTween != null)
+            {
+                collectionSelectScaleTween.Complete();
+            }
             Vector3 originalScale = ContainerTransform.localScale;
             ContainerTransform.localScale = Vector3.zero;
             DOTween.defaultEaseType = Ease.Linear;
