@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using AppContext = DIFramework.AppContext;
 using Host;
+using Inventory;
 using Inventory.Guildians;
 using Player;
 using PlayFab;
@@ -13,6 +14,7 @@ using UI.Commands;
 using UnityEngine;
 using UnityEngine.UI;
 using World;
+using World.Zones;
 using World.Zones.Guildhalls;
 using World.Zones.Quests;
 using Xunit;
@@ -287,6 +289,37 @@ namespace Tests
 			game.Execute("wait 1");
 			Assert.True(progress.IsStepComplete(TutorialStep.CLOSE_CITY_16));
 			Assert.True(GameHost.Find("NewsButton").GetComponent<Button>().interactable);
+		}
+
+		[Fact]
+		public void StepsOfALaterZoneShowTheirOwnIndicatorsAndAButtonShownAgainDispatchesOnce()
+		{
+			GameHost game = StartInWorld(dev: false);
+			PauseZones();
+			TutorialProgressData progress = Get<PlayerModel>().TutorialProgressData;
+			// A quest unlock step of zone1, a zone opened after the tutorial started, shows its own ring once complete.
+			TutorialStep step = (TutorialStep)6;
+			Get<QuestTutorialDispatcher>().AddTutorialActionModel(new TutorialActionModel { TutorialActionType = TutorialActionType.QuestUnlocked, TutorialStep = step,
+				Param1 = "zone1", Param2 = 1, WorldIndicator = new WorldIndicator { GameObjectName = "QuestNode1", Ring = true }, UIArrowIndicator = new UIArrowIndicator() });
+			Get<PlayerModel>().InventoryModel.AddItem(Get<CatalogModel>().GetItemByID("zone1").Clone());
+			game.Execute("wait 1");
+			ZoneController zone1 = Get<WorldController>().GetZoneControllerByID("zone1");
+			QuestNodeModel node = zone1.AllQuestNodeControllersInZone[0].QuestNodeModel;
+			new PurchaseQuestCMD(node, node.AvailableQuestModels[0]).Execute();
+			new UpdateQuestNodePrereqsCMD(zone1, node).Execute();
+			game.Execute("wait 0.1");
+			Assert.True(progress.IsStepComplete(step));
+			Assert.True(Shown("TutorialWorldRing(Clone)") && !Shown("TutorialWorldArrow(Clone)"));
+
+			// The world map button, its HUD hidden and shown again, dispatches its step once a press.
+			int dispatched = 0;
+			Get<ButtonTutorialDispatcher>().ShowTutorialBlock += model => dispatched++;
+			progress.CompleteStep(TutorialStep.EQUIPED_CARD_IN_CASTLE_7);
+			GameObject hud = GameObject.Find("HudUIView(Clone)");
+			hud.SetActive(false);
+			hud.SetActive(true);
+			Run(game, "wait 0.1", "click HudUIView(Clone)/GoToWorldButton", "wait 0.1");
+			Assert.Equal(1, dispatched);
 		}
 
 		[Fact]

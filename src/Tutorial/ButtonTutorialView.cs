@@ -29,6 +29,11 @@ namespace Tutorial
 			GetComponent<Button>().onClick.AddListener(OnButtonClicked);
 		}
 
+		private void OnDisable()
+		{
+			GetComponent<Button>().onClick.RemoveListener(OnButtonClicked);
+		}
+
 		private void OnButtonClicked()
 		{
 			coRoutineRunner.StartCoroutine(dispatchOnNextFrame());

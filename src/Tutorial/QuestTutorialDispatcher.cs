@@ -29,6 +29,7 @@ namespace Tutorial
 
 			WorldController worldController = AppContext.Container.GetRegisteredInstance<WorldController>();
         worldController.ZoneActivated += ListenToQuestCompleted;
+        worldController.ZoneActivated += ListenToQuestUnlocking;
         for (int i = 0; i < worldController.ActiveZoneControllers.Count; i++)
         {
             ListenToQuestCompleted(worldController.ActiveZoneControllers[i]);

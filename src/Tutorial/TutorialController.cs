@@ -99,7 +99,7 @@ namespace Tutorial
 
         SendTutorialAnalytics(tutorialActionModel.TutorialStep);
 
-        SetupTutorialPrereqViewsSCMD.Execute(stepIDToTutorialActionModel[stepIDsInOrder[currentStepIndex]], currentStepIndicatorViews);
+        SetupTutorialPrereqViewsSCMD.Execute(tutorialActionModel, currentStepIndicatorViews);
         playerModel.TutorialProgressData.CompleteStep(tutorialActionModel.TutorialStep);
         numCompletedSteps++;
         currentStepIndex++;
