@@ -6,8 +6,12 @@ using TouchToMoveCam;
 using Tutorial;
 using UnityEngine;
 using PlayFab;
+using Rarity;
 using UI.Hud;
 using World;
+using World.Commands;
+using World.Zones.Enemies;
+using World.Zones.Guildians;
 using World.Zones.Guildhalls;
 using Inventory;
 using Inventory.Guildians;
@@ -118,6 +122,38 @@ namespace Tests
 			Assert.DoesNotContain("Exception:", log.ToString());
 		}
 	
+		[Fact]
+		public void AQuestDropsItsChestAtItsLootChance()
+		{
+			GameHost game = StartInZone0(100);
+			QuestModel quest = BuyFirstQuest(game);
+			quest.LootRarity = RarityType.Common;
+			quest.LootDropPercentageParams.Y_Intersect = 0.9f;
+			quest.SetLevel(quest.Level);
+			for (int i = 0; i < 20; i++)
+				GrantQuestRewardSCMD.Execute(Zone0.AllQuestNodeControllersInZone[0]);
+			game.Execute("wait 3");
+			Assert.True(PlayFabServer.Inventory.Where(i => i.ItemId == "chest_0_1").Sum(i => i.RemainingUses ?? 1) >= 10);
+		}
+
+		[Fact]
+		public void GuildianBarsAndEnemyFramesStillUpdateOnceAnEarlierViewIsDestroyed()
+		{
+			GameHost game = StartInZone0();
+			GuildianZoneViewPool guildians = AppContext.Container.GetRegisteredInstance<GuildianZoneViewPoolCollection>().GetPoolByType(GuildianType.Explorer);
+			EnemyZoneViewPool enemies = AppContext.Container.GetRegisteredInstance<EnemyZoneViewPoolCollection>().ReferencetPoolByEnemyID("troll");
+			GuildianZoneView firstGuildian = guildians.Get(), guildian = guildians.Get();
+			EnemyZoneView firstEnemy = enemies.Get(), enemy = enemies.Get();
+			Object.Destroy(firstGuildian.gameObject);
+			Object.Destroy(firstEnemy.gameObject);
+			game.Execute("wait 0.1");
+			guildian.GuildianBarsShaderView.NormalizedHealth = 0.5f;
+			enemy.EnemyAnimator.AnimatedTexAtlasView.Hidden = false;
+			game.Execute("wait 0.1");
+			Assert.False(guildian.GuildianBarsShaderView.IsDirty);
+			Assert.False(enemy.EnemyAnimator.AnimatedTexAtlasView.IsDirty);
+		}
+
 		[Fact]
 		public void WorldMapShowsLockedAndOpenZonesAndTravelsBack()
 		{

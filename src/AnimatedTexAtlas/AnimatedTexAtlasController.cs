@@ -177,8 +177,8 @@ namespace AnimatedTexAtlas
 			// Cleared before copying, so a view that reports Updated afterwards triggers another
 			// upload next frame.
 			isUpdateRequired = false;
-			for (int i = 0; i < pixelIndexToTexAtlasView.Length && pixelIndexToTexAtlasView [i] != null; i++) {
-				if (pixelIndexToTexAtlasView [i].IsDirty) 
+			for (int i = 0; i < pixelIndexToTexAtlasView.Length; i++) {
+				if (pixelIndexToTexAtlasView [i] != null && pixelIndexToTexAtlasView [i].IsDirty) 
 				{
 					// Copies only dirty views and clears their flag, so unchanged slots keep their
 					// last pixel.

@@ -50,7 +50,7 @@ namespace World.Commands
                 }
                 else if (questModel.LootDropPercentage > 0.0f)
                 {
-                    float random = UnityEngine.Random.Range(0.0f, 100.0f);
+                    float random = UnityEngine.Random.Range(0.0f, 1.0f);
                     if (random <= questModel.LootDropPercentage)
                     {
                         shouldGrantChest = true;

@@ -122,9 +122,9 @@ namespace World.Zones.Guildians {
 			}
 			isUpdateRequired = false;
 
-			for (int curIndex = 0; pixelIndexToBarsShaderView[curIndex] != null && curIndex < pixelIndexToBarsShaderView.Length; curIndex++)
+			for (int curIndex = 0; curIndex < pixelIndexToBarsShaderView.Length; curIndex++)
 			{
-				if (pixelIndexToBarsShaderView[curIndex].IsDirty)
+				if (pixelIndexToBarsShaderView[curIndex] != null && pixelIndexToBarsShaderView[curIndex].IsDirty)
 				{
 					lookUpPixels[curIndex] = pixelIndexToBarsShaderView[curIndex].ShaderPixelData;
 
