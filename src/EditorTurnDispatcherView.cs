@@ -38,6 +38,7 @@ public class EditorTurnDispatcherView : MonoBehaviour, ITurnListener
 
     private void Start()
     {
+        TurnsPerSecSlider.onValueChanged.AddListener(onTurnsPerSecChanged);
         gameObject.SetActive(false); //to keep it hidden in-game
     }
 

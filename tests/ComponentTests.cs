@@ -1,4 +1,4 @@
-// Sound, press-and-hold repeat, blob shadows and the build record, driven through the host.
+// Sound, press-and-hold repeat, blob shadows, the turns per second slider and the build record, driven through the host.
 using System.IO;
 using Host;
 using HHTools;
@@ -7,6 +7,7 @@ using Tutorial;
 using World.Zones.Quests;
 using ZENDARIX.BlobShadows;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Tests
@@ -81,6 +82,17 @@ namespace Tests
 			BlobShadowCam cam = Object.FindObjectOfType<BlobShadowCam>();
 			Assert.True(cam.Redraws > 0);
 			Assert.True(cam.CasterCount > 0);
+		}
+
+		[Fact]
+		public void TheTurnsPerSecondSliderSetsTheZonesTurnDelayAndItsLabel()
+		{
+			GameHost game = StartInZone0();
+			EditorTurnDispatcherView view = Object.Instantiate(Resources.Load<EditorTurnDispatcherView>("EditorTurnDispatcherView"));
+			game.Execute("wait 0.1");
+			SceneBuilders.Field<Slider>(view, "TurnsPerSecSlider").value = 0.5f;
+			Assert.Equal(2f, Zone0.TurnDispatcher.TurnDelaySec);
+			Assert.Equal("Turns/Second: 0.5", SceneBuilders.Field<Text>(view, "TurnsPerSecText").text);
 		}
 
 		[Fact]

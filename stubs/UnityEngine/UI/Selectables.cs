@@ -69,6 +69,8 @@ namespace UnityEngine.UI
 		[SerializeField] protected float m_Value;
 		[SerializeField] private SliderEvent m_OnValueChanged = new SliderEvent();
 
+		public SliderEvent onValueChanged { get { return m_OnValueChanged; } }
+
 		public virtual float value { get { return m_Value; } set { Set(value); } }
 
 		// Clamped between minValue and maxValue; onValueChanged is raised only on a change.
