@@ -169,6 +169,7 @@ namespace World.Zones.Guildians
             guildianWorldView.GuildianBarsShaderView.NormalizedHealth = 1f;
             guildianWorldView.GuildianBarsShaderView.NormalizedProgress = 0f;
             guildianWorldView.GuildianBarsShaderView.IsProgressVisible = false;
+            guildianWorldView.GuildianType = GuildianType;
         }
 
         public void Unregister(GuildianZoneView guildianWorldView)
