@@ -92,6 +92,7 @@ namespace TurnBased
             if (IsActive) {
                 throw new System.Exception("Must pause TurnDispatcher before forcing turns.");
             }
+            TurnsElapsed += count;
             if (NumListeners > 0)
             {
                 for (var i = 0; i < count; i++)

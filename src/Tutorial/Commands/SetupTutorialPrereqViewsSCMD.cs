@@ -33,6 +33,10 @@ namespace Tutorial.Commands
 		public static void Execute(TutorialActionModel tutorialActionModel, List<GameObject> indicatorViews) {
 
 			for (int i = 0; i < indicatorViews.Count; i++) {
+				Image uiArrow = indicatorViews[i] != null ? indicatorViews[i].GetComponent<Image>() : null;
+				if (uiArrow != null) {
+					GameObject.Destroy(uiArrow.material);
+				}
 				GameObject.Destroy(indicatorViews[i]);
 			}
 			indicatorViews.Clear();

@@ -73,6 +73,10 @@ namespace World.Zones.Guildians
             {
                 SetToGuildhall(sourceDestination.GuildhallController);
             }
+            else
+            {
+                Clear();
+            }
         }
 
     }

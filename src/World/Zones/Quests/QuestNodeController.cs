@@ -55,6 +55,10 @@ namespace World.Zones.Quests
                 }
                 else
                 {
+                    if (questNodeZoneView != null)
+                    {
+                        questNodeZoneView.QuestNodeUIButton.Clicked -= onQuestNodeUIButtonClicked;
+                    }
                     isQuestNodeZoneViewNull = false;
                     value.QuestNodeUIButton.Clicked += onQuestNodeUIButtonClicked;
                 }
