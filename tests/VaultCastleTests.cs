@@ -159,6 +159,17 @@ namespace Tests
 		}
 
 		[Fact]
+		public void CastleOpensOnACatalogWithoutSlotGroups()
+		{
+			GameHost game = TestGame.Start(dev: true);
+			PlayFabServer.Title.Catalogs["main"].RemoveAll(c => c.ItemClass == "CardSlotGroup");
+			game.Execute("wait 15");
+			OpenCastle(game);
+			Assert.True(AppContext.Container.HasRegisteredInstance<QuadaZa.CardCastleSceneController>());
+			Assert.Contains("Title \"Guildians\"", GameHost.Show());
+		}
+
+		[Fact]
 		public void CastleEquipsADraggedCardOnTheServerAndTheNextSignInEquipsItAgain()
 		{
 			GameHost game = Play("card_attack_common", "card_explore_uncommon");

@@ -142,7 +142,7 @@ namespace QuadaZa.Commands
          }
 
          List<ItemModel> allGroupsAsItems = catalogModel.GetAllItemsOfType<BuffCardSlotGroupItemModel>();
-         BuffCardSlotGroupItemModel[] allCardSlotGroupModels = new BuffCardSlotGroupItemModel[allGroupsAsItems.Count];
+         BuffCardSlotGroupItemModel[] allCardSlotGroupModels = new BuffCardSlotGroupItemModel[allGroupsAsItems != null ? allGroupsAsItems.Count : 0];
          if (allGroupsAsItems != null)
          {
 	         for (int i = 0; i < allGroupsAsItems.Count; i++)

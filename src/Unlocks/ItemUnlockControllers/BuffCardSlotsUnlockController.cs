@@ -30,7 +30,7 @@ namespace Unlocks.ItemUnlockControllers
         {
             List<ItemModel> itemModels = catalogModel.GetAllItemsOfType<BuffCardSlotGroupItemModel>();
 
-            for (int i = 0; i < itemModels.Count; i++)
+            for (int i = 0; itemModels != null && i < itemModels.Count; i++)
             {
                 if (playerInventorymodel.GetItemByID(itemModels[i].ID) == null)
                 {

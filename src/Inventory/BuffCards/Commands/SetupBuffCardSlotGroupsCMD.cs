@@ -31,7 +31,7 @@ namespace Inventory.BuffCards.Commands
                 cachedSlotItemModels.Add(buffCardSlotItemModels[i].ID, buffCardSlotItemModels[i] as BuffCardSlotItemModel);
             }
 
-            for (int i = 0; i < buffCardSlotGroupItemModels.Count; i++)
+            for (int i = 0; buffCardSlotGroupItemModels != null && i < buffCardSlotGroupItemModels.Count; i++)
             {
                 BuffCardSlotGroupItemModel groupItemModel = (BuffCardSlotGroupItemModel)buffCardSlotGroupItemModels[i];
                 List<BuffTargetType> buffTargetTypes = new List<BuffTargetType>();
