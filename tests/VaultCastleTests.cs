@@ -159,6 +159,15 @@ namespace Tests
 		}
 
 		[Fact]
+		public void CastleFiltersTwoOwnedCardsOfOneName()
+		{
+			GameHost game = Play("card_attack_common", "card_explore_uncommon", "card_node1_gold");
+			Owned<BuffCardItemModel>("card_explore_uncommon").Name = "Sharp Blades";
+			OpenCastle(game);
+			Assert.Equal(new[] { "Sharp Blades", "Sharp Blades" }, Collection());
+		}
+
+		[Fact]
 		public void CastleOpensOnACatalogWithoutSlotGroups()
 		{
 			GameHost game = TestGame.Start(dev: true);

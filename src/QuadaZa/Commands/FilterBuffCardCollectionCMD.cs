@@ -21,7 +21,7 @@ namespace QuadaZa.Commands
 
         public void Execute()
         {
-            Dictionary<string, BuffCardListEntryView> cardNameToValidSortedEntryView = new Dictionary<string, BuffCardListEntryView>();
+            Dictionary<string, BuffCardListEntryView> cardIDToValidSortedEntryView = new Dictionary<string, BuffCardListEntryView>();
 
             buffCardCollectionView.RetainNormalizedPosition();
 
@@ -45,7 +45,7 @@ namespace QuadaZa.Commands
                     entryView.gameObject.SetActive(currentlyValidEntry);
                     if(currentlyValidEntry)
                     {
-                        cardNameToValidSortedEntryView.Add(itemModel.Name, entryView);
+                        cardIDToValidSortedEntryView.Add(itemModel.ID, entryView);
                     }
                 }
                 else
@@ -54,14 +54,14 @@ namespace QuadaZa.Commands
                 }
             }
 
-            //Sort the names of valid entries alphabetically and reorder the views.
-            string[] names = new string[cardNameToValidSortedEntryView.Count];
-            cardNameToValidSortedEntryView.Keys.CopyTo(names, 0);
+            //Sort valid entries alphabetically by name and reorder the views.
+            string[] ids = new string[cardIDToValidSortedEntryView.Count];
+            cardIDToValidSortedEntryView.Keys.CopyTo(ids, 0);
 
-            System.Array.Sort(names);
-            for (int i = 0; i < names.Length; i++)
+            System.Array.Sort(ids, (a, b) => string.Compare(ownedCardIDToModel[a].Name, ownedCardIDToModel[b].Name));
+            for (int i = 0; i < ids.Length; i++)
             {
-                cardNameToValidSortedEntryView[names[i]].transform.SetAsLastSibling();
+                cardIDToValidSortedEntryView[ids[i]].transform.SetAsLastSibling();
             }
 
             buffCardCollectionView.ReturnToNormalizedPosition();
