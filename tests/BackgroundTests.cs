@@ -129,6 +129,12 @@ namespace Tests
 			PlayerModel player = Get<PlayerModel>();
 			Assert.True(player.InventoryModel.GoldCurrencyAmount > saved.PlayerModelSaveData.GoldCurrencyAmount);
 			Assert.True(player.PlayerLevelModel.Level > saved.PlayerModelSaveData.Level || player.PlayerLevelModel.ExperienceAmount > saved.PlayerModelSaveData.Experience);
+
+			// Without the server time (here the session is gone) the offline time is skipped and the start goes on.
+			bool goesOn = false;
+			PlayFabServer.Reset();
+			new ShowOfflineProgressUICMD(() => goesOn = true).Execute();
+			Assert.True(WaitFor(() => goesOn, 1));
 		}
 
 		[Fact]

@@ -65,6 +65,7 @@ namespace UI.Commands
 			playFabTimeService.TimestampError -= GetTimestampError;
 
 			Debug.LogError("ShowOfflineProgressUICMD : GetTimestampError : Playfab Error : " + errorMessage);
+			onCompleteHandler();
 		}
 
 		public void GetServerDateTimeResult(System.DateTime serverDateTime)
