@@ -1,8 +1,9 @@
 /*
  * Formats numbers for display: large values with a suffix per group of three digits, second counts
- * as their two largest time units, and cents as a currency amount without its leading symbol.
+ * as their two largest time units, and cents as a currency amount without its symbol.
  */
 using System;
+using System.Globalization;
 using UnityEngine;
 
 namespace Utils
@@ -78,10 +79,12 @@ namespace Utils
         public static string GetCurrencyFromCents(uint cents)
         {
 			var dollars = (float)cents * 0.01f;
-			string asString = dollars.ToString("C");
-			// Drops the first character of the culture's currency string; with a one-character
-			// leading symbol, 150 cents shown as $1.50 gives 1.50.
-			return asString.Substring(1);//just return the number.
+			NumberFormatInfo format = (NumberFormatInfo)NumberFormatInfo.CurrentInfo.Clone();
+			format.CurrencySymbol = string.Empty;
+			string asString = dollars.ToString("C", format);
+			// Formats in the culture's currency pattern with an empty symbol, wherever the symbol
+			// stands; 150 cents give 1.50 in en-US and 1,50 in de-DE.
+			return asString.Trim();//just return the number.
 
 		}
 
