@@ -2,8 +2,8 @@
  * Adds press-and-hold repeating to a Button. After the pointer has been down for HoldDelaySec,
  * Update invokes onClick every ClickIntervalSec until release or until the button can no longer be
  * used. Each release is also counted, and a quick burst of releases shows a hint image for
- * MessageVisibleDelaySec; Awake builds that image as a child. Click timing uses unscaled time, so
- * it keeps running while the time scale is zero.
+ * MessageVisibleDelaySec; Awake builds that image as a child. Click and hint timing use unscaled
+ * time, so they keep running while the time scale is zero.
  */
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -98,7 +98,8 @@ namespace ButtonClickRepeat
 
         IEnumerator hideMessageAfterDelay()
         {
-            yield return new WaitForSeconds(MessageVisibleDelaySec);
+            float hideTime = Time.unscaledTime + MessageVisibleDelaySec;
+            while (Time.unscaledTime < hideTime) yield return null;
             if (showingMessage == true)
             {
                 messageImage.gameObject.SetActive(false);
