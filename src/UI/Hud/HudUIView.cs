@@ -14,6 +14,8 @@ namespace UI.Hud
 
         private readonly Vector3 SAVE_BUTTON_SPIN_AMOUNT = new Vector3(0, 0, -714);
 
+        private Tween saveButtonSpinTween;
+
         public Button SaveButton;
         public Button ShopButton;
         public Button GemAreaButton;
@@ -90,11 +92,12 @@ namespace UI.Hud
 
         public void SpinDiskToShowSaving()
         {
-            SaveButton.transform.DORotate(SAVE_BUTTON_SPIN_AMOUNT, SAVE_BUTTON_ROTATE_TIME_SEC, RotateMode.LocalAxisAdd);
+            saveButtonSpinTween = SaveButton.transform.DORotate(SAVE_BUTTON_SPIN_AMOUNT, SAVE_BUTTON_ROTATE_TIME_SEC, RotateMode.LocalAxisAdd);
         }
 
         public void FinishSaveRotation()
         {
+            saveButtonSpinTween.Kill();
             SaveButton.transform.rotation = Quaternion.Euler(Vector3.zero);
         }
     }
