@@ -159,6 +159,26 @@ namespace Tests
 		}
 
 		[Fact]
+		public void CastleFiltersTwoOwnedCardsOfOneName()
+		{
+			GameHost game = Play("card_attack_common", "card_explore_uncommon", "card_node1_gold");
+			Owned<BuffCardItemModel>("card_explore_uncommon").Name = "Sharp Blades";
+			OpenCastle(game);
+			Assert.Equal(new[] { "Sharp Blades", "Sharp Blades" }, Collection());
+		}
+
+		[Fact]
+		public void CastleOpensOnACatalogWithoutSlotGroups()
+		{
+			GameHost game = TestGame.Start(dev: true);
+			PlayFabServer.Title.Catalogs["main"].RemoveAll(c => c.ItemClass == "CardSlotGroup");
+			game.Execute("wait 15");
+			OpenCastle(game);
+			Assert.True(AppContext.Container.HasRegisteredInstance<QuadaZa.CardCastleSceneController>());
+			Assert.Contains("Title \"Guildians\"", GameHost.Show());
+		}
+
+		[Fact]
 		public void CastleEquipsADraggedCardOnTheServerAndTheNextSignInEquipsItAgain()
 		{
 			GameHost game = Play("card_attack_common", "card_explore_uncommon");
