@@ -1,11 +1,13 @@
 // The World: zones, quest nodes, guildhalls, cities and the world map with its back key, driven through the host.
 using System.Linq;
+using System.Reflection;
 using DIFramework;
 using Host;
 using TouchToMoveCam;
 using Tutorial;
 using UnityEngine;
 using PlayFab;
+using UI.City;
 using UI.Hud;
 using World;
 using World.Zones.Guildhalls;
@@ -79,6 +81,26 @@ namespace Tests
 			Assert.DoesNotContain("CityUIView", GameHost.Show());
 		}
 	
+		[Fact]
+		public void CityPanelShownAgainWhileOpenHandlesAGuildhallOnceAndItsDestroyedListItemsStopListening()
+		{
+			GameHost game = StartInZone0();
+			Run(game, "click ForestCity/CityUIButton", "wait 1", "click Guildhall0/GuildhallUIButton", "wait 1");
+			CityUIView view = Object.FindObjectOfType<CityUIView>();
+			Assert.Single(Handlers(view.GuildhallGroupUIView.guildhallPool[0], "GuildhallSelected"));
+
+			Object.Destroy(view.gameObject);
+			Run(game, "wait 1");
+			Assert.DoesNotContain(Handlers(Player.PlayerLevelModel, "LevelUpdated"), h => h.Target is GuildianUIListItem);
+			Assert.DoesNotContain(Handlers(AppContext.Container.GetRegisteredInstance<GuildianItemStatsUpdateController>(), "UpdateStatsComplete"), h => h.Target is GuildianUIListItem);
+		}
+
+		static System.Delegate[] Handlers(object source, string eventName)
+		{
+			System.Delegate handlers = (System.Delegate)source.GetType().GetField(eventName, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(source);
+			return handlers == null ? new System.Delegate[0] : handlers.GetInvocationList();
+		}
+
 		[Fact]
 		public void GuildiansRunQuestsThatPayGoldXpAndAChestAndUnlockZone1()
 		{

@@ -178,6 +178,9 @@ namespace UI.City
     {
       for (int i = 0; i < this.CityUIView.GuildhallGroupUIView.guildhallPool.Count; i++)
       {
+        this.CityUIView.GuildhallGroupUIView.guildhallPool[i].GuildhallSelected -= OnGuildhallSelected;
+        this.CityUIView.GuildhallGroupUIView.guildhallPool[i].GuildhallUpgraded -= OnUpgradeGuildhallSelected;
+        this.CityUIView.GuildhallGroupUIView.guildhallPool[i].onEjectGuildian -= OnEjectGuildianSelected;
         this.CityUIView.GuildhallGroupUIView.guildhallPool[i].GuildhallSelected += OnGuildhallSelected;
         this.CityUIView.GuildhallGroupUIView.guildhallPool[i].GuildhallUpgraded += OnUpgradeGuildhallSelected;
         this.CityUIView.GuildhallGroupUIView.guildhallPool[i].onEjectGuildian += OnEjectGuildianSelected;

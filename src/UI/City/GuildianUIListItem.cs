@@ -29,13 +29,22 @@ namespace UI.City
         [SerializeField] private Button guildianSelectbutton;
 
         private PlayerLevelModel playerLevelModel;
+        private GuildianItemStatsUpdateController guildianItemStatsUpdateController;
 
         public event Action<GuildianUIListItem> onGuildianSelected;
 
         void Awake() {
             guildianSelectbutton.onClick.AddListener(OnGuildianSelected);
-            GuildianItemStatsUpdateController guildianItemStatsUpdateController = AppContext.Container.GetRegisteredInstance<GuildianItemStatsUpdateController>();
+            guildianItemStatsUpdateController = AppContext.Container.GetRegisteredInstance<GuildianItemStatsUpdateController>();
             guildianItemStatsUpdateController.UpdateStatsComplete += onBuffsUpdated;
+        }
+
+        void OnDestroy() {
+            guildianItemStatsUpdateController.UpdateStatsComplete -= onBuffsUpdated;
+            if (playerLevelModel != null)
+            {
+                playerLevelModel.LevelUpdated -= OnLevelUpdated;
+            }
         }
 
         public void SetupItemView(GuildianItemModel guildianItemModel, Sprite guildianSprite)
