@@ -37,6 +37,8 @@ namespace UI.City
             {
                 this.guildhallModel.GuildianEquipped -= OnGuildianEquipped;
                 this.guildhallModel.GuildianCleared -= OnGuildianCleared;
+                this.guildhallModel.SpawnTimeUpdated -= UpdateSpawnTurnsText;
+                this.guildhallModel.GuildhallCapacityUpdated -= UpdateCapacityText;
             }
 
             this.guildhallModel = guildhallModel;
