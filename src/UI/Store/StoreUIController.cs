@@ -114,6 +114,7 @@ namespace UI.Store
         private void onStoreReceived(List<CatalogItem> storeItems)
         {
             exitStoreAfterError = false;
+            storeUIView.StatusDialog.CancelButton.onClick.RemoveListener(showError);
             this.storeItems = storeItems;
             storeUIView.SetPurchaseItemsUIVisibility(true);
             storeUIView.StatusDialog.Close();
@@ -188,6 +189,7 @@ namespace UI.Store
         private void onPurchassSuccess(PurchaseItemResult purchaseItemResult)
         {
             storeUIView.StatusDialog.Close();
+            storeUIView.StatusDialog.CancelButton.onClick.RemoveListener(onPurchaseCancelled);
             new CompletePurchaseCMD(selectedPurchase, purchaseItemResult, storeUIView).Execute();
             SetAllButtonsInteractable(true);
 
