@@ -78,7 +78,7 @@ namespace Tests
 			Assert.Equal(1234, saved.PlayerModelSaveData.GoldCurrencyAmount);
 			game.Execute("click SettingsButton");
 			DateTime time = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc).AddSeconds(saved.Timestamp);
-			Assert.Contains("Last Save Time: \\n" + time.ToString("yyyy/MM/dd - hh:mm:ss"), GameHost.Show());
+			Assert.Contains("Last Save Time: \\n" + time.ToString("yyyy/MM/dd - HH:mm:ss"), GameHost.Show());
 
 			game = new GameHost(false);
 			game.Execute("wait 10");

@@ -293,7 +293,7 @@ namespace Tests
 			game.Execute("wait 3");
 			Assert.True(PlayFabServer.UserData.ContainsKey("SaveGameData"));
 			var saved = System.DateTimeOffset.FromUnixTimeSeconds(Player.LastSaveGameData.Timestamp).UtcDateTime;
-			Assert.Contains("\"Last Save Time: \\n" + saved.ToString("yyyy/MM/dd - hh:mm:ss") + "\"", GameHost.Show());
+			Assert.Contains("\"Last Save Time: \\n" + saved.ToString("yyyy/MM/dd - HH:mm:ss") + "\"", GameHost.Show());
 
 			game.Execute("click SettingsUIView(Clone)/closeGameButton");
 			game.Execute("click settingUIConfirmQuitGameView/rejectButton");

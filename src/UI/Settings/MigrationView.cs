@@ -88,7 +88,7 @@ namespace UI.Settings
 
         private void onIDValueChanged(string input)
         {
-            migrateButton.interactable = (input.Length > MIN_INPUT_LENGTH);
+            migrateButton.interactable = (input.Length >= MIN_INPUT_LENGTH);
         }
     }
 }

@@ -42,6 +42,7 @@ namespace UI.Settings
             this.SettingsUIView.closeGameButton.onClick.AddListener(OnCloseGameButtonPressed);
             this.SettingsUIView.settingUIConfirmQuitGameView.rejectButton.onClick.AddListener(OnRejectPressed);
             this.SettingsUIView.settingUIConfirmQuitGameView.confirmButton.onClick.AddListener(OnConfirmPressed);
+            this.SettingsUIView.CloseViewButton.onClick.AddListener(HideView);
         }
 
         public bool IsViewVisible
@@ -119,7 +120,7 @@ namespace UI.Settings
             {
                 System.DateTime datetime = new System.DateTime(1970, 1, 1, 0, 0, 0, System.DateTimeKind.Utc);
                 datetime = datetime.AddSeconds(playerModel.LastSaveGameData.Timestamp);
-                this.SettingsUIView.SetTimestamp(datetime.ToString("yyyy/MM/dd - hh:mm:ss"));
+                this.SettingsUIView.SetTimestamp(datetime.ToString("yyyy/MM/dd - HH:mm:ss"));
             }
             else
             {
