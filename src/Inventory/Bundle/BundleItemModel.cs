@@ -62,19 +62,19 @@ namespace Inventory.Bundle
         public override void CopyMainDataFrom(ItemModel source)
         {
             base.CopyMainDataFrom(source);
-            BundleItemModel cardItemModel = source as BundleItemModel;
-            if (cardItemModel == null)
+            BundleItemModel bundleItemModel = source as BundleItemModel;
+            if (bundleItemModel == null)
             {
                 return;
             }
 
-            GemAmount = cardItemModel.GemAmount;
-            XpBoostAmount = cardItemModel.XpBoostAmount;
-            GoldAmount = cardItemModel.GoldAmount;
-            ItemIDs = cardItemModel.ItemIDs;
-            ImageID = cardItemModel.ImageID;
-            ValueDescription = cardItemModel.ValueDescription;
-            IsStarterBundle = cardItemModel.IsStarterBundle;
+            GemAmount = bundleItemModel.GemAmount;
+            XpBoostAmount = bundleItemModel.XpBoostAmount;
+            GoldAmount = bundleItemModel.GoldAmount;
+            ItemIDs = bundleItemModel.ItemIDs;
+            ImageID = bundleItemModel.ImageID;
+            ValueDescription = bundleItemModel.ValueDescription;
+            IsStarterBundle = bundleItemModel.IsStarterBundle;
         }
 
         public override ItemModel Clone()

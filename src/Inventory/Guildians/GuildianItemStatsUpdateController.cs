@@ -45,12 +45,12 @@ namespace Inventory.Guildians
 
         public void UpdateBuffsForAllGuildianItemModels()
         {
-            List<ItemModel> guildianItemBuffModels = playerModel.InventoryModel.GetAllItemsOfType<GuildianItemModel>();
-            if (guildianItemBuffModels != null)
+            List<ItemModel> guildianItemModels = playerModel.InventoryModel.GetAllItemsOfType<GuildianItemModel>();
+            if (guildianItemModels != null)
             {
-                for (int i = 0; i < guildianItemBuffModels.Count; i++)
+                for (int i = 0; i < guildianItemModels.Count; i++)
                 {
-                    GuildianItemModel guildianItemModel = guildianItemBuffModels[i] as GuildianItemModel;
+                    GuildianItemModel guildianItemModel = guildianItemModels[i] as GuildianItemModel;
                     updateGuildianStats(guildianItemModel);
                 }
                 if (UpdateStatsComplete != null) UpdateStatsComplete();
