@@ -45,8 +45,7 @@ namespace Inventory
             //We only want to process if this is the first time the item has been added and it has FirstTimeRewardIDs.  Nested rewards are not supported right now, hence the StackedCount
             if (itemModel.FirstTimeRewardIDs != null && itemModel.StackedCount == 1)
             {
-                FirstTimeItemsCollection firstTimeItemsCollections = new FirstTimeItemsCollection(itemModel.ID, itemModel.FirstTimeRewardIDs);
-                firstTimeItemCollections.Add(firstTimeItemsCollections);
+                firstTimeItemCollections.Add(new FirstTimeItemsCollection(itemModel.ID, itemModel.FirstTimeRewardIDs));
                 for (int i = 0; i < itemModel.FirstTimeRewardIDs.Length; i++)
                 {
                     inventoryService.GrantItem(itemModel.FirstTimeRewardIDs[i]);

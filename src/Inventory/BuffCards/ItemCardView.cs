@@ -104,14 +104,12 @@ namespace Inventory.BuffCards
 
         public void SetTargetTypeText(string targetTypeText)
         {
-            string version = "<sprite name=\"" + targetTypeText + "\">";
-            TargetTypeText.text = version;
+            TargetTypeText.text = "<sprite name=\"" + targetTypeText + "\">";
         }
 
         public void SetEffectTypeText(string effectTypeText)
         {
-            string version = "<sprite name=\"" + effectTypeText + "\">";
-            EffectTypeText.text = version;
+            EffectTypeText.text = "<sprite name=\"" + effectTypeText + "\">";
         }
 
         public void ApplyEffectsFromModel (Texture2D cardImageTexture, Texture2D effectTexture, BuffCardItemModel cardItemModel)
