@@ -86,14 +86,14 @@ namespace SaveGame
                 return questNodeSaveData;
             }
 
-            byte levelHigh                              = bytes[startIndex + 1];
-            byte levelLow                               = bytes[startIndex + 2];
+            byte levelByte                              = bytes[startIndex + 1];
+            byte progressByte                           = bytes[startIndex + 2];
 
             questNodeSaveData.AvailableQuestsIndex      = ((header >> 4) & 7) - 1;
             questNodeSaveData.IsRecharging              = ((header >> 3) & 1) == 1;
             int levelHigher                             = header << 8 & 1792;
-            questNodeSaveData.Level                     = levelHigher | levelHigh;
-            questNodeSaveData.NormalizedProgress        = (levelLow) / 255.0f;
+            questNodeSaveData.Level                     = levelHigher | levelByte;
+            questNodeSaveData.NormalizedProgress        = (progressByte) / 255.0f;
 
             numBytesRead                                = 3;
             return questNodeSaveData;
