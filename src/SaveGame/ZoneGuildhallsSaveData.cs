@@ -26,7 +26,7 @@ namespace SaveGame
             }
         };
 
-        public Dictionary<string, GuildhallSaveData[]> GetZoneQuestsFromBytes()
+        public Dictionary<string, GuildhallSaveData[]> GetGuildhallSavesByZone()
         {
             if(Bytes == null)
             {

@@ -38,13 +38,13 @@ namespace SaveGame.Commands {
 
 			for (int i = 0; i < this.worldModel.ActiveZoneModels.Count; i++) {
 				ZoneModel currentZoneModel = this.worldModel.ActiveZoneModels[i];
-				Dictionary<string, GuildhallSaveData[]> zoneQuestsFromBytes = this.zoneGuildhallsSaveData.GetZoneQuestsFromBytes();
-				if (!zoneQuestsFromBytes.ContainsKey(currentZoneModel.ID)) {
+				Dictionary<string, GuildhallSaveData[]> guildhallSavesByZone = this.zoneGuildhallsSaveData.GetGuildhallSavesByZone();
+				if (!guildhallSavesByZone.ContainsKey(currentZoneModel.ID)) {
 					Debug.LogWarning("Guildhall Save Data doesn't exist for zone: " + currentZoneModel.ID + ".  Ignoring.");
 					continue;
 				}
 
-				GuildhallSaveData[] zoneGuildhallSaveDataList = zoneQuestsFromBytes[currentZoneModel.ID];
+				GuildhallSaveData[] zoneGuildhallSaveDataList = guildhallSavesByZone[currentZoneModel.ID];
 				Dictionary<int, List<GuildhallSaveData>> cityIndexToGuildhallSaveDataListMap = new Dictionary<int, List<GuildhallSaveData>>();
 				for (int j = 0; j < zoneGuildhallSaveDataList.Length; j++) {
 					if (!cityIndexToGuildhallSaveDataListMap.ContainsKey(zoneGuildhallSaveDataList[j].CityIndex)) {
