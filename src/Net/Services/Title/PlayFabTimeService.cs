@@ -18,10 +18,10 @@ namespace Net.Services.Title
 		public void GetTimestamp()
 		{
 			GetTimeRequest request = new GetTimeRequest();
-			PlayFabClientAPI.GetTime(request, this.onTitleDataReceived, this.onTitleDataFailed);
+			PlayFabClientAPI.GetTime(request, this.onTimeReceived, this.onTimeFailed);
 		}
 
-		private void onTitleDataReceived(GetTimeResult getTimeResult)
+		private void onTimeReceived(GetTimeResult getTimeResult)
 		{
 			if (this.TimestampReceived != null)
 			{
@@ -29,7 +29,7 @@ namespace Net.Services.Title
 			}
 		}
 
-		private void onTitleDataFailed(PlayFabError playFabError)
+		private void onTimeFailed(PlayFabError playFabError)
 		{
 			if (this.TimestampError != null)
 			{
