@@ -344,10 +344,10 @@ namespace Net.Services.Inventory
                 xpResultCount = (int)result.VirtualCurrency["XP"];
             }
 
-            int gearCodesResultCount = 0;
+            int goldResultCount = 0;
             if (result.VirtualCurrency != null && result.VirtualCurrency.ContainsKey("GC"))
             {
-                gearCodesResultCount = (int)result.VirtualCurrency["GC"];
+                goldResultCount = (int)result.VirtualCurrency["GC"];
             }
 
             List<ItemModel> itemResults = new List<ItemModel>();
@@ -363,7 +363,7 @@ namespace Net.Services.Inventory
 
             if (this.ContainerOpened != null)
             {
-                this.ContainerOpened(itemResults, gemsResultCount, xpResultCount, gearCodesResultCount);
+                this.ContainerOpened(itemResults, gemsResultCount, xpResultCount, goldResultCount);
             }
         }
 
