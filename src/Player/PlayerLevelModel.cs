@@ -51,7 +51,7 @@ namespace Player {
 
 			this.CalculateExperienceToLevelNeededRecip();
 			if (this.LevelUpdated != null) {
-				this.LevelUpdated((double)this.level);
+				this.LevelUpdated(this.level);
 			}
 		}
 

@@ -59,7 +59,7 @@ namespace GuildQuestAchievements.Dispatchers
 
 		private void PlayerGainedItem(ItemModel itemModel)
 		{
-			if (itemModel is Inventory.BuffCards.BuffCardItemModel && (itemModel as Inventory.BuffCards.BuffCardItemModel).RarityType == Rarity.RarityType.Rare)
+			if (itemModel is Inventory.BuffCards.BuffCardItemModel && itemModel.RarityType == Rarity.RarityType.Rare)
 			{
 				int rares = 0;
 				for (int i = 0; i < this.playerInventoryModel.AllItems.Count; i++)
