@@ -7,9 +7,9 @@ namespace GuildQuestAnalytics
         public string label;
         public Dictionary<string, object> additionalInformation;
 
-        public AnalyticEvent(string l)
+        public AnalyticEvent(string label)
         {
-            label = l;
+            this.label = label;
             additionalInformation = new Dictionary<string, object>();
         }
 

@@ -80,9 +80,9 @@ namespace GuildQuestAnalytics
                 }
                 if (numUniques % UNIQUES_NEEDED == 0)
                 {
-                    AnalyticEvent duplicatesEarned = new AnalyticEvent(LABEL_UNIQUE_CARDS);
-                    duplicatesEarned.AddInformation(INFO_CARD_COUNT, numUniques);
-                    SendMessage(duplicatesEarned);
+                    AnalyticEvent uniquesEarned = new AnalyticEvent(LABEL_UNIQUE_CARDS);
+                    uniquesEarned.AddInformation(INFO_CARD_COUNT, numUniques);
+                    SendMessage(uniquesEarned);
                 }
                 if (numDuplicates > 0 && numDuplicates % DUPLICATES_NEEDED == 0)
                 {
