@@ -49,8 +49,8 @@ namespace LoginCreate.Command
             {
                 string MAC = NetUtils.GetMacAddress();
                 Debug.Log("Login with MAC ADDRESS");
-                string androidDeviceID = BitConverter.ToInt32(System.Security.Cryptography.SHA256.HashData(System.Text.Encoding.UTF8.GetBytes(MAC)), 0).ToString();
-                (platform as Platforms.PlatformDev).Login(androidDeviceID, onLoginCompleted, onLoginFailed);
+                string customID = BitConverter.ToInt32(System.Security.Cryptography.SHA256.HashData(System.Text.Encoding.UTF8.GetBytes(MAC)), 0).ToString();
+                (platform as Platforms.PlatformDev).Login(customID, onLoginCompleted, onLoginFailed);
 
             }
             else
