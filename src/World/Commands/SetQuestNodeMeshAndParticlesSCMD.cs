@@ -94,7 +94,7 @@ namespace World.Commands
             }
 
             //get the normalized percentage value of the current level from the max...
-            float normalizedMetric = (float)questModel.Level / (float)questModel.MaxLevel;
+            float normalizedMetric = (float)questModel.Level / questModel.MaxLevel;
 
             //determine the index for the current meshRenderer...
             int meshRendererIndexToApply = (int)((questModel.MeshRendererNames.Length - 1) * normalizedMetric);

@@ -107,7 +107,7 @@ namespace World.Zones.Guildhalls {
 			{
 				guildhallZoneView.GuildhallZoneDataView.gameObject.SetActive(currentGuildianItemModel != null);
 				guildhallZoneView.GuildhallZoneDataView.SetCurrentGuildianCount(numActiveGuildians, guildhallModel.CurrentCapacity);
-				guildhallZoneView.GuildhallZoneDataView.SetNormalizedProgressToSpawn((float)spawnTurnsElapsed / (float)Math.Max(guildhallModel.TotalSpawnTurns - 1, 1));
+				guildhallZoneView.GuildhallZoneDataView.SetNormalizedProgressToSpawn((float)spawnTurnsElapsed / Math.Max(guildhallModel.TotalSpawnTurns - 1, 1));
 			}
 		}
 

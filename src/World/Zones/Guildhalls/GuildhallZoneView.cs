@@ -71,7 +71,7 @@ namespace World.Zones.Guildhalls
 				StartingCapacity = MaxCapacity;
 			}
 			GuildhallZoneDataView dataViewPrefab = Resources.Load<GuildhallZoneDataView>(GuildhallModel.RESOURCE_PATH + "prefabs/GuildhallNodeDataView");
-			GuildhallZoneDataView = Instantiate(dataViewPrefab, transform, false) as GuildhallZoneDataView;
+			GuildhallZoneDataView = Instantiate(dataViewPrefab, transform, false);
 			GuildhallZoneDataView.transform.localRotation = Quaternion.Euler(GUILDHALL_UI_X_ROTATION, 0, 0);
 			GuildhallZoneDataView.transform.localScale = new Vector3(GUILDHALL_UI_X_SCALE, 1, 1);
 			GuildhallZoneDataView.transform.localPosition = new Vector3(0, GUILDHALL_UI_Y_POSITION, 0);

@@ -114,7 +114,7 @@ namespace World.Zones.Guildians
 
                 Vector3 endWorldPosition = guildianZoneModel.NextDestination.WorldPosition;
 
-                float normalizedCompletion = (float) guildianZoneModel.CurrentTurnAction.TurnsElapsed / (float)guildianZoneModel.CurrentTurnAction.TotalTurnsToComplete;
+                float normalizedCompletion = (float) guildianZoneModel.CurrentTurnAction.TurnsElapsed / guildianZoneModel.CurrentTurnAction.TotalTurnsToComplete;
 
                 guildianZoneView.MovementTween.Set(startWorldPosition, endWorldPosition, totalDurationSec, normalizedCompletion);
                 guildianMovementController.TweenGuildian(this);

@@ -44,7 +44,7 @@ namespace World.Zones.Quests
 			}
 
 			QuestNodeDataView prefab = Resources.Load<QuestNodeDataView>("Quests/prefabs/QuestNodeDataView");
-			QuestNodeDataView = Instantiate(prefab, transform, false) as QuestNodeDataView;
+			QuestNodeDataView = Instantiate(prefab, transform, false);
 			QuestNodeDataView.gameObject.SetActive(false);
             transformRef = transform;
 			ClearMesh();
