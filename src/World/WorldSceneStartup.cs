@@ -55,7 +55,7 @@ namespace World
 
         private void onOfflineProgressCompleted()
         {
-            new SetupTutorialsCMD(new Action(onTutorialSetupCompleted)).Execute();
+            new SetupTutorialsCMD(onTutorialSetupCompleted).Execute();
         }
 
         private void onTutorialSetupCompleted()

@@ -94,8 +94,7 @@ namespace World.Zones.Guildhalls {
 
 		private void updateAndShowGuildhallMesh(GuildianType guildianType)
 		{
-			GuildhallZoneView guildhallView = this.GuildhallZoneView;
-			if(guildhallView != null)
+			if(this.GuildhallZoneView != null)
 			{
 				new World.Commands.SetGuildhallMeshCMD(this.GuildhallZoneView, guildianType).Execute();
 			}
