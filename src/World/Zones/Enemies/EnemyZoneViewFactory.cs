@@ -16,10 +16,10 @@ namespace World.Zones.Enemies
 				return enemyIDToInitializer[enemyID];
 			}
 			
-			EnemyComponentInitializer newEnemyComponentFactory = new EnemyComponentInitializer(enemyID);
-			enemyIDToInitializer.Add(enemyID, newEnemyComponentFactory);
+			EnemyComponentInitializer newEnemyComponentInitializer = new EnemyComponentInitializer(enemyID);
+			enemyIDToInitializer.Add(enemyID, newEnemyComponentInitializer);
 
-			return newEnemyComponentFactory;
+			return newEnemyComponentInitializer;
 		}
 
 		public void Initialize(GameObject gameObject, string enemyID)

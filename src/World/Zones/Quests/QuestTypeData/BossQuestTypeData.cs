@@ -100,8 +100,8 @@ namespace World.Zones.Quests.QuestTypeData
             // The ratio scales damage around the effect amount, then defense is subtracted, with
             // damage never going below 0. For example, effect 100, ratio 0.1 and defense 30 give
             // 110 - 30 = 80.
-            var damageRatio = totalEffectAmount * (1.0f + NextRandomRangeRatio());
-            var totalDamage = guildianDefense > damageRatio ? 0 : damageRatio - guildianDefense;
+            var preDefenseDamage = totalEffectAmount * (1.0f + NextRandomRangeRatio());
+            var totalDamage = guildianDefense > preDefenseDamage ? 0 : preDefenseDamage - guildianDefense;
 
             return guildianZoneController.ApplyDamage(totalDamage, playerLevel);
         }
