@@ -94,8 +94,7 @@ namespace World.Zones.Guildhalls {
 
 		private void updateAndShowGuildhallMesh(GuildianType guildianType)
 		{
-			GuildhallZoneView guildhallView = this.GuildhallZoneView;
-			if(guildhallView != null)
+			if(this.GuildhallZoneView != null)
 			{
 				new World.Commands.SetGuildhallMeshCMD(this.GuildhallZoneView, guildianType).Execute();
 			}
@@ -107,7 +106,7 @@ namespace World.Zones.Guildhalls {
 			{
 				guildhallZoneView.GuildhallZoneDataView.gameObject.SetActive(currentGuildianItemModel != null);
 				guildhallZoneView.GuildhallZoneDataView.SetCurrentGuildianCount(numActiveGuildians, guildhallModel.CurrentCapacity);
-				guildhallZoneView.GuildhallZoneDataView.SetNormalizedProgressToSpawn((float)spawnTurnsElapsed / (float)Math.Max(guildhallModel.TotalSpawnTurns - 1, 1));
+				guildhallZoneView.GuildhallZoneDataView.SetNormalizedProgressToSpawn((float)spawnTurnsElapsed / Math.Max(guildhallModel.TotalSpawnTurns - 1, 1));
 			}
 		}
 
