@@ -69,7 +69,7 @@ namespace AnimatedTexAtlas
 					if (value >= NumFrames || value < 0)
 						throw new Exception ("Animation start frame must be between 0 and " + (NumFrames - 1) + " inclusive.");
 
-					ShaderPixelData.r = value == NumFrames - 1 ? (byte)255 : (byte)(((float)(value+1) / (float)NumFrames) * 255);
+					ShaderPixelData.r = value == NumFrames - 1 ? (byte)255 : (byte)(((float)(value+1) / NumFrames) * 255);
 					startframeindex = value;
 					dispatchUpdateIfNewlyDirty ();
 				} 
@@ -85,7 +85,7 @@ namespace AnimatedTexAtlas
 					if (value >= NumFrames || value < 0)
 						throw new Exception("Animation end frame must be between 0 and " + (NumFrames - 1) + " inclusive.");
 
-					ShaderPixelData.g = value == NumFrames - 1 ? (byte)255 : (byte)(((float)(value+1) / (float)NumFrames) * 255);
+					ShaderPixelData.g = value == NumFrames - 1 ? (byte)255 : (byte)(((float)(value+1) / NumFrames) * 255);
 					endFrameIndex = value;
 					dispatchUpdateIfNewlyDirty ();
 				} 
@@ -233,7 +233,7 @@ namespace AnimatedTexAtlas
 			int numFrames = data.EndFrameIndex - data.StartFrameIndex + 1;
 
 			if (data.PlayFromBeginning || forceFromBeginning) {
-				float playDuration = (float)numFrames / (float)Fps;
+				float playDuration = (float)numFrames / Fps;
 				float ratio = Time.timeSinceLevelLoad / playDuration;
 				float frc = ratio - (int)ratio;
 				ShaderPixelData.a = (byte)(frc*256);
@@ -245,7 +245,7 @@ namespace AnimatedTexAtlas
 			}
 
 			if (data.HideOnComplete) {
-				HideTimeoutSec = Time.time + (float)numFrames / (float)Fps * HIDE_FRAME_TIME_RATIO;
+				HideTimeoutSec = Time.time + (float)numFrames / Fps * HIDE_FRAME_TIME_RATIO;
 			} else
 				HideTimeoutSec = -1;
 		}

@@ -56,7 +56,7 @@ namespace AnimatedTextureAtlas
 				throw new Exception ("uv2Index must be < 255");
 			}
 
-			float normalizedIndex = ((uv2Index + 1) / (float)numPixels);
+			float normalizedIndex = ((uv2Index + 1) / numPixels);
 			Vector2[] uvs2 = new Vector2[]
 			{
 				new Vector2 (normalizedIndex, normalizedIndex),

@@ -73,13 +73,13 @@ namespace AnimatedTextureAtlas
 		{
 			AtlasMaterialUGUI = new Material(Shader.Find(uiguiShaderName));
 			AtlasMaterialUGUI.SetTexture("_LookupTex", LookUpTexture);
-			AtlasMaterialUGUI.SetFloat("_AnimFPS", (float)animFPS);
+			AtlasMaterialUGUI.SetFloat("_AnimFPS", animFPS);
 
 			//Configure the 3d material.
 			AtlasMaterial3D = new Material (Shader.Find (shaderName3D));
 
 			AtlasMaterial3D.SetTexture("_LookupTex", LookUpTexture);
-			AtlasMaterial3D.SetFloat ("_AnimFPS", (float)animFPS);
+			AtlasMaterial3D.SetFloat ("_AnimFPS", animFPS);
 			AtlasMaterial3D.mainTexture = atlasTexture;
 			AtlasMaterial3D.renderQueue += renderQueue3DOffset;
 		}

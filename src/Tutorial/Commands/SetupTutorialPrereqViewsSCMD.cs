@@ -120,7 +120,7 @@ namespace Tutorial.Commands
 			if (WorldArrowResource == null) {
 				WorldArrowResource = Resources.Load<MeshRenderer>(TUTORIAL_WORLD_INDICATOR_RESOURCE_PATH + TUTORIAL_WORLD_ARROW_RESOURCE).gameObject;
 			}
-			var arrow = GameObject.Instantiate(WorldArrowResource) as GameObject;
+			var arrow = GameObject.Instantiate(WorldArrowResource);
 			var position = targetGO.transform.position;
 			position.y = ARROW_Y_OFFSET;
 			
@@ -135,7 +135,7 @@ namespace Tutorial.Commands
 				WorldRingResource = Resources.Load<GameObject>(TUTORIAL_WORLD_INDICATOR_RESOURCE_PATH + TUTORIAL_WORLD_RING_RESOURCE);
 			}
 
-			var ring = GameObject.Instantiate(WorldRingResource) as GameObject;
+			var ring = GameObject.Instantiate(WorldRingResource);
 			ring.transform.position = targetGO.transform.position;
 			
 			return ring;
