@@ -34,7 +34,7 @@ namespace AnimatedTextureAtlas
 		//Init
 		public TexAtlasAnimationsController (Texture2D atlasTexture, int animFPS, string uguiShaderName, string shaderName3D, int renderQueue3DOffset)
 		{
-			if (atlasTexture.width != 1024 || atlasTexture.height != 1024) {
+			if (atlasTexture.width != TexAtlasAnimationConstants.ATLAS_DIMENSION || atlasTexture.height != TexAtlasAnimationConstants.ATLAS_DIMENSION) {
 				throw new Exception ("Texture atlas width and height must = 1024");
 			}
 
@@ -49,18 +49,18 @@ namespace AnimatedTextureAtlas
 		{
 			allTexAtlasAnims = new List<TexAtlasAnimBase>();
 
-			pixelIndexToTexAtlasAnims = new TexAtlasAnimBase[1024];
-			lookUpPixels = new Color32[1024];
+			pixelIndexToTexAtlasAnims = new TexAtlasAnimBase[TexAtlasAnimationConstants.LOOK_UP_PIXELS_COUNT];
+			lookUpPixels = new Color32[TexAtlasAnimationConstants.LOOK_UP_PIXELS_COUNT];
 
 			Color32 defaultPixColor = new Color32(0,0,0,0);
-			for (int i = 0; i < 1024; i++)
+			for (int i = 0; i < TexAtlasAnimationConstants.LOOK_UP_PIXELS_COUNT; i++)
 			{
 				pixelIndexToTexAtlasAnims[i] = null;
 				lookUpPixels[i] = defaultPixColor;
 			}
 
             //32 x 32 lookup texture, one pixel per registered instance.
-            LookUpTexture = new Texture2D(1024 / 32, 1024 / 32, TextureFormat.ARGB32, false);
+            LookUpTexture = new Texture2D(TexAtlasAnimationConstants.LOOK_UP_TEX_DIMENSION, TexAtlasAnimationConstants.LOOK_UP_TEX_DIMENSION, TextureFormat.ARGB32, false);
 			LookUpTexture.wrapMode = TextureWrapMode.Clamp;
 			LookUpTexture.filterMode = FilterMode.Point;
 
@@ -108,7 +108,7 @@ namespace AnimatedTextureAtlas
 						pixelIndexToTexAtlasAnims [i] = texAtlasAnimBase;
 						texAtlasAnimBase.IsDirty = true;
 						isUpdateRequired = true;
-						pixelIndexToTexAtlasAnims [i].SetLookupIndex (i, 32);
+						pixelIndexToTexAtlasAnims [i].SetLookupIndex (i, TexAtlasAnimationConstants.LOOK_UP_TEX_DIMENSION);
 						return;
 					}
 				}
