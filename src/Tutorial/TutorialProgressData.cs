@@ -10,7 +10,7 @@ namespace Tutorial
 
     public void CompleteStep(TutorialStep stepIndexID)
     {
-      ProgressMask |= (1 << ( (int)stepIndexID & 0x1f ));
+      ProgressMask |= (1 << (int)stepIndexID);
       if(CompletedStep != null)
       {
         CompletedStep();
@@ -21,7 +21,7 @@ namespace Tutorial
     {
       if(IsStepComplete(stepIndexID))
       {
-        ProgressMask -= (1 << ( (int)stepIndexID & 0x1f ));
+        ProgressMask -= (1 << (int)stepIndexID);
       }
     }
 
