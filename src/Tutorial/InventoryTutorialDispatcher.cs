@@ -18,7 +18,7 @@ namespace Tutorial
 			}
 		}
 		
-		private void OnItemGranted(string itemID, string itemInstantID)
+		private void OnItemGranted(string itemID, string itemInstanceID)
 		{
 			if (hasListeners())
 			{
