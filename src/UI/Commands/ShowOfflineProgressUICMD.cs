@@ -199,7 +199,7 @@ namespace UI.Commands
 
 		private void updateView()
 		{
-			float fillRatio = 1 - (float)totalTurnsRemaining / (float)totalTurnsAway;
+			float fillRatio = 1 - (float)totalTurnsRemaining / totalTurnsAway;
 			offlineProgressUIView.ProgressFillImage.fillAmount = fillRatio;
 
 			offlineProgressUIView.GoldCurrencyText.text = NumberUtils.GetSuffixedStringFromNumber(playerModel.InventoryModel.GoldCurrencyAmount);

@@ -23,7 +23,7 @@ namespace UI.Hud
         {
             this.callbackOnCompletion = callbackOnCompletion;
 
-            var text = Instantiate(baseChestEarnedText, baseChestEarnedText.transform.parent) as TMPro.TextMeshProUGUI;
+            var text = Instantiate(baseChestEarnedText, baseChestEarnedText.transform.parent);
             text.text = "+ " + count;
             text.color = textPopupColours[(int)highestRarity];
             text.gameObject.SetActive(true);

@@ -73,7 +73,7 @@ namespace UI.Quests {
                     upgradeQuestRows[i].SetValues(QuestParameterToSpritePair[(int)questUIUpgradeDataStruct.fieldIconParameters[i]].QuestParametersIcon, 
                         questUIUpgradeDataStruct.currentValues[i], 
                         questUIUpgradeDataStruct.upgradedValues[i],
-                        (int)questUIUpgradeDataStruct.fieldIconParameters[i] == (int)QuestParameter.Damage ? currentQuestModel.DamageRangeRatio : 0,
+                        questUIUpgradeDataStruct.fieldIconParameters[i] == QuestParameter.Damage ? currentQuestModel.DamageRangeRatio : 0,
                         questModel.Level == questModel.MaxLevel - 1, 
                         questUIUpgradeDataStruct.fieldIconParameters[i] == QuestParameter.LootDrop,
                         zoneTurnFrequency);

@@ -85,7 +85,7 @@ namespace UI.Quests {
                 if (questField == QuestParameter.Recharge) {
                     questParameterValues[index].text = Utils.NumberUtils.GetSuffixedStringTime((int)(zoneTurnDispatcher.TurnDelaySec * value));
                 }
-                else if ((int)questField == (int)QuestParameter.Damage) {
+                else if (questField == QuestParameter.Damage) {
                     questParameterValues[index].text = Utils.NumberUtils.GetSuffixedStringFromNumber(value * (1 - range)) + "-" + Utils.NumberUtils.GetSuffixedStringFromNumber(value * (1 + range));
                 }
                 else {
