@@ -50,15 +50,15 @@ namespace UI.Quests
                     }
                     else
                     {
-                        double n = upgradedValue - Math.Floor(currentValue);
+                        double upgradeDifference = upgradedValue - Math.Floor(currentValue);
 
-                        if (n <= 0)
+                        if (upgradeDifference <= 0)
                         {
-                            upgradeDifferenceText.text = GetSuffixedString(n, zoneTurnFrequency);
+                            upgradeDifferenceText.text = GetSuffixedString(upgradeDifference, zoneTurnFrequency);
                         }
-                        else if (n > 0)
+                        else if (upgradeDifference > 0)
                         {
-                            upgradeDifferenceText.text = "+" + GetSuffixedString(n, zoneTurnFrequency);
+                            upgradeDifferenceText.text = "+" + GetSuffixedString(upgradeDifference, zoneTurnFrequency);
                         }
                     }
                 }
