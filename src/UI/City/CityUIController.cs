@@ -19,7 +19,7 @@ namespace UI.City
     public event Action<IUIController> ViewShown;
     public event Action<IUIController> ViewHidden;
 
-    private static readonly Color32 SELECTED_GUILDHALL_COLOUR = new Color32(156, 255, 125, 255);
+    private static readonly Color32 SELECTED_GUILDIAN_COLOUR = new Color32(156, 255, 125, 255);
 
     private static readonly Color32 AVAILABLE_UPGRADE_BUTTON_COLOR = new Color32(82, 255, 98, 255);
     private static readonly Color32 UNAVAILABLE_UPGRADE_BUTTON_COLOR = new Color32(255, 185, 97, 255);
@@ -214,7 +214,7 @@ namespace UI.City
       if(this.guildianUIListItem != guildianUIListItem)
       {
         this.guildianUIListItem = guildianUIListItem;
-        this.guildianUIListItem.backgroundImage.color = SELECTED_GUILDHALL_COLOUR;
+        this.guildianUIListItem.backgroundImage.color = SELECTED_GUILDIAN_COLOUR;
         this.CityUIView.GuildhallGroupUIView.SetInteractableGuildhalls(true);
       }
       else
