@@ -136,11 +136,11 @@ namespace UI.Commands
 
 			if (totalTurnsRemaining > 0)
 			{
-				double experiencePerSecondEstimate = (playerModel.PlayerLevelModel.ExperienceAmount - startingExperience) / 1000d;
+				double experiencePerSecondEstimate = (playerModel.PlayerLevelModel.ExperienceAmount - startingExperience) / MAX_OFFLINE_TURNS_TO_PROCESS;
 				double estimatedAdditionalExperienceEarned = experiencePerSecondEstimate * totalTurnsRemaining;
 				playerModel.PlayerLevelModel.AddExperience(estimatedAdditionalExperienceEarned);
 
-				double goldPerSecondEstimate = (playerModel.InventoryModel.GoldCurrencyAmount - this.startingGold) / 1000d;
+				double goldPerSecondEstimate = (playerModel.InventoryModel.GoldCurrencyAmount - this.startingGold) / MAX_OFFLINE_TURNS_TO_PROCESS;
 				double estimatedAdditionalGoldEarned = goldPerSecondEstimate * totalTurnsRemaining;
 				double startingGold = playerModel.InventoryModel.GoldCurrencyAmount;
 				playerModel.InventoryModel.GoldCurrencyAmount += estimatedAdditionalGoldEarned;
