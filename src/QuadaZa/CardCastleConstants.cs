@@ -16,7 +16,7 @@ namespace QuadaZa
         /// <returns>The card scale for aspect ratio.</returns>
         public static Vector3 GetCardScaleForAspectRatio()
         {
-            float actualAspectRatio = (float)Screen.width / (float)Screen.height;
+            float actualAspectRatio = (float)Screen.width / Screen.height;
             float scale = actualAspectRatio / REFERENCE_ASPECT_RATIO;
             return CARD_VIEW_SCALE * scale;
         }
