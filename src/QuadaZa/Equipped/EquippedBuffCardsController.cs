@@ -158,8 +158,7 @@ namespace QuadaZa.Equipped
             {
                 for (int j = 0; j < initialCardsToSpawn.Count; ++j)
                 {
-                    SpawnBuffCardViewCMD createBuffCardCMD = new SpawnBuffCardViewCMD(initialCardsToSpawn[j], "CardEquipment3D", -2, sceneRootTransform, onCardSpawned);
-                    createBuffCardCMD.Execute();
+                    new SpawnBuffCardViewCMD(initialCardsToSpawn[j], CardCastleSceneController.CARD_EQUIPMENT_3D_RENDER_LAYER_NAME, CardCastleSceneController.SPAWNED_CARD_DEPTH_Z, sceneRootTransform, onCardSpawned).Execute();
                 }
             }
         }
