@@ -17,9 +17,9 @@ namespace QuadaZa.Filtering
     {
         private const string PREFS_HIDE_EQUIPED_CARDS_SETTING = "HideEquippedCards";
 
-        private const int MAX_BUFF_EFFECT_SUB_TYPES = 40;
+        private const int MAX_BUFF_TARGET_SUB_TYPES = 40;
 
-        private const string INDEX_0_BUFF_EFFECT_SUB_TYPE_LABEL = "Node # (All)";           // To support non-numerical option for index = 0 (no filtering)
+        private const string INDEX_0_BUFF_TARGET_SUB_TYPE_LABEL = "Node # (All)";           // To support non-numerical option for index = 0 (no filtering)
 
         [SerializeField]
         private TMP_Dropdown BuffTargetSubTypeDropDown;
@@ -50,13 +50,13 @@ namespace QuadaZa.Filtering
         private void Awake()
         {
             BuffTargetSubTypeDropDown.ClearOptions();
-            List<TMP_Dropdown.OptionData> buffEffectSubTypeOptions = new List<TMP_Dropdown.OptionData>();
-            buffEffectSubTypeOptions.Add(new TMP_Dropdown.OptionData(INDEX_0_BUFF_EFFECT_SUB_TYPE_LABEL));
-            for (int i = 1; i < MAX_BUFF_EFFECT_SUB_TYPES; ++i)
+            List<TMP_Dropdown.OptionData> buffTargetSubTypeOptions = new List<TMP_Dropdown.OptionData>();
+            buffTargetSubTypeOptions.Add(new TMP_Dropdown.OptionData(INDEX_0_BUFF_TARGET_SUB_TYPE_LABEL));
+            for (int i = 1; i < MAX_BUFF_TARGET_SUB_TYPES; ++i)
             {
-                buffEffectSubTypeOptions.Add(new TMP_Dropdown.OptionData(i.ToString()));
+                buffTargetSubTypeOptions.Add(new TMP_Dropdown.OptionData(i.ToString()));
             }
-            BuffTargetSubTypeDropDown.AddOptions(buffEffectSubTypeOptions);
+            BuffTargetSubTypeDropDown.AddOptions(buffTargetSubTypeOptions);
             BuffTargetSubTypeDropDown.onValueChanged.AddListener(onBuffTargetSubTypeChanged);
 
             RarityTypeDropDown.ClearOptions();
