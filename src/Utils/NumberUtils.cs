@@ -47,10 +47,10 @@ namespace Utils
 				else
 				{
 					//translate val into an alphabetic sequence.
-					char char1 = (char)(val - numberNotationInitial.Length + 65);
+					char suffixLetter = (char)(val - numberNotationInitial.Length + 65);
 					// Groups beyond the named suffixes get a doubled letter, starting from A at
 					// the first unnamed group.
-					return value.ToString("0.00") + char1 + char1;
+					return value.ToString("0.00") + suffixLetter + suffixLetter;
 				}
 			}
 
